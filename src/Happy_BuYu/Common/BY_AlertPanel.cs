@@ -137,7 +137,7 @@ namespace Happy_BuYu.Common
 		/// Returns false when the call is ignored because the dialog is already showing. iEnForce
 		/// == 1 lets a forced message replace a non-forced one.
 		/// </summary>
-		public bool Display(string content, string strConfirmLabel, MessageCallBack confirm, bool isCancelBtn, MessageCallBack cancel, int time, MessageCallBack timeFinal, int iEnForce = 0)
+		public bool Display(string content, string strConfirmLabel = "", MessageCallBack confirm = null, bool isCancelBtn = false, MessageCallBack cancel = null, int time = 0, MessageCallBack timeFinal = null, int iEnForce = 0)
 		{
 			messageContent.color = new Color(66/255f,114/255f,181/255f);
 			messageContent.overflowMethod = UILabel.Overflow.ShrinkContent;

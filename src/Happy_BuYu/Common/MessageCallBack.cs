@@ -1,0 +1,4 @@
+namespace Happy_BuYu.Common
+{
+    public delegate void MessageCallBack();
+}

@@ -1,0 +1,6 @@
+namespace Lobby.Net
+{
+    public class BY_HttpAesDecMd5
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace New.PokerCommon.Net.HttpImpl
+{
+    public class HttpLogicDataPackDefault
+    {
+        public HttpLogicDataPackDefault(int a, string b)
+        {
+        }
+    }
+
+    public class HttpDataPackDefault
+    {
+    }
+}

@@ -1,0 +1,92 @@
+// The test world: one game server stand-in on a free loopback port, the settings pointed at it,
+// and the player run in this process. Tests share the engine, so they run one at a time.
+using System;
+using System.IO;
+using System.Threading;
+using Player;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public static class World
+    {
+        private static GameServer.Server s_server;
+
+        public static readonly PlayerHost Player = new PlayerHost();
+
+        /// <summary>A folder of its own for this test run.</summary>
+        public static readonly string Temp = Path.Combine(Path.GetTempPath(), "buyu-tests-" + Environment.ProcessId);
+
+        /// <summary>The server, started once; the settings the game reads point at it.</summary>
+        public static GameServer.Server Server
+        {
+            get
+            {
+                if (s_server != null) return s_server;
+                s_server = GameServer.Server.Start(new string[0], "http://127.0.0.1:0", CopyOf(Path.Combine(AppContext.BaseDirectory, "data"), "server-data"));
+                string resources = CopyOf(Path.Combine(AppContext.BaseDirectory, "Resources"), "Resources");
+                string config = Path.Combine(resources, "CenterConfig.txt");
+                File.WriteAllText(config, File.ReadAllText(config).Replace("http://127.0.0.1:5180", s_server.Url));
+                Resources.RootPath = resources;
+                PlayerPrefs.FilePath = Path.Combine(Temp, "PlayerPrefs.txt");
+                return s_server;
+            }
+        }
+
+        private static string CopyOf(string from, string name)
+        {
+            string to = Path.Combine(Temp, name);
+            if (Directory.Exists(to)) Directory.Delete(to, true);
+            Directory.CreateDirectory(to);
+            if (!Directory.Exists(from)) return to;
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return to;
+        }
+
+        /// <summary>A fresh player on the scene, with the server running.</summary>
+        public static void Load(string scene)
+        {
+            _ = Server;
+            Player.Start(scene);
+        }
+
+        /// <summary>Runs frames of dt game seconds until seconds of game time have passed.</summary>
+        public static void Run(float seconds, float dt = 0.05f)
+        {
+            for (float t = 0; t < seconds; t += dt)
+            {
+                Player.Frame(dt);
+                Thread.Sleep(1);
+            }
+        }
+
+        /// <summary>Runs frames until the condition holds; fails after timeout seconds of real time.</summary>
+        public static void RunUntil(Func<bool> condition, string what, double timeout = 15)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(timeout);
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < end, "timed out waiting for " + what);
+                Player.Frame(0.02f);
+                Thread.Sleep(2);
+            }
+        }
+
+        /// <summary>Applies a player command; a command the player refuses fails the test.</summary>
+        public static void Do(string command)
+        {
+            string output = Player.Execute(command);
+            Assert.False(output.StartsWith("player:"), output);
+        }
+
+        public static GameObject Find(string path) { return Player.Find(path, false); }
+    }
+}
