@@ -508,6 +508,7 @@ namespace UnityEngine
 
         internal static Object Clone(Object original, Transform parent)
         {
+            if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go) return CloneTree(go, parent);
             if (original is Component comp)
             {
