@@ -15,6 +15,8 @@ namespace Happy_BuYu
             {
                 if (m_instance == null)
                 {
+                    // 直接从登录场景启动时也要先读配置
+                    Global.Init();
                     m_instance = new GameManager();
                 }
                 return m_instance;

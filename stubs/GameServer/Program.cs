@@ -22,6 +22,9 @@ namespace GameServer
         /// <summary>Folder of the server's data (version replies, modules, packages, accounts).</summary>
         public string DataPath { get; private set; }
 
+        /// <summary>The account store on the data (accounts, SMS and picture codes, tokens).</summary>
+        public AccountStore Accounts { get => field ??= new AccountStore(DataPath); }
+
         public static int Main(string[] args)
         {
             Server server = Start(args, null);
@@ -48,6 +51,7 @@ namespace GameServer
 
         private void Map(WebApplication app)
         {
+            MessageEndpoint.Map(app, this);
         }
     }
 }
