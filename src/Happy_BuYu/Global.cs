@@ -61,6 +61,7 @@ namespace Happy_BuYu
             BY_CenterServerManage.LoadFile();
 
             IsTestEve = BY_CenterConfig.GetInt("main", "test_eve", 0) == 1;
+            LaunchVersion = BY_CenterServerManage.m_fClientVersion;
             string root = Path.Combine(Path.GetDirectoryName(Application.dataPath), BY_CenterConfig.GetString("main", "res_root", "."));
             m_resourceRoot = Path.GetFullPath(root).Replace('\\', '/').TrimEnd('/');
             g_PlayerPrefsFolderPath = m_resourceRoot + "/" + BY_CenterConfig.GetString("main", "prefs_folder", "Prefs");
@@ -115,6 +116,11 @@ namespace Happy_BuYu
         {
             try
             {
+                if (!OperatingSystem.IsWindows())
+                {
+                    // 下载的程序（新安装器）在这里要有执行权限才能启动
+                    File.SetUnixFileMode(path, File.GetUnixFileMode(path) | UnixFileMode.UserExecute);
+                }
                 ProcessStartInfo info = new ProcessStartInfo(path)
                 {
                     UseShellExecute = false,
