@@ -382,7 +382,7 @@ namespace Happy_BuYu
                     fileResInfos.Add(info);
                     yield return request.SendWebRequest();
 
-                    info.moduleResInfo.completedCount += 1;
+                    info.moduleResInfo.completedCount += (string.IsNullOrEmpty(request.error) || i == retryCount - 1) ? 1 : 0;
                     info.moduleResInfo.parallelCount -= 1;
 
                     if (!string.IsNullOrEmpty(request.error))
