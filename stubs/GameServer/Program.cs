@@ -52,6 +52,7 @@ namespace GameServer
         private void Map(WebApplication app)
         {
             MessageEndpoint.Map(app, this);
+            ResourceHost.Map(app, this);
         }
     }
 }
