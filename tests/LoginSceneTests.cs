@@ -358,6 +358,7 @@ namespace Tests
         {
             Load();
             PicVerificationCode pic = BY_CreateAccountPanel.serverPicVerificationCode;
+            pic.bGettingServerCode = false;
             string code;
             using (Log log = new Log())
             {
