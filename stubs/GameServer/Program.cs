@@ -48,6 +48,7 @@ namespace GameServer
 
         private void Map(WebApplication app)
         {
+            EventTrack.Map(app, this);
         }
     }
 }
