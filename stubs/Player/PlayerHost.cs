@@ -72,12 +72,16 @@ namespace Player
             }
         }
 
-        /// <summary>The object at a path ("A/B/C") or ending with it, or with that unique name.</summary>
+        /// <summary>The object at a path ("A/B/C") or ending with it, or with that unique name; "path#2" is the second of several.</summary>
         public GameObject Find(string path, bool activeOnly)
         {
             if (path.Length == 0) throw new ArgumentException("a path is needed");
+            int hash = path.LastIndexOf('#');
+            int nth = hash > 0 && int.TryParse(path.Substring(hash + 1), out int n) ? n : 0;
+            if (nth > 0) path = path.Substring(0, hash);
             List<GameObject> found = Engine.AllObjects().Where(g => (!activeOnly || g.activeInHierarchy) && Matches(g, path)).ToList();
             if (found.Count == 0) throw new ArgumentException("no " + (activeOnly ? "active " : "") + "object '" + path + "'");
+            if (nth > 0) return nth <= found.Count ? found[nth - 1] : throw new ArgumentException("no object '" + path + "' #" + nth);
             if (found.Count > 1) throw new ArgumentException("'" + path + "' is ambiguous: " + string.Join(", ", found.Select(Engine.PathOf)));
             return found[0];
         }
@@ -129,6 +133,8 @@ namespace Player
                 if (!go.activeInHierarchy) continue;
                 sb.Append(Engine.PathOf(go));
                 foreach (Component c in go.GetComponents<Component>()) sb.Append(Describe(c));
+                UIRect widget = go.GetComponent<UIRect>();
+                if (widget != null && widget.alpha < 1f) sb.Append(" alpha=").Append(widget.alpha.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
                 sb.Append('\n');
             }
             return sb.ToString();
