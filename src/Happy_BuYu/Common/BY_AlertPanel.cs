@@ -155,7 +155,7 @@ namespace Happy_BuYu.Common
 			
 			// Stops any countdown left from the previous message before this one is set up.
 			base.CancelInvoke();
-			this.LeaveScene();
+			Close();
 			var p1 =  this.alert_confirm_btn.transform.localPosition;
 			// Centres confirm; the cancel-down overload moves it back to the side afterwards.
 			this.alert_confirm_btn.transform.localPosition = new Vector3(0,p1.y,p1.z);
