@@ -1,0 +1,665 @@
+// Tests of the login panels (issue 6): the panel framework, the first login, account login,
+// account creation, privacy, alert, rule, tip and load panels, driven through the login scene.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Happy_BuYu;
+using Happy_BuYu.Common;
+using Happy_BuYu.GlobalVO;
+using Happy_BuYu.Lobby;
+using Happy_BuYu.Login;
+using Happy_BuYu.UITool;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class LoginPanelTests : IDisposable
+    {
+        const string ALERT = "BY_AlertPanel/";
+        const string ACCOUNT = "BY_AccountLoginPanel/root/info/";
+        const string CREATE = "BY_CreateAccountPanel/root/";
+
+        /// <summary>The login scene with the first login panel shown; consent as given, the channel flags as given.</summary>
+        static void Open(bool consent, int phone = 0, int weixin = 0)
+        {
+            World.Load("BY_Login_QQGame");
+            Global.Init();
+            PlayerPrefs.DeleteAll();
+            string prefs = Path.Combine(Global.g_PlayerPrefsFolderPath, Global.g_PlayerPrefsFilePath);
+            if (File.Exists(prefs)) File.Delete(prefs);
+            if (consent) PlayerPrefs.SetInt("BY_NewProtocol_0", 1);
+            ChannelUntil.iIsPhoneLogin = phone;
+            ChannelUntil.iIsWeiXinLogin = weixin;
+            BY_LbHttpMsgReq.ClearReqMsg();
+            BY_LbHttpMsgReq.m_sendMsgTime = DateTime.UtcNow.Ticks / 10000000;
+            BY_CreateAccountPanel.serverPicVerificationCode = new PicVerificationCode();
+            Application.OpenedURLs.Clear();
+            World.Run(0.1f);
+            World.Find("God").GetComponent<BY_LoginMain>().OnLogicCommandLink();
+            World.Run(0.1f);
+            Assert.True(BY_FirstLoginPanel.CheckIsActive(), "the first login panel shows");
+        }
+
+        public void Dispose()
+        {
+            ChannelUntil.iIsPhoneLogin = BY_CenterConfig.GetInt("channel", "phone_login", 0);
+            ChannelUntil.iIsWeiXinLogin = BY_CenterConfig.GetInt("channel", "weixin_login", 0);
+        }
+
+        static bool Active(string path)
+        {
+            return World.Player.Find(path, false).activeInHierarchy;
+        }
+
+        /// <summary>Lets the shown alert enter, returns its text and closes it with its confirm button.</summary>
+        static string TakeAlert()
+        {
+            World.Run(0.2f);
+            BY_AlertPanel alert = BY_AlertPanel.GetInstance();
+            Assert.True(alert.gameObject.activeSelf, "an alert shows");
+            string text = alert.messageContent.text;
+            World.Do("click " + ALERT + "alert_confirm_btn");
+            Assert.False(alert.gameObject.activeSelf);
+            return text;
+        }
+
+        static int Depth(BY_BasePanelNew panel)
+        {
+            return panel.GetComponent<UIPanel>().depth;
+        }
+
+        [Fact]
+        public void PanelFramework_LoadsBindsAnchorsAndKeepsDepths()
+        {
+            Open(consent: false);
+            BY_FirstLoginPanel first = BY_FirstLoginPanel.GetInstance();
+            Assert.Equal("CenterAnchor", first.transform.parent.name);
+            Assert.Equal("BY_FirstLoginPanel", first.name);
+            Assert.Same(first.transform.Find("root/startBtn").GetComponent<UIButton>(), first.startBtn);
+            Assert.NotNull(first.startBtn.GetComponent<UIEventListener>().onClick);
+            Assert.Null(first.agent_name_lab.GetComponent<UIEventListener>());
+
+            // The last shown is on top; a Top panel stays above panels shown after it.
+            World.Do("click alert_check_Btn");
+            World.Do("click startBtn");
+            BY_AccountLoginPanel account = BY_AccountLoginPanel.GetInstance();
+            Assert.True(account.gameObject.activeSelf);
+            Assert.True(Depth(account) > Depth(first));
+            BY_AlertPanel.GetInstance().Display("提示");
+            BY_RulePanel.GetInstance().ShowRulePanelByStr("规则");
+            Assert.True(Depth(BY_RulePanel.GetInstance()) > Depth(account));
+            Assert.True(Depth(BY_AlertPanel.GetInstance()) > Depth(BY_RulePanel.GetInstance()));
+            account.HidePanel();
+            account.ShowPanel();
+            Assert.True(Depth(account) > Depth(BY_RulePanel.GetInstance()));
+            Assert.True(Depth(BY_AlertPanel.GetInstance()) > Depth(account));
+
+            // ReleaseInstance destroys the panel; the next GetInstance loads a new one.
+            BY_RulePanel rule = BY_RulePanel.GetInstance();
+            BY_RulePanel.ReleaseInstance();
+            Assert.False(BY_RulePanel.CheckHaveInstance());
+            World.Run(0.05f);
+            Assert.True(rule == null);
+            Assert.NotSame(rule, BY_RulePanel.GetInstance());
+            BY_AccountLoginPanel.GetInstance().ShowPanel();
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PanelStates_ClicksCountOnlyWhenFullyOnScreen()
+        {
+            Open(consent: false);
+            BY_AlertPanel alert = BY_AlertPanel.GetInstance();
+            int confirmed = 0;
+            alert.Display("进入中", "", () => confirmed++);
+            Assert.Equal(BY_BasePanelNew.PanelStatus.ENTERING_SCREEN, GetStatus(alert));
+            World.Do("click " + ALERT + "alert_confirm_btn");
+            Assert.Equal(0, confirmed);
+            World.Run(0.2f);
+            Assert.Equal(BY_BasePanelNew.PanelStatus.ALREADY_ENTER_SCREEN, GetStatus(alert));
+
+            // Leaving: the alpha goes back down, clicks are ignored, and the panel hides at the end.
+            alert.LeaveScene();
+            World.Do("click " + ALERT + "alert_confirm_btn");
+            Assert.Equal(0, confirmed);
+            World.Run(0.05f);
+            Assert.True(alert.GetComponent<UIPanel>().alpha < 1f);
+            World.Run(0.1f);
+            Assert.False(alert.gameObject.activeSelf);
+            Assert.Equal(BY_BasePanelNew.PanelStatus.ALREADY_LEAVE_SCREEN, GetStatus(alert));
+            alert.EnterScene();
+            World.Run(0.2f);
+            World.Do("click " + ALERT + "alert_confirm_btn");
+            Assert.Equal(1, confirmed);
+        }
+
+        static BY_BasePanelNew.PanelStatus GetStatus(BY_BasePanelNew panel)
+        {
+            return (BY_BasePanelNew.PanelStatus)typeof(BY_BasePanelNew).GetField("m_status", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel);
+        }
+
+        [Fact]
+        public void FirstLogin_ConsentButtonsLinksAgeTipsAndQuit()
+        {
+            Open(consent: false);
+            BY_FirstLoginPanel first = BY_FirstLoginPanel.GetInstance();
+            Assert.Equal("10001测试", first.agent_name_lab.text);
+            Assert.False(Active("alert_check_spr"));
+            Assert.False(Active("accountLogin_btn"));
+
+            // Without consent a login shows the tip, which fades after 3 s.
+            World.Do("click startBtn");
+            Assert.False(BY_AccountLoginPanel.CheckIsActive());
+            Assert.Equal(1f, first.private_tips.alpha);
+            World.Run(3.5f);
+            Assert.InRange(first.private_tips.alpha, 0.01f, 0.99f);
+            World.Run(1f);
+            Assert.Equal(0f, first.private_tips.alpha);
+
+            World.Do("click alert_check_Btn");
+            Assert.Equal(1, PlayerPrefs.GetInt("BY_NewProtocol_0"));
+            World.Do("click startBtn");
+            Assert.True(BY_AccountLoginPanel.CheckIsActive());
+            BY_AccountLoginPanel.GetInstance().HidePanel();
+
+            // One to four buttons by the phone and WeChat flags, once consent is stored.
+            int[,] flags = { { 1, 1 }, { 0, 1 }, { 1, 0 }, { 0, 0 } };
+            string[] shown = { "accountLogin_btn weixinBtn phoneBtn", "startBtn weixinBtn", "accountLogin_btn phoneBtn", "startBtn" };
+            for (int i = 0; i < 4; i++)
+            {
+                ChannelUntil.iIsPhoneLogin = flags[i, 0];
+                ChannelUntil.iIsWeiXinLogin = flags[i, 1];
+                BY_FirstLoginPanel.ReleaseInstance();
+                first = BY_FirstLoginPanel.GetInstance();
+                List<string> active = new List<string>();
+                foreach (UIButton b in new[] { first.accountLogin_btn, first.startBtn, first.weixinBtn, first.phoneBtn })
+                {
+                    if (b.gameObject.activeSelf) active.Add(b.name);
+                }
+                Assert.Equal(shown[i], string.Join(" ", active));
+            }
+            World.Run(0.05f);
+            first.ShowPanel(null);
+            Assert.True(BY_AccountLoginPanel.CheckIsActive(), "with consent the last login type's panel opens at once");
+            BY_AccountLoginPanel.GetInstance().HidePanel();
+
+            World.Do("click shi_ling_ti_shi");
+            BY_RulePanel rule = BY_RulePanel.GetInstance();
+            Assert.True(rule.gameObject.activeSelf);
+            Assert.Equal("tf_shilingtishi", rule.titleSpr.spriteName);
+            Assert.Equal("适龄提示", rule.ruleLab.text);
+
+            World.Do("click alert_service_btn");
+            World.Do("click yhxyLab");
+            World.Do("click yszcLab");
+            Assert.Equal(3, Application.OpenedURLs.Count);
+            Assert.StartsWith("https://support.example/im_client/", Application.OpenedURLs[0]);
+            Assert.Equal("https://privacy.example/tos.html", Application.OpenedURLs[1]);
+            Assert.Equal("https://privacy.example/privacy1.html", Application.OpenedURLs[2]);
+
+            World.Do("click alert_quit_btn");
+            World.Run(0.2f);
+            Assert.Equal("确认要退出游戏吗?", BY_AlertPanel.GetInstance().messageContent.text);
+            Assert.False(Engine.QuitRequested);
+            World.Do("click " + ALERT + "alert_confirm_btn");
+            Assert.True(Engine.QuitRequested);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void FirstLogin_RepairDeletesTheResourceRootAndReopensTheInstaller()
+        {
+            Open(consent: true);
+            string root = Global.GetReourceRoot();
+            string keep = Path.Combine(World.Temp, "GameRes-kept");
+            if (Directory.Exists(keep)) Directory.Delete(keep, true);
+            CopyTree(root, keep);
+            // The installer's Awake ends every other process of its name ("dotnet" for a test
+            // host), so the scene it reopens here is a plain one of the same name.
+            string basePath = Engine.BasePath;
+            Directory.CreateDirectory(Path.Combine(World.Temp, "base", "Scenes"));
+            File.WriteAllText(Path.Combine(World.Temp, "base", "Scenes", "InstallerScene.view"), "Installer\n");
+            try
+            {
+                Engine.BasePath = Path.Combine(World.Temp, "base");
+                for (int i = 0; i < 120; i++)
+                {
+                    string file = Path.Combine(root, "repair", "m" + (i % 3), i + ".bundle");
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    File.WriteAllText(file, "x");
+                }
+                World.Do("click btn_reqRepair");
+                World.Run(0.2f);
+                Assert.StartsWith("修复过程中将要删除资源", BY_AlertPanel.GetInstance().messageContent.text);
+                World.Do("click " + ALERT + "alert_confirm_btn");
+
+                // The first 50 files go at once, the rest in the next frames, with the progress shown.
+                BY_LoadPanel load = BY_LoadPanel.GetInstance();
+                Assert.True(load.gameObject.activeSelf);
+                string percent = load.transform.Find("loadingPart/percent").GetComponent<UILabel>().text;
+                Assert.StartsWith("正在删除资源中", percent);
+                Assert.EndsWith("%", percent);
+                Assert.NotEqual("正在删除资源中    100%", percent);
+                World.RunUntil(() => Engine.ActiveSceneName == "InstallerScene", "the installer scene");
+                Assert.NotNull(GameObject.Find("Installer"));
+                Assert.Empty(Directory.GetFiles(root, "*", SearchOption.AllDirectories));
+                Assert.True(Directory.Exists(root));
+                Assert.Equal(1, PlayerPrefs.GetInt("Is_Delete_All_Resing"));
+            }
+            finally
+            {
+                Engine.Reset();
+                Engine.BasePath = basePath;
+                CopyTree(keep, root);
+            }
+        }
+
+        static void CopyTree(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
+        }
+
+        [Fact]
+        public void FirstLogin_PhoneCacheKeepsFiveMostRecent()
+        {
+            Open(consent: false);
+            BY_FirstLoginPanel first = BY_FirstLoginPanel.GetInstance();
+            foreach (string tel in new[] { "13800000001", "13800000002", "13800000003", "13800000004", "13800000005", "13800000006" })
+            {
+                first.AddCachePhone(tel);
+            }
+            Assert.Equal("13800000006|13800000005|13800000004|13800000003|13800000002", PlayerPrefs.GetString("BY_PcAllTelPhone"));
+            first.AddCachePhone("13800000003");
+            Assert.Equal("13800000003|13800000006|13800000005|13800000004|13800000002", PlayerPrefs.GetString("BY_PcAllTelPhone"));
+            first.DelCachePhone("13800000005");
+            first.DelCachePhone("13900000000");
+            Assert.Equal("13800000003|13800000006|13800000004|13800000002", PlayerPrefs.GetString("BY_PcAllTelPhone"));
+            first.UpdateUserIdByPhone("13800000002", 0);
+            first.UpdateUserIdByPhone("", 7);
+            Assert.False(PlayerPrefs.HasKey("BY_PcIdByTelPhone_13800000002"));
+            first.UpdateUserIdByPhone("13800000002", 7);
+            Assert.Equal(7, PlayerPrefs.GetInt("BY_PcIdByTelPhone_13800000002"));
+            Assert.StartsWith("13800000002|", PlayerPrefs.GetString("BY_PcAllTelPhone"));
+        }
+
+        [Fact]
+        public void AccountLogin_ChecksInputsAsksConsentThenSendsTheLogin()
+        {
+            Open(consent: true);
+            BY_AccountLoginPanel account = BY_AccountLoginPanel.GetInstance();
+            Assert.True(account.gameObject.activeSelf);
+            Assert.Equal("", account.account_input.value);
+            Assert.True(account.ID_mark_spr.gameObject.activeSelf);
+            Assert.False(account.pwd_mark_spr.gameObject.activeSelf);
+
+            // The marks: remembering the password needs remembering the ID.
+            World.Do("click pwd_mark_frame");
+            Assert.True(account.pwd_mark_spr.gameObject.activeSelf);
+            World.Do("click ID_mark_frame");
+            Assert.False(account.ID_mark_spr.gameObject.activeSelf);
+            Assert.False(account.pwd_mark_spr.gameObject.activeSelf);
+
+            World.Do("click " + ACCOUNT + "loginBtn");
+            Assert.Equal("请输入账号", TakeAlert());
+            World.Do("type " + ACCOUNT + "account_input tester01");
+            World.Do("type " + ACCOUNT + "pwd_input abc");
+            World.Do("click " + ACCOUNT + "loginBtn");
+            Assert.Equal("密码为6-16位字母或数字", TakeAlert());
+
+            // Return logs in; an account that has not agreed is asked first.
+            World.Do("type " + ACCOUNT + "pwd_input pass1234");
+            World.Do("key Return");
+            World.Run(0.05f);
+            Assert.True(BY_PrivacyPanel.CheckIsActive());
+            Assert.False(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(117));
+            World.Do("click cancel_btn");
+            Assert.False(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(117));
+            World.Do("click " + ACCOUNT + "loginBtn");
+            World.Do("click confirm_btn_privacy");
+            Assert.True(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(117));
+            Assert.Equal(1, Global.m_loginType);
+            Assert.False(account.gameObject.activeSelf);
+            Assert.False(BY_PrivacyPanel.CheckIsActive());
+            Assert.Equal(1, PlayerPrefs.GetInt("BY_NewProtocol_tester01"));
+
+            // The create link goes to account creation, and its cancel comes back.
+            BY_LbHttpMsgReq.ClearReqMsg();
+            account.ShowPanel();
+            World.Do("click account_Create_Btn");
+            Assert.False(account.gameObject.activeSelf);
+            Assert.True(BY_CreateAccountPanel.CheckIsActive());
+            World.Do("click " + CREATE + "alert_cancel_btn");
+            Assert.False(BY_CreateAccountPanel.CheckIsActive());
+            Assert.True(account.gameObject.activeSelf);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AccountMemory_OrderExpiryDropdownAndDelete()
+        {
+            Open(consent: false);
+            MyPlayerPrefs.SetString("RememberInfo", "old0001,oldpass1|mid0001,|new0001,newpass1|");
+            MyPlayerPrefs.SetString("oldpass1", DateTime.Now.AddDays(-8).Ticks.ToString());
+            MyPlayerPrefs.SetString("newpass1", DateTime.Now.AddDays(-6).Ticks.ToString());
+            MyPlayerPrefs.SetInt("RememberPwd", 1);
+            BY_AccountLoginPanel.ReleaseInstance();
+            BY_AccountLoginPanel account = BY_AccountLoginPanel.GetInstance();
+            account.ShowPanel();
+
+            // The last remembered is filled in; its password is under 7 days old.
+            Assert.Equal("new0001", account.account_input.value);
+            Assert.Equal("newpass1", account.pwd_input.value);
+            Assert.True(account.pwd_mark_spr.gameObject.activeSelf);
+            World.Do("click " + ACCOUNT + "dropdown");
+            List<string> ids = new List<string>();
+            foreach (UILabel l in account.account_container.GetComponentsInChildren<UILabel>())
+            {
+                ids.Add(l.text);
+            }
+            Assert.Equal(new[] { "new0001", "mid0001", "old0001" }, ids);
+            Assert.Equal("sp_shang", account.dropdown_spr.spriteName);
+
+            // Hover lights a row, a click selects it: the 8-day-old password is gone.
+            World.Do("hover account_item(Clone)#3");
+            Assert.Equal(0.65f, World.Find("account_item(Clone)/selected_spr#3").GetComponent<UISprite>().alpha);
+            Assert.Equal(0.01f, World.Find("account_item(Clone)/selected_spr#2").GetComponent<UISprite>().alpha);
+            World.Do("click account_item(Clone)#3");
+            Assert.Equal("old0001", account.account_input.value);
+            Assert.Equal("", account.pwd_input.value);
+            Assert.False(account.accountScrollView.gameObject.activeSelf);
+
+            World.Do("click " + ACCOUNT + "dropdown");
+            World.Do("click account_item(Clone)/delete_btn#2");
+            account.HidePanel();
+            Assert.Equal("old0001,|new0001,newpass1|", MyPlayerPrefs.GetString("RememberInfo", ""));
+
+            // The account logged in with goes last; a login without the ID mark forgets it.
+            account.ShowPanel();
+            Assert.Equal("new0001", account.account_input.value);
+            account.account_input.value = "old0001";
+            account.pwd_input.value = "oldpass2";
+            account.RecordMemoryState();
+            Assert.Equal("new0001,newpass1|old0001,oldpass2|", MyPlayerPrefs.GetString("RememberInfo", ""));
+            Assert.True(account.CheckPwdValid("oldpass2"));
+            account.ID_mark_spr.gameObject.SetActive(false);
+            account.account_input.value = "new0001";
+            account.RecordMemoryState();
+            Assert.Equal("old0001,oldpass2|", MyPlayerPrefs.GetString("RememberInfo", ""));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void CreateAccount_PictureCodeChecksInFormOrderAndSubmit()
+        {
+            Open(consent: true);
+            World.Do("click account_Create_Btn");
+            Assert.True(BY_CreateAccountPanel.serverPicVerificationCode.bGettingServerCode);
+            Assert.True(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(119));
+
+            string[,] steps =
+            {
+                { "", "", "", "", "", "", "请输入账号" },
+                { "newuser1", "12", "", "", "", "", "密码为6-16位字母或数字" },
+                { "newuser1", "newuser1", "newuser1", "", "", "", "账号密码不能相同，请重新设置密码！" },
+                { "newuser1", "pass1234", "pass4321", "", "", "", "两次设置的密码不一致" },
+                { "newuser1", "pass1234", "pass1234", "Tom", "", "", "姓名为2-10个汉字" },
+                { "newuser1", "pass1234", "pass1234", "张三", "11010119900307123", "", "身份证号格式错误" },
+                { "newuser1", "pass1234", "pass1234", "张三", "11010119900307123X", "", "请输入验证码" },
+            };
+            string[] inputs = { "account_input", "password1_input", "password2_input", "name_input", "idnumber_input", "verification_input" };
+            for (int i = 0; i < steps.GetLength(0); i++)
+            {
+                for (int j = 0; j < inputs.Length; j++)
+                {
+                    World.Player.Find(CREATE + inputs[j], true).GetComponent<UIInput>().value = steps[i, j];
+                }
+                World.Do(i % 2 == 0 ? "click " + CREATE + "alert_confirm_btn" : "key Return");
+                World.Run(0.05f);
+                Assert.Equal(steps[i, 6], TakeAlert());
+                // The account is emptied on each submit and only put back when the password equals it.
+                Assert.Equal(i == 2 ? "newuser1" : "", BY_CreateAccountPanel.GetInstance().account_input.value);
+            }
+            BY_CreateAccountPanel create = BY_CreateAccountPanel.GetInstance();
+
+            create.account_input.value = "newuser1";
+            create.password1_input.value = "pass1234";
+            create.password2_input.value = "pass1234";
+            create.verification_input.value = "1234";
+            World.Do("click " + CREATE + "alert_confirm_btn");
+            Assert.True(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(121));
+            Assert.False(BY_AlertPanel.CheckIsActive());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void RegexHelper_Rules()
+        {
+            Assert.Equal("", BY_RegexHelper.CheckJalberoAccount("abc123"));
+            Assert.Equal("", BY_RegexHelper.CheckH5SwitchAccount("ABCdef1234567890"));
+            Assert.NotEqual("", BY_RegexHelper.CheckJalberoAccount("abc12"));
+            Assert.NotEqual("", BY_RegexHelper.CheckH5SwitchAccount("abcdef12345678901"));
+            Assert.NotEqual("", BY_RegexHelper.CheckJalberoPassword("pass_123"));
+            Assert.NotEqual(BY_RegexHelper.CheckJalberoPassword(""), BY_RegexHelper.CheckJalberoPassword("12345"));
+            Assert.Equal("", BY_RegexHelper.CheckPhoneNumber("13912345678"));
+            Assert.NotEqual("", BY_RegexHelper.CheckPhoneNumber("12912345678"));
+            Assert.NotEqual("", BY_RegexHelper.CheckPhoneNumber("1391234567"));
+            Assert.Equal("", BY_RegexHelper.CheckName("欧阳修"));
+            Assert.NotEqual("", BY_RegexHelper.CheckName("张"));
+            Assert.NotEqual("", BY_RegexHelper.CheckName("张三a"));
+            Assert.NotEqual("", BY_RegexHelper.CheckName("一二三四五六七八九十一"));
+            Assert.Equal("", BY_RegexHelper.CheckIDNumber("110101199003071234"));
+            Assert.Equal("", BY_RegexHelper.CheckIDNumber("11010119900307123X"));
+            Assert.NotEqual("", BY_RegexHelper.CheckIDNumber("1101011990030712345"));
+            Assert.NotEqual("", BY_RegexHelper.CheckIDNumber("11010119900307123Y"));
+            Assert.Equal("", BY_RegexHelper.CheckSmsCode("1234"));
+            Assert.Equal("", BY_RegexHelper.CheckSmsCode("123456"));
+            Assert.NotEqual("", BY_RegexHelper.CheckSmsCode("123"));
+            Assert.NotEqual("", BY_RegexHelper.CheckSmsCode("12a4"));
+            Assert.Equal("", BY_RegexHelper.CheckAccountID("10086"));
+            Assert.NotEqual("", BY_RegexHelper.CheckAccountID("10o86"));
+            Assert.NotEqual("", BY_RegexHelper.CheckAccountID(null));
+        }
+
+        [Fact]
+        public void Privacy_ConsentPerAccountCallbackOnceAndLinks()
+        {
+            Open(consent: false);
+            BY_PrivacyPanel privacy = BY_PrivacyPanel.GetInstance();
+            int confirmed = 0;
+            privacy.ShowPanel("player01", () => confirmed++);
+            World.Do("click yhxy_lab");
+            World.Do("click yszc_lab");
+            Assert.Equal(new[] { "https://privacy.gameportal.example/user-agreement.html", "https://privacy.gameportal.example/privacy-policy.html" }, Application.OpenedURLs);
+            World.Do("click confirm_btn_privacy");
+            Assert.Equal(1, confirmed);
+            Assert.False(privacy.gameObject.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt("BY_NewProtocol_player01"));
+            Assert.Equal(0, PlayerPrefs.GetInt("BY_NewProtocol_player02"));
+            privacy.OpenPanel();
+            World.Do("click confirm_btn_privacy");
+            Assert.Equal(1, confirmed);
+        }
+
+        [Fact]
+        public void Alert_Overloads()
+        {
+            Open(consent: false);
+            BY_AlertPanel alert = BY_AlertPanel.GetInstance();
+            UILabel confirmLab = alert.alert_confirm_btn.transform.Find("Background/Label").GetComponent<UILabel>();
+            UILabel cancelLab = alert.alert_cancel2_btn.transform.Find("Background/Label").GetComponent<UILabel>();
+
+            // The alpha tween brings it in.
+            alert.Display("jalbero提示");
+            Assert.Equal(0f, alert.GetComponent<UIPanel>().alpha);
+            World.Run(0.2f);
+            Assert.Equal(1f, alert.GetComponent<UIPanel>().alpha);
+            Assert.Equal("提示", alert.messageContent.text);
+            Assert.Equal("确认", confirmLab.text);
+            Assert.False(alert.alert_cancel_btn.gameObject.activeSelf);
+            Assert.Equal("", alert.timeDelay.text);
+            World.Do("click " + ALERT + "alert_confirm_btn");
+
+            // The no-tip checkbox: no countdown, its callback runs only while ticked.
+            List<string> calls = new List<string>();
+            alert.Display("不提示", "好", () => calls.Add("ok"), true, () => calls.Add("cancel"), 5, null, true, () => calls.Add("notip"));
+            World.Run(0.2f);
+            Assert.Equal("", alert.timeDelay.text);
+            Assert.Equal("不再提示", alert.noTipAgain_lab.text);
+            Assert.True(alert.noTipAgain_click_spr.gameObject.activeSelf);
+            World.Do("click noTipAgain_click_spr");
+            Assert.True(alert.gameObject.activeSelf);
+            World.Do("click " + ALERT + "alert_cancel_btn");
+            World.Run(6f);
+            Assert.Equal(new[] { "cancel" }, calls);
+            alert.Display("今日", "", () => calls.Add("ok"), false, null, 0, null, true, () => calls.Add("notip"), false, true, true);
+            World.Run(0.2f);
+            Assert.Equal("今日不再提示", alert.noTipAgain_lab.text);
+            World.Do("click " + ALERT + "alert_confirm_btn");
+            Assert.Equal(new[] { "cancel", "notip", "ok" }, calls);
+
+            // Cancel down: confirm and cancel either side of the centre.
+            alert.Display("下方", "", null, false, () => calls.Add("down"), 0, null, true, "算了");
+            World.Run(0.2f);
+            Assert.True(alert.alert_cancel2_btn.gameObject.activeSelf);
+            Assert.False(alert.alert_cancel_btn.gameObject.activeSelf);
+            Assert.Equal(-alert.alert_cancel2_btn.transform.localPosition.x, alert.alert_confirm_btn.transform.localPosition.x);
+            Assert.Equal("算了", cancelLab.text);
+            World.Do("click alert_cancel2_btn");
+            Assert.Equal("down", calls[calls.Count - 1]);
+            alert.AddicitonDisplay("防沉迷");
+            World.Run(0.2f);
+            Assert.False(alert.alert_cancel2_btn.gameObject.activeSelf);
+            Assert.Equal("(10秒后自动关闭)", alert.timeDelay.text);
+            World.Run(10.2f);
+            Assert.False(alert.gameObject.activeSelf);
+
+            // ClickCloseBtn goes the cancel way.
+            alert.Display("关闭", "", null, true, () => calls.Add("closed"));
+            World.Run(0.2f);
+            alert.ClickCloseBtn();
+            Assert.Equal("closed", calls[calls.Count - 1]);
+            Assert.False(alert.gameObject.activeSelf);
+
+            // The forced exits.
+            alert.exceptionExitFun = () => calls.Add("exception");
+            alert.exitGameFun = () => calls.Add("exit");
+            alert.closeSocketFun = () => calls.Add("socket");
+            alert.Display("普通");
+            World.Run(0.2f);
+            alert.DisplayExceptionExit("异常退出", "退出");
+            World.Run(0.2f);
+            Assert.Equal("异常退出", alert.messageContent.text);
+            Assert.Equal("退出", confirmLab.text);
+            World.Run(5f);
+            Assert.Equal("exception", calls[calls.Count - 1]);
+            Assert.False(alert.gameObject.activeSelf);
+            alert.AddictionCaseExitGame("您未实名认证,无法进入游戏", true);
+            Assert.Equal("socket", calls[calls.Count - 1]);
+            World.Run(0.2f);
+            World.Do("click " + ALERT + "alert_confirm_btn");
+            Assert.Equal("exit", calls[calls.Count - 1]);
+            Assert.Equal("http://jkyx.qq.com/web2010/authoriz.htm", Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void Alert_ForceAndCountdownRules()
+        {
+            Open(consent: false);
+            BY_AlertPanel alert = BY_AlertPanel.GetInstance();
+            int timedOut = 0;
+            Assert.True(alert.Display("第一", "", null, false, null, 3, () => timedOut++));
+            World.Run(0.2f);
+            Assert.Equal("(3秒后自动关闭)", alert.timeDelay.text);
+            Assert.False(alert.Display("第二"));
+            Assert.Equal("第一", alert.messageContent.text);
+            World.Run(1f);
+            Assert.Equal("(2秒后自动关闭)", alert.timeDelay.text);
+            World.Run(2f);
+            Assert.Equal(1, timedOut);
+            Assert.False(alert.gameObject.activeSelf);
+
+            // A forced one replaces a shown non-forced one, drops its countdown and stays shown.
+            alert.Display("普通", "", null, false, null, 2, () => timedOut++);
+            World.Run(0.2f);
+            Assert.True(alert.Display("强制", "", null, false, null, 0, null, 1));
+            World.Run(3f);
+            Assert.True(alert.gameObject.activeSelf);
+            Assert.Equal("强制", alert.messageContent.text);
+            Assert.Equal(1, timedOut);
+            Assert.False(alert.Display("再强制", "", null, false, null, 0, null, 1));
+
+            // A button stops the countdown.
+            World.Do("click " + ALERT + "alert_confirm_btn");
+            alert.Display("按钮", "", null, false, null, 2, () => timedOut++);
+            World.Run(0.2f);
+            World.Do("click " + ALERT + "alert_confirm_btn");
+            World.Run(3f);
+            Assert.Equal(1, timedOut);
+        }
+
+        [Fact]
+        public void RuleTipAndLoadPanels()
+        {
+            Open(consent: false);
+            BY_RulePanel rule = BY_RulePanel.GetInstance();
+            rule.ShowRulePanelByStr("规则内容");
+            Assert.Equal("tf_rule", rule.titleSpr.spriteName);
+            Assert.Equal("规则内容", rule.ruleLab.text);
+            Assert.False(rule.titleLabel.gameObject.activeSelf);
+            BoxCollider box = rule.ruleLab.GetComponent<BoxCollider>();
+            Assert.Equal(new Vector3(rule.ruleLab.width, rule.ruleLab.height, 0), box.size);
+            Assert.Equal(new Vector3(rule.ruleLab.width / 2f, -rule.ruleLab.height / 2f, 0), box.center);
+            World.Do("click BY_RulePanel/root/btnClose");
+            Assert.Equal("eff_ui_xs", rule.GetComponent<Animation>().playing);
+            World.Run(0.3f);
+            Assert.True(rule.gameObject.activeSelf);
+            World.Run(0.2f);
+            Assert.False(rule.gameObject.activeSelf);
+
+            BY_LoginTipPanel tip = BY_LoginTipPanel.GetInstance();
+            int confirmed = 0;
+            tip.ShowPanel("提示内容", () => confirmed++);
+            Assert.Equal("提示内容", tip.txtDesc.text);
+            World.Do("click BY_LoginTipPanel/btnConfirm");
+            Assert.Equal(1, confirmed);
+            Assert.False(tip.gameObject.activeSelf);
+            tip.ShowPanel("再次", () => confirmed++);
+            World.Do("click BY_LoginTipPanel/btnClose");
+            Assert.Equal(1, confirmed);
+            Assert.False(tip.gameObject.activeSelf);
+
+            Global.LaunchVersion = "1.2.3";
+            BY_LoadPanel.ReleaseInstance();
+            BY_LoadPanel load = BY_LoadPanel.GetInstance();
+            load.OpenPanel();
+            Transform t = load.transform;
+            Assert.Equal("版本号：1.2.3", t.Find("versionLabel").GetComponent<UILabel>().text);
+            load.LoadUpdateProgress(0.5f, "下载中");
+            int full = t.Find("loadingPart/progress_bg").GetComponent<UISprite>().width;
+            Assert.Equal(full / 2, t.Find("loadingPart/progress_bg/progress").GetComponent<UISprite>().width);
+            Assert.Equal("下载中    50%", t.Find("loadingPart/percent").GetComponent<UILabel>().text);
+            Transform light = t.Find("loadingPart/progress_bg/progress_light");
+            Assert.Equal(0f, light.localPosition.x);
+            load.LoadUpdateProgress(0.25f, "下载中");
+            Assert.Equal(-full / 4f, light.localPosition.x);
+            load.LoadUpdateProgress(1f, "完成");
+            Assert.False(light.gameObject.activeSelf);
+
+            // The backgrounds slide in turn: after 2 s, then every 5 s.
+            World.Run(2.8f);
+            Assert.Equal(-1440f, t.Find("bg0").localPosition.x);
+            Assert.Equal(0f, t.Find("bg1").localPosition.x);
+            World.Run(5f);
+            Assert.Equal(0f, t.Find("bg0").localPosition.x);
+            Assert.Equal(-1440f, t.Find("bg1").localPosition.x);
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
