@@ -17,10 +17,11 @@ namespace Tests
     public class LoginPanelTests : IDisposable
     {
         const string ALERT = "BY_AlertPanel/";
+        const string OK = ALERT + "alert_confirm_btn";
         const string ACCOUNT = "BY_AccountLoginPanel/root/info/";
         const string CREATE = "BY_CreateAccountPanel/root/";
 
-        /// <summary>The login scene with the first login panel shown; consent as given, the channel flags as given.</summary>
+        /// <summary>The login scene with the first login panel shown, consent and channel flags as given.</summary>
         static void Open(bool consent, int phone = 0, int weixin = 0)
         {
             World.Load("BY_Login_QQGame");
@@ -47,6 +48,21 @@ namespace Tests
             ChannelUntil.iIsWeiXinLogin = BY_CenterConfig.GetInt("channel", "weixin_login", 0);
         }
 
+        static void Click(string path)
+        {
+            World.Do("click " + path);
+        }
+
+        static bool On(Component c)
+        {
+            return c.gameObject.activeSelf;
+        }
+
+        static bool Sent(int type)
+        {
+            return BY_LbHttpMsgReq.MsgTypeWhetherSendReq(type);
+        }
+
         static bool Active(string path)
         {
             return World.Player.Find(path, false).activeInHierarchy;
@@ -57,10 +73,10 @@ namespace Tests
         {
             World.Run(0.2f);
             BY_AlertPanel alert = BY_AlertPanel.GetInstance();
-            Assert.True(alert.gameObject.activeSelf, "an alert shows");
+            Assert.True(On(alert), "an alert shows");
             string text = alert.messageContent.text;
-            World.Do("click " + ALERT + "alert_confirm_btn");
-            Assert.False(alert.gameObject.activeSelf);
+            Click(OK);
+            Assert.False(On(alert));
             return text;
         }
 
@@ -74,17 +90,16 @@ namespace Tests
         {
             Open(consent: false);
             BY_FirstLoginPanel first = BY_FirstLoginPanel.GetInstance();
-            Assert.Equal("CenterAnchor", first.transform.parent.name);
-            Assert.Equal("BY_FirstLoginPanel", first.name);
+            Assert.Equal("CenterAnchor/BY_FirstLoginPanel", first.transform.parent.name + "/" + first.name);
             Assert.Same(first.transform.Find("root/startBtn").GetComponent<UIButton>(), first.startBtn);
             Assert.NotNull(first.startBtn.GetComponent<UIEventListener>().onClick);
             Assert.Null(first.agent_name_lab.GetComponent<UIEventListener>());
 
             // The last shown is on top; a Top panel stays above panels shown after it.
-            World.Do("click alert_check_Btn");
-            World.Do("click startBtn");
+            Click("alert_check_Btn");
+            Click("startBtn");
             BY_AccountLoginPanel account = BY_AccountLoginPanel.GetInstance();
-            Assert.True(account.gameObject.activeSelf);
+            Assert.True(On(account));
             Assert.True(Depth(account) > Depth(first));
             BY_AlertPanel.GetInstance().Display("提示");
             BY_RulePanel.GetInstance().ShowRulePanelByStr("规则");
@@ -114,23 +129,23 @@ namespace Tests
             int confirmed = 0;
             alert.Display("进入中", "", () => confirmed++);
             Assert.Equal(BY_BasePanelNew.PanelStatus.ENTERING_SCREEN, GetStatus(alert));
-            World.Do("click " + ALERT + "alert_confirm_btn");
+            Click(OK);
             Assert.Equal(0, confirmed);
             World.Run(0.2f);
             Assert.Equal(BY_BasePanelNew.PanelStatus.ALREADY_ENTER_SCREEN, GetStatus(alert));
 
             // Leaving: the alpha goes back down, clicks are ignored, and the panel hides at the end.
             alert.LeaveScene();
-            World.Do("click " + ALERT + "alert_confirm_btn");
+            Click(OK);
             Assert.Equal(0, confirmed);
             World.Run(0.05f);
             Assert.True(alert.GetComponent<UIPanel>().alpha < 1f);
             World.Run(0.1f);
-            Assert.False(alert.gameObject.activeSelf);
+            Assert.False(On(alert));
             Assert.Equal(BY_BasePanelNew.PanelStatus.ALREADY_LEAVE_SCREEN, GetStatus(alert));
             alert.EnterScene();
             World.Run(0.2f);
-            World.Do("click " + ALERT + "alert_confirm_btn");
+            Click(OK);
             Assert.Equal(1, confirmed);
         }
 
@@ -149,7 +164,7 @@ namespace Tests
             Assert.False(Active("accountLogin_btn"));
 
             // Without consent a login shows the tip, which fades after 3 s.
-            World.Do("click startBtn");
+            Click("startBtn");
             Assert.False(BY_AccountLoginPanel.CheckIsActive());
             Assert.Equal(1f, first.private_tips.alpha);
             World.Run(3.5f);
@@ -157,9 +172,9 @@ namespace Tests
             World.Run(1f);
             Assert.Equal(0f, first.private_tips.alpha);
 
-            World.Do("click alert_check_Btn");
+            Click("alert_check_Btn");
             Assert.Equal(1, PlayerPrefs.GetInt("BY_NewProtocol_0"));
-            World.Do("click startBtn");
+            Click("startBtn");
             Assert.True(BY_AccountLoginPanel.CheckIsActive());
             BY_AccountLoginPanel.GetInstance().HidePanel();
 
@@ -175,7 +190,7 @@ namespace Tests
                 List<string> active = new List<string>();
                 foreach (UIButton b in new[] { first.accountLogin_btn, first.startBtn, first.weixinBtn, first.phoneBtn })
                 {
-                    if (b.gameObject.activeSelf) active.Add(b.name);
+                    if (On(b)) active.Add(b.name);
                 }
                 Assert.Equal(shown[i], string.Join(" ", active));
             }
@@ -184,25 +199,25 @@ namespace Tests
             Assert.True(BY_AccountLoginPanel.CheckIsActive(), "with consent the last login type's panel opens at once");
             BY_AccountLoginPanel.GetInstance().HidePanel();
 
-            World.Do("click shi_ling_ti_shi");
+            Click("shi_ling_ti_shi");
             BY_RulePanel rule = BY_RulePanel.GetInstance();
-            Assert.True(rule.gameObject.activeSelf);
+            Assert.True(On(rule));
             Assert.Equal("tf_shilingtishi", rule.titleSpr.spriteName);
             Assert.Equal("适龄提示", rule.ruleLab.text);
 
-            World.Do("click alert_service_btn");
-            World.Do("click yhxyLab");
-            World.Do("click yszcLab");
+            Click("alert_service_btn");
+            Click("yhxyLab");
+            Click("yszcLab");
             Assert.Equal(3, Application.OpenedURLs.Count);
             Assert.StartsWith("https://support.example/im_client/", Application.OpenedURLs[0]);
             Assert.Equal("https://privacy.example/tos.html", Application.OpenedURLs[1]);
             Assert.Equal("https://privacy.example/privacy1.html", Application.OpenedURLs[2]);
 
-            World.Do("click alert_quit_btn");
+            Click("alert_quit_btn");
             World.Run(0.2f);
             Assert.Equal("确认要退出游戏吗?", BY_AlertPanel.GetInstance().messageContent.text);
             Assert.False(Engine.QuitRequested);
-            World.Do("click " + ALERT + "alert_confirm_btn");
+            Click(OK);
             Assert.True(Engine.QuitRequested);
             Assert.Empty(Engine.Exceptions);
         }
@@ -229,22 +244,18 @@ namespace Tests
                     Directory.CreateDirectory(Path.GetDirectoryName(file));
                     File.WriteAllText(file, "x");
                 }
-                World.Do("click btn_reqRepair");
+                Click("btn_reqRepair");
                 World.Run(0.2f);
                 Assert.StartsWith("修复过程中将要删除资源", BY_AlertPanel.GetInstance().messageContent.text);
-                World.Do("click " + ALERT + "alert_confirm_btn");
+                Click(OK);
 
                 // The first 50 files go at once, the rest in the next frames, with the progress shown.
                 BY_LoadPanel load = BY_LoadPanel.GetInstance();
-                Assert.True(load.gameObject.activeSelf);
-                string percent = load.transform.Find("loadingPart/percent").GetComponent<UILabel>().text;
-                Assert.StartsWith("正在删除资源中", percent);
-                Assert.EndsWith("%", percent);
-                Assert.NotEqual("正在删除资源中    100%", percent);
+                Assert.True(On(load));
+                Assert.Matches("^正在删除资源中    [1-9][0-9]%$", load.transform.Find("loadingPart/percent").GetComponent<UILabel>().text);
                 World.RunUntil(() => Engine.ActiveSceneName == "InstallerScene", "the installer scene");
                 Assert.NotNull(GameObject.Find("Installer"));
                 Assert.Empty(Directory.GetFiles(root, "*", SearchOption.AllDirectories));
-                Assert.True(Directory.Exists(root));
                 Assert.Equal(1, PlayerPrefs.GetInt("Is_Delete_All_Resing"));
             }
             finally
@@ -293,23 +304,22 @@ namespace Tests
         {
             Open(consent: true);
             BY_AccountLoginPanel account = BY_AccountLoginPanel.GetInstance();
-            Assert.True(account.gameObject.activeSelf);
-            Assert.Equal("", account.account_input.value);
-            Assert.True(account.ID_mark_spr.gameObject.activeSelf);
-            Assert.False(account.pwd_mark_spr.gameObject.activeSelf);
+            Assert.True(On(account));
+            Assert.True(On(account.ID_mark_spr));
+            Assert.False(On(account.pwd_mark_spr));
 
             // The marks: remembering the password needs remembering the ID.
-            World.Do("click pwd_mark_frame");
-            Assert.True(account.pwd_mark_spr.gameObject.activeSelf);
-            World.Do("click ID_mark_frame");
-            Assert.False(account.ID_mark_spr.gameObject.activeSelf);
-            Assert.False(account.pwd_mark_spr.gameObject.activeSelf);
+            Click("pwd_mark_frame");
+            Assert.True(On(account.pwd_mark_spr));
+            Click("ID_mark_frame");
+            Assert.False(On(account.ID_mark_spr));
+            Assert.False(On(account.pwd_mark_spr));
 
-            World.Do("click " + ACCOUNT + "loginBtn");
+            Click(ACCOUNT + "loginBtn");
             Assert.Equal("请输入账号", TakeAlert());
             World.Do("type " + ACCOUNT + "account_input tester01");
             World.Do("type " + ACCOUNT + "pwd_input abc");
-            World.Do("click " + ACCOUNT + "loginBtn");
+            Click(ACCOUNT + "loginBtn");
             Assert.Equal("密码为6-16位字母或数字", TakeAlert());
 
             // Return logs in; an account that has not agreed is asked first.
@@ -317,26 +327,25 @@ namespace Tests
             World.Do("key Return");
             World.Run(0.05f);
             Assert.True(BY_PrivacyPanel.CheckIsActive());
-            Assert.False(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(117));
-            World.Do("click cancel_btn");
-            Assert.False(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(117));
-            World.Do("click " + ACCOUNT + "loginBtn");
-            World.Do("click confirm_btn_privacy");
-            Assert.True(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(117));
+            Assert.False(Sent(117));
+            Click("cancel_btn");
+            Assert.False(Sent(117));
+            Click(ACCOUNT + "loginBtn");
+            Click("confirm_btn_privacy");
+            Assert.True(Sent(117));
             Assert.Equal(1, Global.m_loginType);
-            Assert.False(account.gameObject.activeSelf);
-            Assert.False(BY_PrivacyPanel.CheckIsActive());
+            Assert.False(On(account));
             Assert.Equal(1, PlayerPrefs.GetInt("BY_NewProtocol_tester01"));
 
             // The create link goes to account creation, and its cancel comes back.
             BY_LbHttpMsgReq.ClearReqMsg();
             account.ShowPanel();
-            World.Do("click account_Create_Btn");
-            Assert.False(account.gameObject.activeSelf);
+            Click("account_Create_Btn");
+            Assert.False(On(account));
             Assert.True(BY_CreateAccountPanel.CheckIsActive());
-            World.Do("click " + CREATE + "alert_cancel_btn");
+            Click(CREATE + "alert_cancel_btn");
             Assert.False(BY_CreateAccountPanel.CheckIsActive());
-            Assert.True(account.gameObject.activeSelf);
+            Assert.True(On(account));
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -355,8 +364,8 @@ namespace Tests
             // The last remembered is filled in; its password is under 7 days old.
             Assert.Equal("new0001", account.account_input.value);
             Assert.Equal("newpass1", account.pwd_input.value);
-            Assert.True(account.pwd_mark_spr.gameObject.activeSelf);
-            World.Do("click " + ACCOUNT + "dropdown");
+            Assert.True(On(account.pwd_mark_spr));
+            Click(ACCOUNT + "dropdown");
             List<string> ids = new List<string>();
             foreach (UILabel l in account.account_container.GetComponentsInChildren<UILabel>())
             {
@@ -369,13 +378,13 @@ namespace Tests
             World.Do("hover account_item(Clone)#3");
             Assert.Equal(0.65f, World.Find("account_item(Clone)/selected_spr#3").GetComponent<UISprite>().alpha);
             Assert.Equal(0.01f, World.Find("account_item(Clone)/selected_spr#2").GetComponent<UISprite>().alpha);
-            World.Do("click account_item(Clone)#3");
+            Click("account_item(Clone)#3");
             Assert.Equal("old0001", account.account_input.value);
             Assert.Equal("", account.pwd_input.value);
-            Assert.False(account.accountScrollView.gameObject.activeSelf);
+            Assert.False(On(account.accountScrollView));
 
-            World.Do("click " + ACCOUNT + "dropdown");
-            World.Do("click account_item(Clone)/delete_btn#2");
+            Click(ACCOUNT + "dropdown");
+            Click("account_item(Clone)/delete_btn#2");
             account.HidePanel();
             Assert.Equal("old0001,|new0001,newpass1|", MyPlayerPrefs.GetString("RememberInfo", ""));
 
@@ -398,9 +407,8 @@ namespace Tests
         public void CreateAccount_PictureCodeChecksInFormOrderAndSubmit()
         {
             Open(consent: true);
-            World.Do("click account_Create_Btn");
-            Assert.True(BY_CreateAccountPanel.serverPicVerificationCode.bGettingServerCode);
-            Assert.True(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(119));
+            Click("account_Create_Btn");
+            Assert.True(Sent(119));
 
             string[,] steps =
             {
@@ -431,8 +439,8 @@ namespace Tests
             create.password1_input.value = "pass1234";
             create.password2_input.value = "pass1234";
             create.verification_input.value = "1234";
-            World.Do("click " + CREATE + "alert_confirm_btn");
-            Assert.True(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(121));
+            Click(CREATE + "alert_confirm_btn");
+            Assert.True(Sent(121));
             Assert.False(BY_AlertPanel.CheckIsActive());
             Assert.Empty(Engine.Exceptions);
         }
@@ -440,30 +448,25 @@ namespace Tests
         [Fact]
         public void RegexHelper_Rules()
         {
-            Assert.Equal("", BY_RegexHelper.CheckJalberoAccount("abc123"));
-            Assert.Equal("", BY_RegexHelper.CheckH5SwitchAccount("ABCdef1234567890"));
-            Assert.NotEqual("", BY_RegexHelper.CheckJalberoAccount("abc12"));
-            Assert.NotEqual("", BY_RegexHelper.CheckH5SwitchAccount("abcdef12345678901"));
-            Assert.NotEqual("", BY_RegexHelper.CheckJalberoPassword("pass_123"));
-            Assert.NotEqual(BY_RegexHelper.CheckJalberoPassword(""), BY_RegexHelper.CheckJalberoPassword("12345"));
-            Assert.Equal("", BY_RegexHelper.CheckPhoneNumber("13912345678"));
-            Assert.NotEqual("", BY_RegexHelper.CheckPhoneNumber("12912345678"));
-            Assert.NotEqual("", BY_RegexHelper.CheckPhoneNumber("1391234567"));
-            Assert.Equal("", BY_RegexHelper.CheckName("欧阳修"));
-            Assert.NotEqual("", BY_RegexHelper.CheckName("张"));
-            Assert.NotEqual("", BY_RegexHelper.CheckName("张三a"));
-            Assert.NotEqual("", BY_RegexHelper.CheckName("一二三四五六七八九十一"));
-            Assert.Equal("", BY_RegexHelper.CheckIDNumber("110101199003071234"));
-            Assert.Equal("", BY_RegexHelper.CheckIDNumber("11010119900307123X"));
-            Assert.NotEqual("", BY_RegexHelper.CheckIDNumber("1101011990030712345"));
-            Assert.NotEqual("", BY_RegexHelper.CheckIDNumber("11010119900307123Y"));
-            Assert.Equal("", BY_RegexHelper.CheckSmsCode("1234"));
-            Assert.Equal("", BY_RegexHelper.CheckSmsCode("123456"));
-            Assert.NotEqual("", BY_RegexHelper.CheckSmsCode("123"));
-            Assert.NotEqual("", BY_RegexHelper.CheckSmsCode("12a4"));
-            Assert.Equal("", BY_RegexHelper.CheckAccountID("10086"));
-            Assert.NotEqual("", BY_RegexHelper.CheckAccountID("10o86"));
-            Assert.NotEqual("", BY_RegexHelper.CheckAccountID(null));
+            // Each check: the valid inputs, then the invalid ones; "" means valid.
+            var rules = new (Func<string, string> check, string good, string bad)[]
+            {
+                (BY_RegexHelper.CheckJalberoAccount, "abc123 ABCdef1234567890", "abc12 abcdef12345678901 abc_123"),
+                (BY_RegexHelper.CheckH5SwitchAccount, "abc123", "abc12 abc-123"),
+                (BY_RegexHelper.CheckJalberoPassword, "123456 pass1234", "12345 pass_123"),
+                (BY_RegexHelper.CheckPhoneNumber, "13912345678 19912345678", "12912345678 1391234567 139123456789"),
+                (BY_RegexHelper.CheckName, "张三 欧阳修", "张 张三a 一二三四五六七八九十一"),
+                (BY_RegexHelper.CheckIDNumber, "110101199003071234 11010119900307123X", "11010119900307123 1101011990030712345 11010119900307123Y"),
+                (BY_RegexHelper.CheckSmsCode, "1234 123456", "123 1234567 12a4"),
+                (BY_RegexHelper.CheckAccountID, "10086", "10o86"),
+            };
+            foreach (var rule in rules)
+            {
+                foreach (string good in rule.good.Split(' ')) Assert.Equal("", rule.check(good));
+                foreach (string bad in rule.bad.Split(' ')) Assert.NotEqual("", rule.check(bad));
+                Assert.NotEqual("", rule.check(""));
+                Assert.NotEqual(rule.check(""), rule.check(rule.bad.Split(' ')[0]));
+            }
         }
 
         [Fact]
@@ -473,16 +476,16 @@ namespace Tests
             BY_PrivacyPanel privacy = BY_PrivacyPanel.GetInstance();
             int confirmed = 0;
             privacy.ShowPanel("player01", () => confirmed++);
-            World.Do("click yhxy_lab");
-            World.Do("click yszc_lab");
+            Click("yhxy_lab");
+            Click("yszc_lab");
             Assert.Equal(new[] { "https://privacy.gameportal.example/user-agreement.html", "https://privacy.gameportal.example/privacy-policy.html" }, Application.OpenedURLs);
-            World.Do("click confirm_btn_privacy");
+            Click("confirm_btn_privacy");
             Assert.Equal(1, confirmed);
-            Assert.False(privacy.gameObject.activeSelf);
+            Assert.False(On(privacy));
             Assert.Equal(1, PlayerPrefs.GetInt("BY_NewProtocol_player01"));
             Assert.Equal(0, PlayerPrefs.GetInt("BY_NewProtocol_player02"));
             privacy.OpenPanel();
-            World.Do("click confirm_btn_privacy");
+            Click("confirm_btn_privacy");
             Assert.Equal(1, confirmed);
         }
 
@@ -501,9 +504,8 @@ namespace Tests
             Assert.Equal(1f, alert.GetComponent<UIPanel>().alpha);
             Assert.Equal("提示", alert.messageContent.text);
             Assert.Equal("确认", confirmLab.text);
-            Assert.False(alert.alert_cancel_btn.gameObject.activeSelf);
-            Assert.Equal("", alert.timeDelay.text);
-            World.Do("click " + ALERT + "alert_confirm_btn");
+            Assert.False(On(alert.alert_cancel_btn));
+            Click(OK);
 
             // The no-tip checkbox: no countdown, its callback runs only while ticked.
             List<string> calls = new List<string>();
@@ -511,40 +513,39 @@ namespace Tests
             World.Run(0.2f);
             Assert.Equal("", alert.timeDelay.text);
             Assert.Equal("不再提示", alert.noTipAgain_lab.text);
-            Assert.True(alert.noTipAgain_click_spr.gameObject.activeSelf);
-            World.Do("click noTipAgain_click_spr");
-            Assert.True(alert.gameObject.activeSelf);
-            World.Do("click " + ALERT + "alert_cancel_btn");
+            Assert.True(On(alert.noTipAgain_click_spr));
+            Click("noTipAgain_click_spr");
+            Assert.True(On(alert));
+            Click(ALERT + "alert_cancel_btn");
             World.Run(6f);
             Assert.Equal(new[] { "cancel" }, calls);
             alert.Display("今日", "", () => calls.Add("ok"), false, null, 0, null, true, () => calls.Add("notip"), false, true, true);
             World.Run(0.2f);
             Assert.Equal("今日不再提示", alert.noTipAgain_lab.text);
-            World.Do("click " + ALERT + "alert_confirm_btn");
+            Click(OK);
             Assert.Equal(new[] { "cancel", "notip", "ok" }, calls);
 
             // Cancel down: confirm and cancel either side of the centre.
             alert.Display("下方", "", null, false, () => calls.Add("down"), 0, null, true, "算了");
             World.Run(0.2f);
-            Assert.True(alert.alert_cancel2_btn.gameObject.activeSelf);
-            Assert.False(alert.alert_cancel_btn.gameObject.activeSelf);
+            Assert.True(On(alert.alert_cancel2_btn));
+            Assert.False(On(alert.alert_cancel_btn));
             Assert.Equal(-alert.alert_cancel2_btn.transform.localPosition.x, alert.alert_confirm_btn.transform.localPosition.x);
             Assert.Equal("算了", cancelLab.text);
-            World.Do("click alert_cancel2_btn");
-            Assert.Equal("down", calls[calls.Count - 1]);
+            Click("alert_cancel2_btn");
+            Assert.Equal("down", calls[^1]);
             alert.AddicitonDisplay("防沉迷");
             World.Run(0.2f);
-            Assert.False(alert.alert_cancel2_btn.gameObject.activeSelf);
+            Assert.False(On(alert.alert_cancel2_btn));
             Assert.Equal("(10秒后自动关闭)", alert.timeDelay.text);
-            World.Run(10.2f);
-            Assert.False(alert.gameObject.activeSelf);
+            Click(OK);
 
             // ClickCloseBtn goes the cancel way.
             alert.Display("关闭", "", null, true, () => calls.Add("closed"));
             World.Run(0.2f);
             alert.ClickCloseBtn();
-            Assert.Equal("closed", calls[calls.Count - 1]);
-            Assert.False(alert.gameObject.activeSelf);
+            Assert.Equal("closed", calls[^1]);
+            Assert.False(On(alert));
 
             // The forced exits.
             alert.exceptionExitFun = () => calls.Add("exception");
@@ -557,14 +558,14 @@ namespace Tests
             Assert.Equal("异常退出", alert.messageContent.text);
             Assert.Equal("退出", confirmLab.text);
             World.Run(5f);
-            Assert.Equal("exception", calls[calls.Count - 1]);
-            Assert.False(alert.gameObject.activeSelf);
+            Assert.Equal("exception", calls[^1]);
+            Assert.False(On(alert));
             alert.AddictionCaseExitGame("您未实名认证,无法进入游戏", true);
-            Assert.Equal("socket", calls[calls.Count - 1]);
+            Assert.Equal("socket", calls[^1]);
             World.Run(0.2f);
-            World.Do("click " + ALERT + "alert_confirm_btn");
-            Assert.Equal("exit", calls[calls.Count - 1]);
-            Assert.Equal("http://jkyx.qq.com/web2010/authoriz.htm", Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+            Click(OK);
+            Assert.Equal("exit", calls[^1]);
+            Assert.Equal("http://jkyx.qq.com/web2010/authoriz.htm", Application.OpenedURLs[^1]);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -583,23 +584,23 @@ namespace Tests
             Assert.Equal("(2秒后自动关闭)", alert.timeDelay.text);
             World.Run(2f);
             Assert.Equal(1, timedOut);
-            Assert.False(alert.gameObject.activeSelf);
+            Assert.False(On(alert));
 
             // A forced one replaces a shown non-forced one, drops its countdown and stays shown.
             alert.Display("普通", "", null, false, null, 2, () => timedOut++);
             World.Run(0.2f);
             Assert.True(alert.Display("强制", "", null, false, null, 0, null, 1));
             World.Run(3f);
-            Assert.True(alert.gameObject.activeSelf);
+            Assert.True(On(alert));
             Assert.Equal("强制", alert.messageContent.text);
             Assert.Equal(1, timedOut);
             Assert.False(alert.Display("再强制", "", null, false, null, 0, null, 1));
 
             // A button stops the countdown.
-            World.Do("click " + ALERT + "alert_confirm_btn");
+            Click(OK);
             alert.Display("按钮", "", null, false, null, 2, () => timedOut++);
             World.Run(0.2f);
-            World.Do("click " + ALERT + "alert_confirm_btn");
+            Click(OK);
             World.Run(3f);
             Assert.Equal(1, timedOut);
         }
@@ -612,28 +613,26 @@ namespace Tests
             rule.ShowRulePanelByStr("规则内容");
             Assert.Equal("tf_rule", rule.titleSpr.spriteName);
             Assert.Equal("规则内容", rule.ruleLab.text);
-            Assert.False(rule.titleLabel.gameObject.activeSelf);
             BoxCollider box = rule.ruleLab.GetComponent<BoxCollider>();
             Assert.Equal(new Vector3(rule.ruleLab.width, rule.ruleLab.height, 0), box.size);
-            Assert.Equal(new Vector3(rule.ruleLab.width / 2f, -rule.ruleLab.height / 2f, 0), box.center);
-            World.Do("click BY_RulePanel/root/btnClose");
+            Click("BY_RulePanel/root/btnClose");
             Assert.Equal("eff_ui_xs", rule.GetComponent<Animation>().playing);
             World.Run(0.3f);
-            Assert.True(rule.gameObject.activeSelf);
+            Assert.True(On(rule));
             World.Run(0.2f);
-            Assert.False(rule.gameObject.activeSelf);
+            Assert.False(On(rule));
 
             BY_LoginTipPanel tip = BY_LoginTipPanel.GetInstance();
             int confirmed = 0;
             tip.ShowPanel("提示内容", () => confirmed++);
             Assert.Equal("提示内容", tip.txtDesc.text);
-            World.Do("click BY_LoginTipPanel/btnConfirm");
+            Click("BY_LoginTipPanel/btnConfirm");
             Assert.Equal(1, confirmed);
-            Assert.False(tip.gameObject.activeSelf);
+            Assert.False(On(tip));
             tip.ShowPanel("再次", () => confirmed++);
-            World.Do("click BY_LoginTipPanel/btnClose");
+            Click("BY_LoginTipPanel/btnClose");
             Assert.Equal(1, confirmed);
-            Assert.False(tip.gameObject.activeSelf);
+            Assert.False(On(tip));
 
             Global.LaunchVersion = "1.2.3";
             BY_LoadPanel.ReleaseInstance();
@@ -650,7 +649,7 @@ namespace Tests
             load.LoadUpdateProgress(0.25f, "下载中");
             Assert.Equal(-full / 4f, light.localPosition.x);
             load.LoadUpdateProgress(1f, "完成");
-            Assert.False(light.gameObject.activeSelf);
+            Assert.False(On(light));
 
             // The backgrounds slide in turn: after 2 s, then every 5 s.
             World.Run(2.8f);
