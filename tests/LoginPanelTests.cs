@@ -230,8 +230,8 @@ namespace Tests
             string keep = Path.Combine(World.Temp, "GameRes-kept");
             if (Directory.Exists(keep)) Directory.Delete(keep, true);
             CopyTree(root, keep);
-            // The installer's Awake ends every other process of its name ("dotnet" for a test
-            // host), so the scene it reopens here is a plain one of the same name.
+            // The installer would end the other test hosts and start its own run, so the scene
+            // reopened here is a plain one of that name.
             string basePath = Engine.BasePath;
             Directory.CreateDirectory(Path.Combine(World.Temp, "base", "Scenes"));
             File.WriteAllText(Path.Combine(World.Temp, "base", "Scenes", "InstallerScene.view"), "Installer\n");
