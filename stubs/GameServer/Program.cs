@@ -53,6 +53,7 @@ namespace GameServer
         {
             MessageEndpoint.Map(app, this);
             ResourceHost.Map(app, this);
+            EventTrack.Map(app, this);
         }
     }
 }
