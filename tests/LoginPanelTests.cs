@@ -37,8 +37,6 @@ namespace Tests
             BY_CreateAccountPanel.serverPicVerificationCode = new PicVerificationCode();
             Application.OpenedURLs.Clear();
             World.Run(0.1f);
-            World.Find("God").GetComponent<BY_LoginMain>().OnLogicCommandLink();
-            World.Run(0.1f);
             Assert.True(BY_FirstLoginPanel.CheckIsActive(), "the first login panel shows");
         }
 
@@ -300,7 +298,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AccountLogin_ChecksInputsAsksConsentThenSendsTheLogin()
+        public void AccountLogin_ChecksAsksConsentLogsInAndIsRemembered()
         {
             Open(consent: true);
             BY_AccountLoginPanel account = BY_AccountLoginPanel.GetInstance();
@@ -312,18 +310,19 @@ namespace Tests
             Click("pwd_mark_frame");
             Assert.True(On(account.pwd_mark_spr));
             Click("ID_mark_frame");
-            Assert.False(On(account.ID_mark_spr));
-            Assert.False(On(account.pwd_mark_spr));
+            Assert.False(On(account.ID_mark_spr) || On(account.pwd_mark_spr));
+            Click("pwd_mark_frame");
+            Assert.True(On(account.ID_mark_spr) && On(account.pwd_mark_spr));
 
             Click(ACCOUNT + "loginBtn");
             Assert.Equal("请输入账号", TakeAlert());
-            World.Do("type " + ACCOUNT + "account_input tester01");
+            World.Do("type " + ACCOUNT + "account_input player01");
             World.Do("type " + ACCOUNT + "pwd_input abc");
             Click(ACCOUNT + "loginBtn");
             Assert.Equal("密码为6-16位字母或数字", TakeAlert());
 
             // Return logs in; an account that has not agreed is asked first.
-            World.Do("type " + ACCOUNT + "pwd_input pass1234");
+            World.Do("type " + ACCOUNT + "pwd_input wrong123");
             World.Do("key Return");
             World.Run(0.05f);
             Assert.True(BY_PrivacyPanel.CheckIsActive());
@@ -335,18 +334,36 @@ namespace Tests
             Assert.True(Sent(117));
             Assert.Equal(1, Global.m_loginType);
             Assert.False(On(account));
-            Assert.Equal(1, PlayerPrefs.GetInt("BY_NewProtocol_tester01"));
+            Assert.Equal(1, PlayerPrefs.GetInt("BY_NewProtocol_player01"));
 
-            // The create link goes to account creation, and its cancel comes back.
-            BY_LbHttpMsgReq.ClearReqMsg();
-            account.ShowPanel();
-            Click("account_Create_Btn");
-            Assert.False(On(account));
-            Assert.True(BY_CreateAccountPanel.CheckIsActive());
-            Click(CREATE + "alert_cancel_btn");
-            Assert.False(BY_CreateAccountPanel.CheckIsActive());
+            // The server's message for a wrong password, then the panel again; the right one starts the game.
+            World.RunUntil(() => !Sent(117), "the login reply");
+            Assert.Equal("账号或密码错误", TakeAlert());
             Assert.True(On(account));
+            Assert.Equal("", account.account_input.value);
+            Assert.False(On(account.pwd_mark_spr));
+            Click("pwd_mark_frame");
+            World.Do("type " + ACCOUNT + "account_input player01");
+            World.Do("type " + ACCOUNT + "pwd_input abc123");
+            Click(ACCOUNT + "loginBtn");
+            Assert.False(BY_PrivacyPanel.CheckIsActive());
+            GameStarts();
+
+            // The next start fills the remembered account in.
+            World.Load("BY_Login_QQGame");
+            World.Run(0.1f);
+            Assert.Equal("player01", BY_AccountLoginPanel.GetInstance().account_input.value);
+            Assert.Equal("abc123", BY_AccountLoginPanel.GetInstance().pwd_input.value);
             Assert.Empty(Engine.Exceptions);
+        }
+
+        /// <summary>Waits for the login reply; the first login panel closes and the game program starts.</summary>
+        static void GameStarts()
+        {
+            string log = Path.Combine(Global.GetReourceRoot(), "Catchfish.log");
+            int before = File.Exists(log) ? File.ReadAllLines(log).Length : 0;
+            World.RunUntil(() => File.Exists(log) && File.ReadAllLines(log).Length > before, "the game program");
+            Assert.False(BY_FirstLoginPanel.CheckIsActive());
         }
 
         [Fact]
@@ -404,45 +421,76 @@ namespace Tests
         }
 
         [Fact]
-        public void CreateAccount_PictureCodeChecksInFormOrderAndSubmit()
+        public void CreateAccount_PictureCodeChecksSubmitAndTheNewAccountLogsIn()
         {
             Open(consent: true);
-            Click("account_Create_Btn");
-            Assert.True(Sent(119));
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(log));
+            try
+            {
+                // The link opens the panel, which fetches a picture code; cancel goes back.
+                Click("account_Create_Btn");
+                Assert.False(BY_AccountLoginPanel.CheckIsActive());
+                Assert.True(Sent(119));
+                Click(CREATE + "alert_cancel_btn");
+                Assert.True(BY_AccountLoginPanel.CheckIsActive());
+                World.RunUntil(() => !Sent(119), "the picture code");
+                Click("account_Create_Btn");
+                World.RunUntil(() => !Sent(119), "the picture code");
+                BY_CreateAccountPanel create = BY_CreateAccountPanel.GetInstance();
+                Assert.NotNull(create.verification_code.mainTexture);
+                Assert.Equal(120, create.verification_code.width);
+                string session = BY_CreateAccountPanel.serverPicVerificationCode.sessionId;
+                Click(CREATE + "verification_code");
+                World.RunUntil(() => !Sent(119), "another picture code");
+                session = BY_CreateAccountPanel.serverPicVerificationCode.sessionId == session ? null : BY_CreateAccountPanel.serverPicVerificationCode.sessionId;
+                Assert.NotNull(session);
 
-            string[,] steps =
-            {
-                { "", "", "", "", "", "", "请输入账号" },
-                { "newuser1", "12", "", "", "", "", "密码为6-16位字母或数字" },
-                { "newuser1", "newuser1", "newuser1", "", "", "", "账号密码不能相同，请重新设置密码！" },
-                { "newuser1", "pass1234", "pass4321", "", "", "", "两次设置的密码不一致" },
-                { "newuser1", "pass1234", "pass1234", "Tom", "", "", "姓名为2-10个汉字" },
-                { "newuser1", "pass1234", "pass1234", "张三", "11010119900307123", "", "身份证号格式错误" },
-                { "newuser1", "pass1234", "pass1234", "张三", "11010119900307123X", "", "请输入验证码" },
-            };
-            string[] inputs = { "account_input", "password1_input", "password2_input", "name_input", "idnumber_input", "verification_input" };
-            for (int i = 0; i < steps.GetLength(0); i++)
-            {
-                for (int j = 0; j < inputs.Length; j++)
+                string[,] steps =
                 {
-                    World.Player.Find(CREATE + inputs[j], true).GetComponent<UIInput>().value = steps[i, j];
+                    { "", "", "", "", "", "", "请输入账号" },
+                    { "newuser1", "12", "", "", "", "", "密码为6-16位字母或数字" },
+                    { "newuser1", "newuser1", "newuser1", "", "", "", "账号密码不能相同，请重新设置密码！" },
+                    { "newuser1", "pass1234", "pass4321", "", "", "", "两次设置的密码不一致" },
+                    { "newuser1", "pass1234", "pass1234", "Tom", "", "", "姓名为2-10个汉字" },
+                    { "newuser1", "pass1234", "pass1234", "张三", "11010519900307005", "", "身份证号格式错误" },
+                    { "newuser1", "pass1234", "pass1234", "张三", "110105199003070053", "", "请输入验证码" },
+                };
+                string[] inputs = { "account_input", "password1_input", "password2_input", "name_input", "idnumber_input", "verification_input" };
+                for (int i = 0; i < steps.GetLength(0); i++)
+                {
+                    for (int j = 0; j < inputs.Length; j++)
+                    {
+                        World.Player.Find(CREATE + inputs[j], true).GetComponent<UIInput>().value = steps[i, j];
+                    }
+                    World.Do(i % 2 == 0 ? "click " + CREATE + "alert_confirm_btn" : "key Return");
+                    World.Run(0.05f);
+                    Assert.Equal(steps[i, 6], TakeAlert());
+                    // The account is emptied on each submit and only put back when the password equals it.
+                    Assert.Equal(i == 2 ? "newuser1" : "", create.account_input.value);
                 }
-                World.Do(i % 2 == 0 ? "click " + CREATE + "alert_confirm_btn" : "key Return");
-                World.Run(0.05f);
-                Assert.Equal(steps[i, 6], TakeAlert());
-                // The account is emptied on each submit and only put back when the password equals it.
-                Assert.Equal(i == 2 ? "newuser1" : "", BY_CreateAccountPanel.GetInstance().account_input.value);
-            }
-            BY_CreateAccountPanel create = BY_CreateAccountPanel.GetInstance();
 
-            create.account_input.value = "newuser1";
-            create.password1_input.value = "pass1234";
-            create.password2_input.value = "pass1234";
-            create.verification_input.value = "1234";
-            Click(CREATE + "alert_confirm_btn");
-            Assert.True(Sent(121));
-            Assert.False(BY_AlertPanel.CheckIsActive());
-            Assert.Empty(Engine.Exceptions);
+                // With the code the server printed, the account is made and account login shows it.
+                string name = "new" + Environment.TickCount % 100000;
+                create.account_input.value = name;
+                create.password1_input.value = "pass1234";
+                create.password2_input.value = "pass1234";
+                create.verification_input.value = System.Text.RegularExpressions.Regex.Match(log.ToString(), "picture code of session " + session + ": (\\d+)").Groups[1].Value;
+                Click(CREATE + "alert_confirm_btn");
+                Assert.True(Sent(121));
+                World.RunUntil(() => !Sent(121), "the registration reply");
+                Assert.False(BY_CreateAccountPanel.CheckIsActive());
+                Assert.Equal(name, BY_AccountLoginPanel.GetInstance().account_input.value);
+                World.Do("type " + ACCOUNT + "pwd_input pass1234");
+                Click(ACCOUNT + "loginBtn");
+                GameStarts();
+                Assert.Empty(Engine.Exceptions);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
         }
 
         [Fact]
