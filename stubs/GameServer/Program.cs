@@ -48,6 +48,7 @@ namespace GameServer
 
         private void Map(WebApplication app)
         {
+            YooAssetHost.Map(app, this);
         }
     }
 }
