@@ -2,11 +2,13 @@
 // failed file, loading downloaded assets with YooAssetUtil, the built-in file query.
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using Happy_BuYu;
 using UniFramework.Event;
 using UnityEngine;
 using Xunit;
 using YooAsset;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -47,6 +49,94 @@ namespace Tests
             Fresh(false);
             tips = Download();
             Assert.DoesNotContain(tips, t => t.StartsWith("资源下载中"));
+        }
+    
+        [Fact]
+        public void FailedStepIsRetriedOnceThenTheAlertShows()
+        {
+            string file = Path.Combine(World.Server.DataPath, "yoo", "defaultpackage_fishconfig.bundle");
+            string version = Path.Combine(World.Server.DataPath, "yoo", "PackageManifest_DefaultPackage.version");
+            byte[] fileBytes = File.ReadAllBytes(file);
+            byte[] versionBytes = File.ReadAllBytes(version);
+            try
+            {
+                File.Delete(file);
+                Fresh(true);
+                int failures = 0;
+                UniEvent.AddListener(typeof(PatchEventDefine.WebFileDownloadFailed), m => failures++);
+                Download(false);
+                World.RunUntil(() => World.Find("UI_Root/AlertPanel").activeSelf, "the alert");
+                Assert.Equal(2, failures);
+                Assert.Contains("资源文件defaultpackage_fishconfig.bundle下载失败", World.Find("UI_Root/AlertPanel/txt").GetComponent<UILabel>().text);
+                World.Do("click UI_Root/AlertPanel/btn");
+                Assert.True(Engine.QuitRequested);
+
+                File.WriteAllBytes(file, fileBytes);
+                File.Delete(version);
+                Fresh(true);
+                failures = 0;
+                UniEvent.AddListener(typeof(PatchEventDefine.PackageVersionUpdateFailed), m => failures++);
+                Download(false);
+                World.RunUntil(() => World.Find("UI_Root/AlertPanel").activeSelf, "the alert");
+                Assert.Equal(2, failures);
+                Assert.StartsWith("资源版本号获取失败", World.Find("UI_Root/AlertPanel/txt").GetComponent<UILabel>().text);
+            }
+            finally
+            {
+                File.WriteAllBytes(file, fileBytes);
+                File.WriteAllBytes(version, versionBytes);
+            }
+        }
+
+        [Fact]
+        public void DownloadedAssetsLoadByNameAndGameSceneHandlesAreReleased()
+        {
+            Fresh(true);
+            Download();
+            Object shark = YooAssetUtil.GetAsset("Assets/GameRes/Fish/shark.prefab");
+            Assert.StartsWith("shark: ", ((TextAsset)shark).text);
+            Assert.StartsWith("shark_big: ", ((TextAsset)YooAssetUtil.GetAsset("Fish/shark.prefab", "_big")).text);
+
+            string scene = Path.Combine(Engine.BasePath, "Scenes", "BY_Game.view");
+            File.WriteAllText(scene, "# the game scene, empty\n");
+            try
+            {
+                Engine.LoadScene("BY_Game");
+            }
+            finally
+            {
+                File.Delete(scene);
+            }
+            Task<Object> config = YooAssetUtil.GetAssetAsync("Config/fishconfig.json").AsTask();
+            World.RunUntil(() => config.IsCompleted, "the asynchronous load");
+            Assert.StartsWith("fish_config: ", ((TextAsset)config.Result).text);
+            Assert.Same(shark, YooAssetUtil.GetAsset("shark"));
+
+            YooAssetUtil.ReleaseAssetHandle();
+            Assert.Same(config.Result, YooAssetUtil.GetAsset("fishconfig"));
+            Assert.Same(shark, YooAssetUtil.GetAsset("shark"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void BuiltInFilesAreFoundByNameAndByCrcWhenAsked()
+        {
+            _ = World.Server;
+            GameQueryServices query = new GameQueryServices();
+            try
+            {
+                GameQueryServices.CompareFileCRC = false;
+                Assert.True(query.Query("SoundPackage", "soundpackage_bgm.rawfile", "1"));
+                Assert.False(query.Query("SoundPackage", "soundpackage_coin.rawfile", "1874084608"));
+                Assert.False(query.Query("DefaultPackage", "soundpackage_bgm.rawfile", "516233387"));
+                GameQueryServices.CompareFileCRC = true;
+                Assert.True(query.Query("SoundPackage", "soundpackage_bgm.rawfile", "516233387"));
+                Assert.False(query.Query("SoundPackage", "soundpackage_bgm.rawfile", "1"));
+            }
+            finally
+            {
+                GameQueryServices.CompareFileCRC = false;
+            }
         }
     }
 }
