@@ -188,6 +188,8 @@ public class PatchOperation : GameAsyncOperation
                     {
                         UniEvent.SendMessage(new PatchEventDefine.WebFileDownloadFailed { FileName = fileName });
                     };
+                    // 两个包的进度都从0开始，不留上次下载的数
+                    m_downloaders[i].OnDownloadProgressCallback(m_downloaders[i].TotalDownloadCount, 0, m_downloaders[i].TotalDownloadBytes, 0);
                 }
                 m_operations = new AsyncOperationBase[] { m_downloaders[0], m_downloaders[1] };
                 m_downloaders[0].BeginDownload();
