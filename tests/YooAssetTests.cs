@@ -1,9 +1,11 @@
 // The YooAsset patch flow (issue 4): the installer's download of both packages, the retry on a
 // failed file, loading downloaded assets with YooAssetUtil, the built-in file query.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Happy_BuYu;
+using Newtonsoft.Json.Linq;
 using UniFramework.Event;
 using UnityEngine;
 using Xunit;
@@ -12,45 +14,75 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    public class YooAssetTests
+    public class YooAssetTests : IDisposable
     {
+        private static readonly List<string> Texts = new List<string>();
+
         private static string CacheRoot { get { return Global.GetReourceRoot() + "/Catchfish_Data/yoo"; } }
 
-        /// <summary>A fresh start: no event listeners or packages of an earlier run, optionally an empty cache.</summary>
-        private static void Fresh(bool clearCache)
+        /// <summary>
+        /// A fresh start of the installer with the version reply on the YooAsset path: no event
+        /// listeners or packages of an earlier run, optionally an empty cache.
+        /// </summary>
+        private static void Start(bool clearCache)
         {
-            _ = World.Server;
+            string built = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "version.json"));
+            JObject version = JObject.Parse(built);
+            version["update"] = 0;
+            version["isDotUseYoo"] = 0;
+            version["isDotUseLogin"] = 0;
+            File.WriteAllText(Path.Combine(World.Server.DataPath, "version.json"), version.ToString());
             UniEvent.Destroy();
             YooAssets.Destroy();
             if (clearCache && Directory.Exists(CacheRoot)) Directory.Delete(CacheRoot, true);
             World.Load("InstallerScene");
+            Global.isQuitApp = false;
+            Texts.Clear();
         }
 
-        private static List<string> Download(bool expectOver = true)
+        /// <summary>Runs frames until the condition, keeping the installer's progress texts; it throws nothing.</summary>
+        private static void RunUntil(Func<bool> condition, string what)
         {
-            List<string> tips = new List<string>();
-            bool over = false;
-            YooAssetInit.Instance.StartDownload((p, t) => tips.Add(t), () => over = true);
-            if (expectOver) World.RunUntil(() => over, "the download's end");
-            return tips;
+            World.RunUntil(() =>
+            {
+                if (Engine.ActiveSceneName == "InstallerScene")
+                {
+                    Assert.Empty(Engine.Exceptions);
+                    Texts.Add(World.Find("Installer/loading/percent").GetComponent<UILabel>().text);
+                }
+                return condition();
+            }, what);
         }
+
+        /// <summary>The server's version reply as built, for the other tests.</summary>
+        public void Dispose()
+        {
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "data", "version.json"), Path.Combine(World.Server.DataPath, "version.json"), true);
+        }
+
+        private static bool InLogin() { return Engine.ActiveSceneName == "BY_Login_QQGame"; }
+
+        private static bool AlertShown() { return World.Find("UI_Root/AlertPanel").activeSelf; }
 
         [Fact]
-        public void InstallerDownloadsWhatTheCacheLacks()
+        public void InstallerDownloadsWhatTheCacheLacksThenTheLoginOpens()
         {
-            Fresh(true);
-            List<string> tips = Download();
-            Assert.Contains("资源下载中:  5/5 0.0MB/0.0MB", tips);
-            Assert.Empty(Engine.Exceptions);
-            Assert.True(File.Exists(CacheRoot + "/DefaultPackage/CacheFiles/defaultpackage_shark.bundle"));
-            Assert.True(File.Exists(CacheRoot + "/SoundPackage/CacheFiles/soundpackage_coin.rawfile"));
-            Assert.False(File.Exists(CacheRoot + "/SoundPackage/CacheFiles/soundpackage_bgm.rawfile"));
+            Start(true);
+            RunUntil(InLogin, "the login scene");
+            Assert.Contains("资源下载中:  5/5 0.0MB/0.0MB    100%", Texts);
+            foreach (string file in Directory.GetFiles(Path.Combine(World.Server.DataPath, "yoo"), "*package_*"))
+            {
+                string package = Path.GetFileName(file).StartsWith("sound") ? "SoundPackage" : "DefaultPackage";
+                string cached = CacheRoot + "/" + package + "/CacheFiles/" + Path.GetFileName(file);
+                Assert.Equal(!file.EndsWith("bgm.rawfile"), File.Exists(cached) && File.ReadAllText(cached) == File.ReadAllText(file));
+            }
 
-            Fresh(false);
-            tips = Download();
-            Assert.DoesNotContain(tips, t => t.StartsWith("资源下载中"));
+            Start(false);
+            RunUntil(InLogin, "the login scene");
+            Assert.DoesNotContain(Texts, t => t.StartsWith("资源下载中"));
+            Assert.Contains("资源更新完成！    100%", Texts);
         }
-    
+
         [Fact]
         public void FailedStepIsRetriedOnceThenTheAlertShows()
         {
@@ -61,11 +93,10 @@ namespace Tests
             try
             {
                 File.Delete(file);
-                Fresh(true);
+                Start(true);
                 int failures = 0;
                 UniEvent.AddListener(typeof(PatchEventDefine.WebFileDownloadFailed), m => failures++);
-                Download(false);
-                World.RunUntil(() => World.Find("UI_Root/AlertPanel").activeSelf, "the alert");
+                RunUntil(AlertShown, "the alert");
                 Assert.Equal(2, failures);
                 Assert.Contains("资源文件defaultpackage_fishconfig.bundle下载失败", World.Find("UI_Root/AlertPanel/txt").GetComponent<UILabel>().text);
                 World.Do("click UI_Root/AlertPanel/btn");
@@ -73,11 +104,10 @@ namespace Tests
 
                 File.WriteAllBytes(file, fileBytes);
                 File.Delete(version);
-                Fresh(true);
+                Start(true);
                 failures = 0;
                 UniEvent.AddListener(typeof(PatchEventDefine.PackageVersionUpdateFailed), m => failures++);
-                Download(false);
-                World.RunUntil(() => World.Find("UI_Root/AlertPanel").activeSelf, "the alert");
+                RunUntil(AlertShown, "the alert");
                 Assert.Equal(2, failures);
                 Assert.StartsWith("资源版本号获取失败", World.Find("UI_Root/AlertPanel/txt").GetComponent<UILabel>().text);
             }
@@ -91,8 +121,8 @@ namespace Tests
         [Fact]
         public void DownloadedAssetsLoadByNameAndGameSceneHandlesAreReleased()
         {
-            Fresh(true);
-            Download();
+            Start(true);
+            RunUntil(InLogin, "the login scene");
             Object shark = YooAssetUtil.GetAsset("Assets/GameRes/Fish/shark.prefab");
             Assert.StartsWith("shark: ", ((TextAsset)shark).text);
             Assert.StartsWith("shark_big: ", ((TextAsset)YooAssetUtil.GetAsset("Fish/shark.prefab", "_big")).text);
