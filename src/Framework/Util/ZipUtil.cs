@@ -54,9 +54,8 @@ namespace Framework.Util
 
                 FileStream file = new FileStream(filePath, FileMode.Open);
                 zip.Password = password;
-                // Entry name is the part after the last backslash; a path with only forward
-                // slashes keeps its full text as the name.
-                zip.AddEntry(filePath.Substring(filePath.LastIndexOf('\\') + 1), file);
+                // Entry name is the part after the last backslash or slash.
+                zip.AddEntry(filePath.Substring(filePath.LastIndexOfAny(new char[] { '\\', '/' }) + 1), file);
 
                 // Save must run while the source stream is open, since AddEntry reads the stream
                 // only at save time.
