@@ -62,7 +62,7 @@ namespace Common.Util
                 System.Type type = typeof(T);
                 // Looks up a public method named "Clean" on T. It is invoked only when the lookup
                 // returns one.
-                System.Reflection.MethodInfo method = type.GetMethod("Clean", System.Reflection.BindingFlags.Public);
+                System.Reflection.MethodInfo method = type.GetMethod("Clean", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
                 if (method != null)
                 {
                     method.Invoke(s_ist, null);
