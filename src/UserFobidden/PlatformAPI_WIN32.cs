@@ -381,9 +381,7 @@ namespace UserFobidden
                 WORKAREA_RECT = (RECT)(Marshal.PtrToStructure(ptr, typeof(RECT)));
 
                 oldWndProc = (System.IntPtr)PlatformAPI_WIN32.GetWindowLong(GetCurrentWindowHandle(), PlatformAPI_WIN32.GWL_WNDPROC);
-                // The delegate created here is not stored in any field, so the garbage collector
-                // may collect it while native code still calls the pointer.
-                PlatformAPI_WIN32.SetWindowLong(GetCurrentWindowHandle(), PlatformAPI_WIN32.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(new WindowProc(WindowProc2)));
+                PlatformAPI_WIN32.SetWindowLong(GetCurrentWindowHandle(), PlatformAPI_WIN32.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(hookProc = new WindowProc(WindowProc2)));
                 IsWndHooked = true;
                 Debug.Log("hook window ok.");
             }
@@ -403,6 +401,7 @@ namespace UserFobidden
         }
 
         private static IntPtr oldWndProc;
+        private static WindowProc hookProc;
 
         private static int x = 0;
         private static int y = 0;
