@@ -24,6 +24,7 @@ static long long styles[32];
 static WndProc proc = default_proc;
 static int visible = 1;
 static char title[1024];
+static uint16_t wtitle[512];
 static Rect window_rect = {100, 100, 1124, 714};
 static Rect work_area = {0, 0, 1920, 1040};
 static int cursor_x = 400, cursor_y = 300;
@@ -73,6 +74,9 @@ int FlashWindow(void *hwnd, long invert) { return hwnd == WINDOW; }
 int SetWindowTextW(void *hwnd, const uint16_t *text)
 {
     if (hwnd != WINDOW) return 0;
+    size_t n = 0;
+    for (; text && text[n] && n + 1 < sizeof wtitle / 2; n++) wtitle[n] = text[n];
+    wtitle[n] = 0;
     utf16_to_utf8(text, title, sizeof title);
     printf("SetWindowText: %s\n", title);
     fflush(stdout);
@@ -82,7 +86,7 @@ int SetWindowTextW(void *hwnd, const uint16_t *text)
 int GetWindowTextW(void *hwnd, uint16_t *out, int max)
 {
     int n = 0;
-    for (const unsigned char *p = (const unsigned char *)title; *p && n + 1 < max; p++) out[n++] = *p;
+    for (; wtitle[n] && n + 1 < max; n++) out[n] = wtitle[n];
     if (max > 0) out[n] = 0;
     return n;
 }
