@@ -48,6 +48,7 @@ namespace GameServer
 
         private void Map(WebApplication app)
         {
+            GameRecord.Map(app, this);
         }
     }
 }
