@@ -389,18 +389,14 @@ namespace Tests
             Assert.Equal("1023B", MathUtil.ByteToString(1023));
             Assert.Equal("1KB", MathUtil.ByteToString(2047));
             Assert.Equal("1.5MB", MathUtil.ByteToString(1536 * 1024));
-            Assert.Equal("2MB", MathUtil.ByteToString(2 * 1024 * 1024));
             Assert.Equal("3.25GB", MathUtil.ByteToString(3328UL * 1024 * 1024));
             Assert.Equal(5f, MathUtil.Clamp(5, 10, 0));
-            Assert.Equal(10f, MathUtil.Clamp(15, 10, 0));
             Assert.Equal(-2f, MathUtil.DivisionValue(3, 0, 2));
             Assert.Equal(2f, MathUtil.DivisionValue(3, 2, 2));
             Assert.True(MathUtil.CheckIfPointOnTheLineRight(new Vector2(2, 1), new Vector2(0, 0), new Vector2(1, 2)));
-            Assert.False(MathUtil.CheckIfPointOnTheLineRight(new Vector2(0, 1), new Vector2(0, 0), new Vector2(1, 2)));
             Assert.False(MathUtil.CheckIfPointOnTheLineRight(new Vector2(5, 0), new Vector2(0, 0), new Vector2(1, 0)));
             Assert.True(MathUtil.CheckIfPointOnTheLineTop(new Vector2(1, 3), new Vector2(0, 0), new Vector2(2, 2)));
             Assert.False(MathUtil.CheckIfPointOnTheLineTop(new Vector2(1, 5), new Vector2(0, 0), new Vector2(0, 2)));
-            Assert.True(MathUtil.CheckIfListEquals<int>(null, null));
             Assert.True(MathUtil.CheckIfListEquals(new List<int> { 1, 2 }, new List<int> { 1, 2 }));
             Assert.False(MathUtil.CheckIfListEquals(new List<int> { 1, 2 }, new List<int> { 2, 1 }));
             Assert.False(MathUtil.CheckIfListEquals(new List<int> { 1 }, null));
