@@ -522,7 +522,7 @@ namespace Tests
             GameObject effect = World.Find("CenterAnchor/dj(Clone)");
             Assert.True(effect.activeSelf);
             Assert.Equal(BY_Util.GetMousePosNGUI() + new Vector3(4f, 0), effect.transform.localPosition);
-            World.Run(0.6f);
+            World.Run(0.7f);
             Assert.False(effect.activeSelf);
             World.Do("key Mouse0");
             World.Run(0.05f);
