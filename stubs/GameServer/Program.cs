@@ -49,6 +49,7 @@ namespace GameServer
         private void Map(WebApplication app)
         {
             GameRecord.Map(app, this);
+            ResourceHost.Map(app, this);
         }
     }
 }
