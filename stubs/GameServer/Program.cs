@@ -22,6 +22,9 @@ namespace GameServer
         /// <summary>Folder of the server's data (version replies, modules, packages, accounts).</summary>
         public string DataPath { get; private set; }
 
+        /// <summary>The account store on the data (accounts, SMS and picture codes, tokens).</summary>
+        public AccountStore Accounts { get => field ??= new AccountStore(DataPath); }
+
         public static int Main(string[] args)
         {
             Server server = Start(args, null);
@@ -49,7 +52,9 @@ namespace GameServer
         private void Map(WebApplication app)
         {
             GameRecord.Map(app, this);
+            MessageEndpoint.Map(app, this);
             ResourceHost.Map(app, this);
+            EventTrack.Map(app, this);
         }
     }
 }
