@@ -66,12 +66,12 @@ namespace Tests
             string file = Global.g_PlayerPrefsFolderPath + "/" + Global.g_PlayerPrefsFilePath;
             if (File.Exists(file)) File.Delete(file);
 
-            MyPlayerPrefs.SetString("RememberInfo", "tom:1|amy:2");
+            MyPlayerPrefs.SetString("RememberInfo", "tom0001,pass1|amy0002,pass2|");
             MyPlayerPrefs.SetInt("BY_Remember_ID", 1);
-            MyPlayerPrefs.SetString("RememberInfo", "tom:3");
+            MyPlayerPrefs.SetString("RememberInfo", "tom0001,pass:3|");
             Assert.Equal(2, File.ReadAllLines(file).Length);
             Assert.DoesNotContain("tom", File.ReadAllText(file));
-            Assert.Equal("tom:3", MyPlayerPrefs.GetString("RememberInfo", ""));
+            Assert.Equal("tom0001,pass:3|", MyPlayerPrefs.GetString("RememberInfo", ""));
             Assert.Equal(1, MyPlayerPrefs.GetInt("BY_Remember_ID", 0));
             Assert.Equal("none", MyPlayerPrefs.GetString("BY_LastLoginPhoneNum", "none"));
 
@@ -84,6 +84,7 @@ namespace Tests
             Assert.Equal(4, MyPlayerPrefs.GetInt("BY_Remember_Pwd", 0));
             PlayerPrefs.DeleteKey("BY_Remember_Pwd");
             Assert.Equal(6, MyPlayerPrefs.GetInt("BY_NewProtocol_x", 6));
+            File.Delete(file);
         }
 
         [Fact]
