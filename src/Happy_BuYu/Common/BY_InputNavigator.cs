@@ -34,7 +34,7 @@ namespace Happy_BuYu.Common
             {
                 // Fields are matched by name, so two fields with the same name always resolve to
                 // the first; an unknown name gives -1, which turns Tab handling off.
-                m_curSelectIndex = GetInputIndexByName(obj.name);
+                m_lastSelectIndex = m_curSelectIndex = GetInputIndexByName(obj.name);
             }
         }
 
