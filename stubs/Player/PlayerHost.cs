@@ -145,7 +145,7 @@ namespace Player
             switch (c)
             {
                 case UILabel label: return " label=\"" + label.text.Replace("\n", "\\n") + "\"";
-                case UIInput input: return " input=\"" + input.value + "\"";
+                case UIInput input: return " input=\"" + input.value + "\"" + (input.isSelected ? " selected" : "");
                 case UISprite sprite: return sprite.spriteName.Length > 0 ? " sprite=" + sprite.spriteName : "";
                 case UIToggle toggle: return " toggle=" + (toggle.value ? "on" : "off");
                 case UIButton button: return button.isEnabled ? "" : " disabled";
