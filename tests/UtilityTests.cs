@@ -537,6 +537,35 @@ namespace Tests
         }
 
         [Fact]
+        public void InputNavigator_TabMovesToTheNextEnabledInputOfTheForm()
+        {
+            _ = World.Server;
+            PlayerPrefs.SetInt("BY_NewProtocol_0", 1);
+            PlayerPrefs.SetInt("BY_LastLoginType", 1);
+            World.Load("BY_Login_QQGame");
+            World.RunUntil(() => World.Player.Show().Contains("account_Create_Btn"), "the account login panel");
+            World.Do("click account_Create_Btn");
+            World.Run(0.1f);
+            const string form = "BY_CreateAccountPanel/root/";
+            Func<string> selected = () =>
+            {
+                World.Do("key Tab");
+                World.Run(0.05f);
+                return UIInput.selection.name;
+            };
+            World.Do("type " + form + "account_input tom0001");
+            Assert.Equal("password1_input", selected());
+            // Back to the account by hand, then on again.
+            World.Do("type " + form + "account_input tom0002");
+            Assert.Equal("password1_input", selected());
+            World.Find(form + "password2_input").GetComponent<UIInput>().enabled = false;
+            Assert.Equal("name_input", selected());
+            World.Do("type " + form + "verification_input 1234");
+            Assert.Equal("account_input", selected());
+            Assert.DoesNotContain(Engine.Exceptions, e => e.ToString().Contains("BY_InputNavigator"));
+        }
+
+        [Fact]
         public void TweenAlphaSpine_SkeletonAlphaFollowsThePanelTween()
         {
             _ = World.Player;
