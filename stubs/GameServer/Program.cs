@@ -51,6 +51,7 @@ namespace GameServer
 
         private void Map(WebApplication app)
         {
+            GameRecord.Map(app, this);
             MessageEndpoint.Map(app, this);
             ResourceHost.Map(app, this);
             EventTrack.Map(app, this);
