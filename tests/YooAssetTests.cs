@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Happy_BuYu;
+using Happy_BuYu.Common;
+using Happy_BuYu.Login;
 using Newtonsoft.Json.Linq;
 using UniFramework.Event;
 using UnityEngine;
@@ -81,6 +83,32 @@ namespace Tests
             RunUntil(InLogin, "the login scene");
             Assert.DoesNotContain(Texts, t => t.StartsWith("资源下载中"));
             Assert.Contains("资源更新完成！    100%", Texts);
+        }
+
+        [Fact]
+        public void DownloadAllInTheLoginShowsTheLoadPanelUntilTheEnd()
+        {
+            Start(true);
+            RunUntil(InLogin, "the login scene");
+            string shark = CacheRoot + "/DefaultPackage/CacheFiles/defaultpackage_shark.bundle";
+            File.Delete(shark);
+            World.Run(0.5f);
+            World.Do("click btn_allUpdate");
+            World.Run(1f);
+            Assert.StartsWith("下载完整资源包", BY_AlertPanel.GetInstance().messageContent.text);
+            World.Do("click alert_confirm_btn");
+            BY_LoadPanel load = BY_LoadPanel.GetInstance();
+            UILabel percent = load.transform.Find("loadingPart/percent").GetComponent<UILabel>();
+            List<string> texts = new List<string>();
+            World.RunUntil(() =>
+            {
+                texts.Add(percent.text);
+                Assert.Equal(load.gameObject.activeSelf, Global.IsDownloadAll);
+                return !load.gameObject.activeSelf;
+            }, "the load panel to hide");
+            Assert.Contains("资源下载中:  1/1 0.0MB/0.0MB    100%", texts);
+            Assert.True(File.Exists(shark));
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
