@@ -1,5 +1,6 @@
-// The YooAsset patch flow (issue 4): the installer's download of both packages, the retry on a
-// failed file, loading downloaded assets with YooAssetUtil, the built-in file query.
+// The YooAsset patch flow (issue 4): the installer's download of both packages, "download all" in
+// the login scene, the retry of a failed step, loading downloaded assets with YooAssetUtil, the
+// built-in file query.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,8 +73,9 @@ namespace Tests
             Start(true);
             RunUntil(InLogin, "the login scene");
             Assert.Contains("资源下载中:  5/5 0.0MB/0.0MB    100%", Texts);
-            foreach (string file in Directory.GetFiles(Path.Combine(World.Server.DataPath, "yoo"), "*package_*"))
+            foreach (string file in Directory.GetFiles(Path.Combine(World.Server.DataPath, "yoo")))
             {
+                if (Path.GetFileName(file).StartsWith("PackageManifest_")) continue;
                 string package = Path.GetFileName(file).StartsWith("sound") ? "SoundPackage" : "DefaultPackage";
                 string cached = CacheRoot + "/" + package + "/CacheFiles/" + Path.GetFileName(file);
                 Assert.Equal(!file.EndsWith("bgm.rawfile"), File.Exists(cached) && File.ReadAllText(cached) == File.ReadAllText(file));
