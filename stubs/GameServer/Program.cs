@@ -55,6 +55,7 @@ namespace GameServer
             MessageEndpoint.Map(app, this);
             ResourceHost.Map(app, this);
             EventTrack.Map(app, this);
+            YooAssetHost.Map(app, this);
         }
     }
 }
