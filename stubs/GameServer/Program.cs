@@ -51,9 +51,11 @@ namespace GameServer
 
         private void Map(WebApplication app)
         {
+            GameRecord.Map(app, this);
             MessageEndpoint.Map(app, this);
             ResourceHost.Map(app, this);
             EventTrack.Map(app, this);
+            YooAssetHost.Map(app, this);
         }
     }
 }
