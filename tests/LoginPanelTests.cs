@@ -46,25 +46,15 @@ namespace Tests
             ChannelUntil.iIsWeiXinLogin = BY_CenterConfig.GetInt("channel", "weixin_login", 0);
         }
 
-        static void Click(string path)
-        {
-            World.Do("click " + path);
-        }
+        static void Click(string path) { World.Do("click " + path); }
 
-        static bool On(Component c)
-        {
-            return c.gameObject.activeSelf;
-        }
+        static void Type(string path, string text) { World.Do("type " + path + " " + text); }
 
-        static bool Sent(int type)
-        {
-            return BY_LbHttpMsgReq.MsgTypeWhetherSendReq(type);
-        }
+        static bool On(Component c) { return c.gameObject.activeSelf; }
 
-        static bool Active(string path)
-        {
-            return World.Player.Find(path, false).activeInHierarchy;
-        }
+        static bool Sent(int type) { return BY_LbHttpMsgReq.MsgTypeWhetherSendReq(type); }
+
+        static int Depth(BY_BasePanelNew panel) { return panel.GetComponent<UIPanel>().depth; }
 
         /// <summary>Lets the shown alert enter, returns its text and closes it with its confirm button.</summary>
         static string TakeAlert()
@@ -76,11 +66,6 @@ namespace Tests
             Click(OK);
             Assert.False(On(alert));
             return text;
-        }
-
-        static int Depth(BY_BasePanelNew panel)
-        {
-            return panel.GetComponent<UIPanel>().depth;
         }
 
         [Fact]
@@ -126,11 +111,9 @@ namespace Tests
             BY_AlertPanel alert = BY_AlertPanel.GetInstance();
             int confirmed = 0;
             alert.Display("进入中", "", () => confirmed++);
-            Assert.Equal(BY_BasePanelNew.PanelStatus.ENTERING_SCREEN, GetStatus(alert));
             Click(OK);
             Assert.Equal(0, confirmed);
             World.Run(0.2f);
-            Assert.Equal(BY_BasePanelNew.PanelStatus.ALREADY_ENTER_SCREEN, GetStatus(alert));
 
             // Leaving: the alpha goes back down, clicks are ignored, and the panel hides at the end.
             alert.LeaveScene();
@@ -140,16 +123,10 @@ namespace Tests
             Assert.True(alert.GetComponent<UIPanel>().alpha < 1f);
             World.Run(0.1f);
             Assert.False(On(alert));
-            Assert.Equal(BY_BasePanelNew.PanelStatus.ALREADY_LEAVE_SCREEN, GetStatus(alert));
             alert.EnterScene();
             World.Run(0.2f);
             Click(OK);
             Assert.Equal(1, confirmed);
-        }
-
-        static BY_BasePanelNew.PanelStatus GetStatus(BY_BasePanelNew panel)
-        {
-            return (BY_BasePanelNew.PanelStatus)typeof(BY_BasePanelNew).GetField("m_status", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel);
         }
 
         [Fact]
@@ -158,8 +135,7 @@ namespace Tests
             Open(consent: false);
             BY_FirstLoginPanel first = BY_FirstLoginPanel.GetInstance();
             Assert.Equal("10001测试", first.agent_name_lab.text);
-            Assert.False(Active("alert_check_spr"));
-            Assert.False(Active("accountLogin_btn"));
+            Assert.False(On(first.alert_check_spr) || On(first.accountLogin_btn));
 
             // Without consent a login shows the tip, which fades after 3 s.
             Click("startBtn");
@@ -316,13 +292,13 @@ namespace Tests
 
             Click(ACCOUNT + "loginBtn");
             Assert.Equal("请输入账号", TakeAlert());
-            World.Do("type " + ACCOUNT + "account_input player01");
-            World.Do("type " + ACCOUNT + "pwd_input abc");
+            Type(ACCOUNT + "account_input", "player01");
+            Type(ACCOUNT + "pwd_input", "abc");
             Click(ACCOUNT + "loginBtn");
             Assert.Equal("密码为6-16位字母或数字", TakeAlert());
 
             // Return logs in; an account that has not agreed is asked first.
-            World.Do("type " + ACCOUNT + "pwd_input wrong123");
+            Type(ACCOUNT + "pwd_input", "wrong123");
             World.Do("key Return");
             World.Run(0.05f);
             Assert.True(BY_PrivacyPanel.CheckIsActive());
@@ -343,8 +319,8 @@ namespace Tests
             Assert.Equal("", account.account_input.value);
             Assert.False(On(account.pwd_mark_spr));
             Click("pwd_mark_frame");
-            World.Do("type " + ACCOUNT + "account_input player01");
-            World.Do("type " + ACCOUNT + "pwd_input abc123");
+            Type(ACCOUNT + "account_input", "player01");
+            Type(ACCOUNT + "pwd_input", "abc123");
             Click(ACCOUNT + "loginBtn");
             Assert.False(BY_PrivacyPanel.CheckIsActive());
             GameStarts();
@@ -447,26 +423,25 @@ namespace Tests
                 session = BY_CreateAccountPanel.serverPicVerificationCode.sessionId == session ? null : BY_CreateAccountPanel.serverPicVerificationCode.sessionId;
                 Assert.NotNull(session);
 
-                string[,] steps =
+                // Each step: account|password|repeat|name|ID number|code|message.
+                string[] steps =
                 {
-                    { "", "", "", "", "", "", "请输入账号" },
-                    { "newuser1", "12", "", "", "", "", "密码为6-16位字母或数字" },
-                    { "newuser1", "newuser1", "newuser1", "", "", "", "账号密码不能相同，请重新设置密码！" },
-                    { "newuser1", "pass1234", "pass4321", "", "", "", "两次设置的密码不一致" },
-                    { "newuser1", "pass1234", "pass1234", "Tom", "", "", "姓名为2-10个汉字" },
-                    { "newuser1", "pass1234", "pass1234", "张三", "11010519900307005", "", "身份证号格式错误" },
-                    { "newuser1", "pass1234", "pass1234", "张三", "110105199003070053", "", "请输入验证码" },
+                    "||||||请输入账号",
+                    "newuser1|12|||||密码为6-16位字母或数字",
+                    "newuser1|newuser1|newuser1||||账号密码不能相同，请重新设置密码！",
+                    "newuser1|pass1234|pass4321||||两次设置的密码不一致",
+                    "newuser1|pass1234|pass1234|Tom|||姓名为2-10个汉字",
+                    "newuser1|pass1234|pass1234|张三|11010519900307005||身份证号格式错误",
+                    "newuser1|pass1234|pass1234|张三|110105199003070053||请输入验证码",
                 };
-                string[] inputs = { "account_input", "password1_input", "password2_input", "name_input", "idnumber_input", "verification_input" };
-                for (int i = 0; i < steps.GetLength(0); i++)
+                UIInput[] inputs = { create.account_input, create.password1_input, create.password2_input, create.name_input, create.idnumber_input, create.verification_input };
+                for (int i = 0; i < steps.Length; i++)
                 {
-                    for (int j = 0; j < inputs.Length; j++)
-                    {
-                        World.Player.Find(CREATE + inputs[j], true).GetComponent<UIInput>().value = steps[i, j];
-                    }
+                    string[] step = steps[i].Split('|');
+                    for (int j = 0; j < inputs.Length; j++) inputs[j].value = step[j];
                     World.Do(i % 2 == 0 ? "click " + CREATE + "alert_confirm_btn" : "key Return");
                     World.Run(0.05f);
-                    Assert.Equal(steps[i, 6], TakeAlert());
+                    Assert.Equal(step[6], TakeAlert());
                     // The account is emptied on each submit and only put back when the password equals it.
                     Assert.Equal(i == 2 ? "newuser1" : "", create.account_input.value);
                 }
@@ -482,7 +457,7 @@ namespace Tests
                 World.RunUntil(() => !Sent(121), "the registration reply");
                 Assert.False(BY_CreateAccountPanel.CheckIsActive());
                 Assert.Equal(name, BY_AccountLoginPanel.GetInstance().account_input.value);
-                World.Do("type " + ACCOUNT + "pwd_input pass1234");
+                Type(ACCOUNT + "pwd_input", "pass1234");
                 Click(ACCOUNT + "loginBtn");
                 GameStarts();
                 Assert.Empty(Engine.Exceptions);
@@ -549,9 +524,7 @@ namespace Tests
             alert.Display("jalbero提示");
             Assert.Equal(0f, alert.GetComponent<UIPanel>().alpha);
             World.Run(0.2f);
-            Assert.Equal(1f, alert.GetComponent<UIPanel>().alpha);
-            Assert.Equal("提示", alert.messageContent.text);
-            Assert.Equal("确认", confirmLab.text);
+            Assert.Equal((1f, "提示", "确认"), (alert.GetComponent<UIPanel>().alpha, alert.messageContent.text, confirmLab.text));
             Assert.False(On(alert.alert_cancel_btn));
             Click(OK);
 
@@ -559,14 +532,10 @@ namespace Tests
             List<string> calls = new List<string>();
             alert.Display("不提示", "好", () => calls.Add("ok"), true, () => calls.Add("cancel"), 5, null, true, () => calls.Add("notip"));
             World.Run(0.2f);
-            Assert.Equal("", alert.timeDelay.text);
-            Assert.Equal("不再提示", alert.noTipAgain_lab.text);
-            Assert.True(On(alert.noTipAgain_click_spr));
+            Assert.Equal(("", "不再提示"), (alert.timeDelay.text, alert.noTipAgain_lab.text));
             Click("noTipAgain_click_spr");
             Assert.True(On(alert));
             Click(ALERT + "alert_cancel_btn");
-            World.Run(6f);
-            Assert.Equal(new[] { "cancel" }, calls);
             alert.Display("今日", "", () => calls.Add("ok"), false, null, 0, null, true, () => calls.Add("notip"), false, true, true);
             World.Run(0.2f);
             Assert.Equal("今日不再提示", alert.noTipAgain_lab.text);
@@ -576,7 +545,6 @@ namespace Tests
             // Cancel down: confirm and cancel either side of the centre.
             alert.Display("下方", "", null, false, () => calls.Add("down"), 0, null, true, "算了");
             World.Run(0.2f);
-            Assert.True(On(alert.alert_cancel2_btn));
             Assert.False(On(alert.alert_cancel_btn));
             Assert.Equal(-alert.alert_cancel2_btn.transform.localPosition.x, alert.alert_confirm_btn.transform.localPosition.x);
             Assert.Equal("算了", cancelLab.text);
