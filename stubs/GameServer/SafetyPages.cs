@@ -14,6 +14,8 @@ namespace GameServer
         public static void Map(WebApplication app, Server server)
         {
             AccountStore store = server.Accounts;
+            // Until issue 7's page is merged: the SMS code to a phone (the lead keeps one copy).
+            app.MapGet("/userinfo/getPhoneSmsCode.do", (string tel) => { store.IssueSmsCode(tel); return Results.Text("ok"); });
             app.MapPost("/safety/forgetp.do", async (HttpRequest request) =>
             {
                 IFormCollection form = await request.ReadFormAsync();
