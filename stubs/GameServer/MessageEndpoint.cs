@@ -60,10 +60,14 @@ namespace GameServer
                 account = store.FindByAccount(req.agentName);
                 if (account == null || account.pwd != req.pwd) return Fail(req, "账号或密码错误");
             }
-            else if (req.loginType == 0 || req.loginType == 3)
+            else if (req.loginType == 0 || req.loginType == 3 || req.loginType == 5 || req.loginType == 6)
             {
-                if (!store.CheckSmsCode(req.tel, req.smsCode)) return Fail(req, "验证码错误");
-                var onPhone = store.FindByPhone(req.tel);
+                // 微信扫码（5，选择账号后 6）：code 分两段（agentName 前 18 位，pwd 其余），其微信用户的账号即所确认手机号的账号
+                bool weixin = req.loginType >= 5;
+                string tel = weixin ? LoginPages.PhoneOfCode(req.agentName + req.pwd) : req.tel;
+                if (weixin ? tel == null : !store.CheckSmsCode(req.tel, req.smsCode)) return Fail(req, weixin ? "微信授权已失效" : "验证码错误");
+                var onPhone = store.FindByPhone(tel);
+                if (weixin && onPhone.Count == 0) return Fail(req, "该微信没有绑定账号");
                 if (req.userId != 0)
                 {
                     account = onPhone.FirstOrDefault(a => a.userId == req.userId);

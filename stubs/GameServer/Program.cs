@@ -54,6 +54,7 @@ namespace GameServer
             MessageEndpoint.Map(app, this);
             ResourceHost.Map(app, this);
             EventTrack.Map(app, this);
+            LoginPages.Map(app, this);
         }
     }
 }
