@@ -147,6 +147,7 @@ namespace Player
                 case UILabel label: return " label=\"" + label.text.Replace("\n", "\\n") + "\"";
                 case UIInput input: return " input=\"" + input.value + "\"";
                 case UISprite sprite: return sprite.spriteName.Length > 0 ? " sprite=" + sprite.spriteName : "";
+                case UITexture texture: return texture.mainTexture != null ? " texture=" + texture.mainTexture.width + "x" + texture.mainTexture.height : "";
                 case UIToggle toggle: return " toggle=" + (toggle.value ? "on" : "off");
                 case UIButton button: return button.isEnabled ? "" : " disabled";
                 case Collider collider: return collider.enabled ? " [click]" : "";
