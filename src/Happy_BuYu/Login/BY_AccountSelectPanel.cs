@@ -102,6 +102,7 @@ namespace Happy_BuYu.Login
 				selectItem.GetItemObj().transform.SetAsFirstSibling();
 			}
 			gameObject.SetActive(true);
+			countDown = 300;
 			countDownRoutine = StartCoroutine(StartCountDown());
 			account_container.repositionNow = true;
 			account_container.Reposition ();
