@@ -126,6 +126,7 @@ namespace Happy_BuYu.Login
             if (item == selectItem)
             {
                 selectItem = null;
+                item.bg_spr.gameObject.SetActive(false);
             }
 
             // The row stays in nowList while hidden and returns to the pool on HidePanel; the
