@@ -310,10 +310,13 @@ namespace Tests
             File.AppendAllText(Data + "/res/package/base.crc", "../../escape.txt|1|3\n");
             string reply = Data + "/res/predownload.json";
             File.WriteAllText(reply, File.ReadAllText(reply).Replace("\"fish\"", "\"fish|../../escape\""));
-            Start();
-            float start = Engine.time;
-            RunUntil(() => Engine.QuitRequested, "the installer to quit");
-            Assert.InRange(Engine.time - start, 0f, 3f); // no tries of the refused zip
+            using (ConsoleLog log = new ConsoleLog())
+            {
+                Start();
+                RunUntil(() => Engine.QuitRequested, "the installer to quit");
+                Assert.Equal(1, log.Count("资源路径无效：../../escape.txt"));
+                Assert.Equal(1, log.Count("预下载模块路径无效:../../escape"));
+            }
             Assert.True(File.Exists(Bundle + "base/ui/logo.txt"));
             Assert.True(File.Exists(Yoo + "fish_3"));
             Assert.Empty(Directory.GetFiles(Root, "escape*", SearchOption.AllDirectories));

@@ -23,32 +23,6 @@ namespace Tests
 {
     public class LoginSceneTests
     {
-        /// <summary>Everything written to the console (game and server) while it lives.</summary>
-        private sealed class Log : IDisposable
-        {
-            private readonly TextWriter m_old = Console.Out;
-            private readonly StringWriter m_text = new StringWriter();
-            private readonly TextWriter m_sync;
-
-            public Log()
-            {
-                m_sync = TextWriter.Synchronized(m_text);
-                Console.SetOut(m_sync);
-            }
-
-            public string Text { get { lock (m_sync) return m_text.ToString(); } }
-
-            public int Count(string s)
-            {
-                string text = Text;
-                int n = 0;
-                for (int i = text.IndexOf(s); i >= 0; i = text.IndexOf(s, i + 1)) n++;
-                return n;
-            }
-
-            public void Dispose() { Console.SetOut(m_old); }
-        }
-
         private static void Load()
         {
             BY_LbHttpMsgReq.ClearReqMsg();
@@ -113,7 +87,7 @@ namespace Tests
             try
             {
                 ChannelUntil.bIsSelfSupport = false;
-                using (Log log = new Log())
+                using (ConsoleLog log = new ConsoleLog())
                 {
                     Load();
                     Assert.Equal(1, log.Count("渠道错误"));
@@ -142,7 +116,7 @@ namespace Tests
             Load();
             string[] command = { "SendPcLogin", "SendGetPictureVerificationCodeReq", "SendResWithDetail", "SendLoginRealNameRegist", "SendFillAccountMsg" };
             string[] not = { "ClearReqMsg", "GetMsgRes", "Update", "GetReqMsgLongTime", "MsgTypeWhetherSendReq" };
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 foreach (MethodInfo m in typeof(BY_LbHttpMsgReq).GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly))
                 {
@@ -163,7 +137,7 @@ namespace Tests
         public void PendingSlotsFailOverAndExpiry()
         {
             Load();
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 // one request per type until its reply
                 BY_LbHttpMsgReq.SendGetServerNoticeInfo(1);
@@ -247,7 +221,7 @@ namespace Tests
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 ctx.Response.Close();
             });
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 AddDispatcher("tampered", "http://127.0.0.1:" + port + "/?hex=", "");
                 BY_LbHttpMsgReq.SendGetServerNoticeInfo(3);
@@ -360,7 +334,7 @@ namespace Tests
             PicVerificationCode pic = BY_CreateAccountPanel.serverPicVerificationCode;
             pic.bGettingServerCode = false;
             string code;
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 BY_CreateAccountPanel.GetInstance().ShowPanel();
                 World.RunUntil(() => !pic.bGettingServerCode, "the picture code");

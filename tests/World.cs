@@ -89,4 +89,30 @@ namespace Tests
 
         public static GameObject Find(string path) { return Player.Find(path, false); }
     }
+
+    /// <summary>Everything written to the console (game and server) while it lives.</summary>
+    public sealed class ConsoleLog : IDisposable
+    {
+        private readonly TextWriter m_old = Console.Out;
+        private readonly StringWriter m_text = new StringWriter();
+        private readonly TextWriter m_sync;
+
+        public ConsoleLog()
+        {
+            m_sync = TextWriter.Synchronized(m_text);
+            Console.SetOut(m_sync);
+        }
+
+        public string Text { get { lock (m_sync) return m_text.ToString(); } }
+
+        public int Count(string s)
+        {
+            string text = Text;
+            int n = 0;
+            for (int i = text.IndexOf(s); i >= 0; i = text.IndexOf(s, i + 1)) n++;
+            return n;
+        }
+
+        public void Dispose() { Console.SetOut(m_old); }
+    }
 }
