@@ -25,38 +25,18 @@ namespace Tests
         const string PHONE = "BY_PhoneLoginPanel/";
         const string SELECT = "BY_AccountSelectPanel/";
 
-        /// <summary>Everything written to the console (game and server) while it lives.</summary>
-        sealed class Log : IDisposable
+        /// <summary>The last SMS code printed for the phone, waiting for the n-th.</summary>
+        static string Sms(ConsoleLog log, string tel, int n = 1)
         {
-            readonly TextWriter m_old = Console.Out;
-            readonly StringWriter m_text = new StringWriter();
-            readonly TextWriter m_sync;
+            World.RunUntil(() => log.Count("SMS to " + tel + ": ") >= n, "the SMS code");
+            return Regex.Matches(log.Text, "SMS to " + tel + ": (\\d+)").Last().Groups[1].Value;
+        }
 
-            public Log()
-            {
-                m_sync = TextWriter.Synchronized(m_text);
-                Console.SetOut(m_sync);
-            }
-
-            public string Text { get { lock (m_sync) return m_text.ToString(); } }
-
-            public int Count(string s) { return Regex.Matches(Text, Regex.Escape(s)).Count; }
-
-            /// <summary>The last SMS code printed for the phone, waiting for it.</summary>
-            public string Sms(string tel, int n = 1)
-            {
-                World.RunUntil(() => Count("SMS to " + tel + ": ") >= n, "the SMS code");
-                return Regex.Matches(Text, "SMS to " + tel + ": (\\d+)").Last().Groups[1].Value;
-            }
-
-            /// <summary>The uuid of the n-th WeChat QR code the server gave out while this log lived.</summary>
-            public string Qr(int n)
-            {
-                World.RunUntil(() => Count("WeChat QR ") >= n, "the QR code");
-                return Regex.Matches(Text, "WeChat QR (\\w+)")[n - 1].Groups[1].Value;
-            }
-
-            public void Dispose() { Console.SetOut(m_old); }
+        /// <summary>The uuid of the n-th WeChat QR code the server gave out while the log lived.</summary>
+        static string Qr(ConsoleLog log, int n)
+        {
+            World.RunUntil(() => log.Count("WeChat QR ") >= n, "the QR code");
+            return Regex.Matches(log.Text, "WeChat QR (\\w+)")[n - 1].Groups[1].Value;
         }
 
         /// <summary>The login scene with consent given and phone and WeChat login on; fresh: no stored preferences.</summary>
@@ -117,7 +97,7 @@ namespace Tests
         }
 
         /// <summary>Opens phone login, asks a code for the phone (unless the last one is still counting down) and logs in with it.</summary>
-        static void PhoneLogin(Log log, string tel)
+        static void PhoneLogin(ConsoleLog log, string tel)
         {
             Click("phoneBtn");
             Type("phoneNum_input", tel);
@@ -125,9 +105,9 @@ namespace Tests
             {
                 int n = log.Count("SMS to " + tel + ": ") + 1;
                 Click(PHONE + "verificationCodeBtn");
-                log.Sms(tel, n);
+                Sms(log, tel, n);
             }
-            Type("verificationCode_input", log.Sms(tel));
+            Type("verificationCode_input", Sms(log, tel));
             Click(PHONE + "loginBtn");
             WaitReply(117);
         }
@@ -156,7 +136,7 @@ namespace Tests
             Assert.True(BY_AccountLoginPanel.CheckIsActive());
             BY_AccountLoginPanel.GetInstance().HidePanel();
 
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 Click("phoneBtn");
                 Type("phoneNum_input", "12800000001");
@@ -165,7 +145,7 @@ namespace Tests
                 Assert.False(On(phone.cutDownLab));
                 Type("phoneNum_input", "13800000001");
                 Click(PHONE + "verificationCodeBtn");
-                string code = log.Sms("13800000001");
+                string code = Sms(log, "13800000001");
                 Assert.Equal("剩余179s", phone.cutDownLab.text);
 
                 Type("verificationCode_input", "12");
@@ -194,7 +174,7 @@ namespace Tests
         {
             const string tel = "13800000002";
             Open();
-            using (Log first = new Log()) PhoneLogin(first, tel);
+            using (ConsoleLog first = new ConsoleLog()) PhoneLogin(first, tel);
             BY_AccountSelectPanel select = BY_AccountSelectPanel.GetInstance();
             Assert.True(On(select));
             Assert.Equal(new[] { "100003", "(转移)100004" }, Rows().Select(r => Text(r, "id_lab")).ToArray());
@@ -210,7 +190,7 @@ namespace Tests
 
             // the last one used comes first, marked and chosen; close and cancel only hide
             Open(fresh: false);
-            using Log log = new Log();
+            using ConsoleLog log = new ConsoleLog();
             foreach (string button in new[] { "btnClose", "btnCancel" })
             {
                 PhoneLogin(log, tel);
@@ -245,7 +225,7 @@ namespace Tests
         public void AccountChoice_ClosesAfter300sOfEachShowingAndReopensPhoneLogin()
         {
             Open();
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 PhoneLogin(log, "13800000002");
                 World.Run(100f, 0.5f);
@@ -270,7 +250,7 @@ namespace Tests
             Account account = NewAccount("张三");
             Open();
             BY_LoginBindAccountPanel bind = BY_LoginBindAccountPanel.GetInstance();
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 PhoneLogin(log, tel);
                 Assert.True(On(bind));
@@ -301,10 +281,10 @@ namespace Tests
         {
             Open();
             BY_WeiXinLoginPanel wx = BY_WeiXinLoginPanel.GetInstance();
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 Click("weixinBtn");
-                string uuid = log.Qr(1);
+                string uuid = Qr(log, 1);
                 World.RunUntil(() => wx.image.mainTexture != null, "the QR image");
                 Assert.Equal((128, 128), (wx.image.mainTexture.width, wx.image.mainTexture.height));
                 World.Run(3f);
@@ -320,7 +300,7 @@ namespace Tests
                 Assert.Equal(0, Global.m_iUserId);
 
                 Click("weixinBtn");
-                Get(World.Server.Url + "/weixin/scan.do?uuid=" + log.Qr(2) + "&tel=13800000001");
+                Get(World.Server.Url + "/weixin/scan.do?uuid=" + Qr(log, 2) + "&tel=13800000001");
                 World.RunUntil(() => !On(wx), "the login");
                 Assert.Equal(5, Global.m_loginType);
                 WaitReply(117);
@@ -336,7 +316,7 @@ namespace Tests
             Account account = NewAccount("张三");
             Open();
             BY_LoginBindAccountPanel bind = BY_LoginBindAccountPanel.GetInstance();
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 string[] ids = { "999999", "100002", account.userId.ToString(), account.userId.ToString() };
                 string[] replies = { "账号不存在", "该账号已绑定手机", "验证码错误", null };
@@ -357,10 +337,10 @@ namespace Tests
             // WeChat: 408 and 403 poll on; 405's code goes in two parts; a user of several accounts chooses (type 6)
             Open();
             BY_WeiXinLoginPanel wx = BY_WeiXinLoginPanel.GetInstance();
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 Click("weixinBtn");
-                string uuid = log.Qr(1);
+                string uuid = Qr(log, 1);
                 Assert.Equal("window.wx_errcode=408;window.wx_code='';", Get(World.Server.Url + "/weixin/poll.do?uuid=" + uuid));
                 Get(World.Server.Url + "/weixin/scan.do?uuid=" + uuid);
                 World.Run(3f);
@@ -370,7 +350,7 @@ namespace Tests
                 Assert.Equal(18, Regex.Match(log.Text, "message 117 from user 0: .*\"agentName\":\"(\\w*)\"").Groups[1].Value.Length);
                 Assert.True(On(wx), "the panel is shown again");
 
-                Get(World.Server.Url + "/weixin/scan.do?uuid=" + log.Qr(2) + "&tel=13800000002");
+                Get(World.Server.Url + "/weixin/scan.do?uuid=" + Qr(log, 2) + "&tel=13800000002");
                 World.RunUntil(() => BY_AccountSelectPanel.CheckIsActive(), "the account choice");
                 Assert.Equal(6, Global.m_loginType);
                 Click("account_item(Clone)#2");
@@ -495,7 +475,7 @@ namespace Tests
         {
             Open();
             BY_PhoneLoginPanel phone = BY_PhoneLoginPanel.GetInstance();
-            using (Log log = new Log())
+            using (ConsoleLog log = new ConsoleLog())
             {
                 // a number the panel lets through and the page refuses: its answer is shown, the count goes on
                 Click("phoneBtn");
@@ -512,17 +492,17 @@ namespace Tests
                 Assert.False(On(phone.cutDownLab));
                 Assert.True(On(phone.codeLab));
                 Click(PHONE + "verificationCodeBtn");
-                log.Sms("13800000001");
+                Sms(log, "13800000001");
                 Assert.Equal("btn_hui_xiao", phone.verificationCodeBtn.spriteName);
                 Click(PHONE + "btnClose");
 
                 // the QR code is fetched again after 300 s; only the new one is polled; close ends it
                 Click("weixinBtn");
-                string first = log.Qr(1);
+                string first = Qr(log, 1);
                 World.Run(299f, 0.5f);
                 Assert.Equal(1, log.Count("WeChat QR "));
                 World.Run(1.5f, 0.5f);
-                string second = log.Qr(2);
+                string second = Qr(log, 2);
                 Get(World.Server.Url + "/weixin/scan.do?uuid=" + first + "&tel=13800000001");
                 World.Run(3f);
                 Assert.False(BY_LbHttpMsgReq.MsgTypeWhetherSendReq(117));
