@@ -56,6 +56,7 @@ namespace GameServer
             ResourceHost.Map(app, this);
             EventTrack.Map(app, this);
             YooAssetHost.Map(app, this);
+            LoginPages.Map(app, this);
         }
     }
 }
