@@ -55,6 +55,8 @@ namespace GameServer
             MessageEndpoint.Map(app, this);
             ResourceHost.Map(app, this);
             EventTrack.Map(app, this);
+            YooAssetHost.Map(app, this);
+            LoginPages.Map(app, this);
             SafetyPages.Map(app, this);
         }
     }
