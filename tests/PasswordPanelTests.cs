@@ -18,24 +18,16 @@ namespace Tests
         const string RESET = "BY_LbResetPassWordPanel/";
         const string ACCOUNT = "BY_AccountLoginPanel/root/info/";
 
-        private readonly TextWriter m_out = Console.Out;
-        private readonly StringWriter m_text = new StringWriter();
-        private readonly TextWriter m_log;
-
-        /// <summary>Keeps what the game and the server print (the URLs asked, the SMS codes sent).</summary>
-        public PasswordPanelTests()
-        {
-            m_log = TextWriter.Synchronized(m_text);
-            Console.SetOut(m_log);
-        }
+        /// <summary>What the game and the server print (the URLs asked, the SMS codes sent).</summary>
+        private readonly ConsoleLog m_log = new ConsoleLog();
 
         public void Dispose()
         {
-            Console.SetOut(m_out);
+            m_log.Dispose();
             foreach (int userId in new[] { 100002, 100003 }) World.Server.Accounts.ChangePassword(userId, "abc123");
         }
 
-        private string Log { get { lock (m_log) return m_text.ToString(); } }
+        private string Log { get { return m_log.Text; } }
 
         /// <summary>The login scene with no stored prefs, the dispatcher running.</summary>
         static void Open()
@@ -308,6 +300,12 @@ namespace Tests
             }
             Assert.Equal("abc123", World.Server.Accounts.FindByAccount("player02").pwd);
             Assert.Equal("abc123", World.Server.Accounts.FindByAccount("player03").pwd);
+
+            // The reset's code button sends any number; the server's refusal is shown, the countdown runs.
+            Type(RESET + "phone_number_input", "12345");
+            Click(RESET + "alert_code_btn");
+            Assert.Equal("请输入正确的手机号", TakeAlert());
+            Assert.True(On(reset.cutDownLab));
             Assert.Empty(Engine.Exceptions);
         }
     }
