@@ -57,6 +57,7 @@ namespace GameServer
             EventTrack.Map(app, this);
             YooAssetHost.Map(app, this);
             LoginPages.Map(app, this);
+            SafetyPages.Map(app, this);
         }
     }
 }
