@@ -56,6 +56,8 @@ namespace GameServer
             ResourceHost.Map(app, this);
             EventTrack.Map(app, this);
             YooAssetHost.Map(app, this);
+            LoginPages.Map(app, this);
+            SafetyPages.Map(app, this);
         }
     }
 }
