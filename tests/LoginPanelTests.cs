@@ -325,12 +325,16 @@ namespace Tests
             Assert.False(BY_PrivacyPanel.CheckIsActive());
             GameStarts();
 
-            // The next start fills the remembered account in; switch goes to phone login.
+            // The next start fills the remembered account in; forgot password comes back; switch goes to phone login.
             ChannelUntil.iIsPhoneLogin = 1;
             World.Load("BY_Login_QQGame");
             World.Run(0.1f);
             Assert.Equal("player01", BY_AccountLoginPanel.GetInstance().account_input.value);
             Assert.Equal("abc123", BY_AccountLoginPanel.GetInstance().pwd_input.value);
+            Click("fogetPwd");
+            Assert.False(BY_AccountLoginPanel.CheckIsActive());
+            Click("BY_LbResetPassWordPanel/alert_cancel_btn");
+            Assert.True(BY_AccountLoginPanel.CheckIsActive());
             Click("BY_AccountLoginPanel/root/switchBtn");
             Assert.False(BY_AccountLoginPanel.CheckIsActive());
             Assert.True(BY_PhoneLoginPanel.CheckIsActive());
