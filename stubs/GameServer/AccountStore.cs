@@ -48,7 +48,8 @@ namespace GameServer
             }
         }
 
-        public Account FindByAccount(string account) { return All().FirstOrDefault(a => a.account == account); }
+        /// <summary>An empty name finds nothing: test users have no account name.</summary>
+        public Account FindByAccount(string account) { return string.IsNullOrEmpty(account) ? null : All().FirstOrDefault(a => a.account == account); }
 
         public Account FindById(int userId) { return All().FirstOrDefault(a => a.userId == userId); }
 
