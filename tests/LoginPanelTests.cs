@@ -408,10 +408,7 @@ namespace Tests
         public void CreateAccount_PictureCodeChecksSubmitAndTheNewAccountLogsIn()
         {
             Open(consent: true);
-            TextWriter console = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(TextWriter.Synchronized(log));
-            try
+            using (ConsoleLog log = new ConsoleLog())
             {
                 // The link opens the panel, which fetches a picture code; cancel goes back.
                 Click("account_Create_Btn");
@@ -459,7 +456,7 @@ namespace Tests
                 create.account_input.value = name;
                 create.password1_input.value = "pass1234";
                 create.password2_input.value = "pass1234";
-                create.verification_input.value = System.Text.RegularExpressions.Regex.Match(log.ToString(), "picture code of session " + session + ": (\\d+)").Groups[1].Value;
+                create.verification_input.value = System.Text.RegularExpressions.Regex.Match(log.Text, "picture code of session " + session + ": (\\d+)").Groups[1].Value;
                 Click(CREATE + "alert_confirm_btn");
                 Assert.True(Sent(121));
                 World.RunUntil(() => !Sent(121), "the registration reply");
@@ -469,10 +466,6 @@ namespace Tests
                 Click(ACCOUNT + "loginBtn");
                 GameStarts();
                 Assert.Empty(Engine.Exceptions);
-            }
-            finally
-            {
-                Console.SetOut(console);
             }
         }
 
