@@ -43,7 +43,7 @@ namespace Tests
             File.WriteAllText(Data + "/version.json", version.ToString());
             Global.Init();
             if (Directory.Exists(Root + "/Catchfish_Data")) Directory.Delete(Root + "/Catchfish_Data", true);
-            foreach (string name in new[] { "Lieyu3D_Installer.exe", "Installer.log", "Catchfish.log" }) File.Delete(Root + "/" + name);
+            foreach (string name in new[] { "Installer.exe", "Installer.log", "Catchfish.log" }) File.Delete(Root + "/" + name);
         }
 
         /// <summary>The player starts the installer.</summary>
@@ -108,7 +108,7 @@ namespace Tests
             Assert.Equal(new[] { "base", "lobby" }, AppUpdate.moduleNameArray);
             World.Do("click VersionPanel/btn");
             RunUntil(() => Engine.QuitRequested, "the installer to quit");
-            Assert.Equal(File.ReadAllBytes(Data + "/res/installer/Lieyu3D_Installer.exe"), File.ReadAllBytes(Root + "/Lieyu3D_Installer.exe"));
+            Assert.Equal(File.ReadAllBytes(Data + "/res/installer/Installer.exe"), File.ReadAllBytes(Root + "/Installer.exe"));
             Assert.Contains(Texts, t => t.StartsWith("已下载："));
             World.RunUntil(() => File.Exists(Root + "/Installer.log"), "the new installer to start");
             Assert.False(Directory.Exists(Bundle));
@@ -119,7 +119,7 @@ namespace Tests
             RunUntil(() => Shown("VersionPanel"), "the version question");
             World.Do("click VersionPanel/close");
             RunUntil(InLogin, "the login scene");
-            Assert.False(File.Exists(Root + "/Lieyu3D_Installer.exe"));
+            Assert.False(File.Exists(Root + "/Installer.exe"));
         }
 
         [Fact]
@@ -137,7 +137,7 @@ namespace Tests
 
             // The new installer can't be had.
             Serve(update: 1, force: 1);
-            File.Delete(Data + "/res/installer/Lieyu3D_Installer.exe");
+            File.Delete(Data + "/res/installer/Installer.exe");
             Start();
             RunUntil(() => Shown("VersionPanel"), "the version question");
             World.Do("click VersionPanel/btn");

@@ -17,6 +17,7 @@ using Happy_BuYu.Login;
 using Happy_BuYu.Common;
 using UnityEngine;
 using Xunit;
+using static Tests.World;
 
 namespace Tests
 {
@@ -67,25 +68,9 @@ namespace Tests
             Global.agentId = BY_CenterConfig.GetString("channel", "agent_id", "");
         }
 
-        static void Click(string path) { World.Do("click " + path); }
-
-        static void Type(string path, string text) { World.Do("type " + path + " " + text); }
-
         static bool On(Component c) { return c.gameObject.activeInHierarchy; }
 
         static void WaitReply(int type) { World.RunUntil(() => !BY_LbHttpMsgReq.MsgTypeWhetherSendReq(type), "reply " + type); }
-
-        /// <summary>Waits for an alert, returns its text and closes it with its confirm button.</summary>
-        static string TakeAlert()
-        {
-            BY_AlertPanel alert = BY_AlertPanel.GetInstance();
-            World.RunUntil(() => On(alert), "an alert");
-            World.Run(0.2f);
-            string text = alert.messageContent.text;
-            Click("BY_AlertPanel/alert_confirm_btn");
-            Assert.False(On(alert));
-            return text;
-        }
 
         static void StartsTheGame(int userId)
         {

@@ -11,6 +11,7 @@ using Happy_BuYu.Login;
 using Happy_BuYu.UITool;
 using UnityEngine;
 using Xunit;
+using static Tests.World;
 
 namespace Tests
 {
@@ -46,27 +47,9 @@ namespace Tests
             ChannelUntil.iIsWeiXinLogin = BY_CenterConfig.GetInt("channel", "weixin_login", 0);
         }
 
-        static void Click(string path) { World.Do("click " + path); }
-
-        static void Type(string path, string text) { World.Do("type " + path + " " + text); }
-
-        static bool On(Component c) { return c.gameObject.activeSelf; }
-
         static bool Sent(int type) { return BY_LbHttpMsgReq.MsgTypeWhetherSendReq(type); }
 
         static int Depth(BY_BasePanelNew panel) { return panel.GetComponent<UIPanel>().depth; }
-
-        /// <summary>Lets the shown alert enter, returns its text and closes it with its confirm button.</summary>
-        static string TakeAlert()
-        {
-            World.Run(0.2f);
-            BY_AlertPanel alert = BY_AlertPanel.GetInstance();
-            Assert.True(On(alert), "an alert shows");
-            string text = alert.messageContent.text;
-            Click(OK);
-            Assert.False(On(alert));
-            return text;
-        }
 
         [Fact]
         public void PanelFramework_LoadsBindsAnchorsAndKeepsDepths()

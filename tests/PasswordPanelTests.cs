@@ -9,6 +9,7 @@ using Happy_BuYu.Lobby;
 using Happy_BuYu.Login;
 using UnityEngine;
 using Xunit;
+using static Tests.World;
 
 namespace Tests
 {
@@ -39,24 +40,6 @@ namespace Tests
             if (File.Exists(prefs)) File.Delete(prefs);
             BY_LbHttpMsgReq.ClearReqMsg();
             World.Run(0.1f);
-        }
-
-        static void Click(string path) { World.Do("click " + path); }
-
-        static void Type(string path, string text) { World.Do("type " + path + " " + text); }
-
-        static bool On(Component c) { return c.gameObject.activeSelf; }
-
-        /// <summary>Waits for an alert (a reply may come later), returns its text and closes it.</summary>
-        static string TakeAlert()
-        {
-            BY_AlertPanel alert = BY_AlertPanel.GetInstance();
-            World.RunUntil(() => On(alert), "an alert");
-            World.Run(0.2f);
-            string text = alert.messageContent.text;
-            Click("BY_AlertPanel/alert_confirm_btn");
-            Assert.False(On(alert));
-            return text;
         }
 
         /// <summary>How many codes were sent to the phone so far.</summary>

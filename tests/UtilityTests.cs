@@ -188,7 +188,7 @@ namespace Tests
             Assert.Throws<FileNotFoundException>(() => BY_GlobalMethod.GetFileContentNoResource(file + ".none"));
 
             Assert.Equal("*****abc", BY_GlobalMethod.MaskWordName("客服QQ123abc"));
-            Assert.Equal("*的*", BY_GlobalMethod.MaskWordName("GM的kklieyu"));
+            Assert.Equal("*的*", BY_GlobalMethod.MaskWordName("GM的客服"));
             Assert.Equal("**", BY_GlobalMethod.GetNoticeMaskName("张三"));
             Assert.Equal("张三**", BY_GlobalMethod.GetNoticeMaskName("张三丰五"));
             Assert.Equal(4294967298L, BY_GlobalMethod.GetLongDataFromInt(1, 2));

@@ -88,6 +88,24 @@ namespace Tests
         }
 
         public static GameObject Find(string path) { return Player.Find(path, false); }
+
+        public static void Click(string path) { Do("click " + path); }
+
+        public static void Type(string path, string text) { Do("type " + path + " " + text); }
+
+        public static bool On(Component c) { return c.gameObject.activeSelf; }
+
+        /// <summary>Waits for an alert (a reply may come later), returns its text and closes it with its confirm button.</summary>
+        public static string TakeAlert()
+        {
+            Happy_BuYu.Common.BY_AlertPanel alert = Happy_BuYu.Common.BY_AlertPanel.GetInstance();
+            RunUntil(() => On(alert), "an alert");
+            Run(0.2f);
+            string text = alert.messageContent.text;
+            Click("BY_AlertPanel/alert_confirm_btn");
+            Assert.False(On(alert));
+            return text;
+        }
     }
 
     /// <summary>Everything written to the console (game and server) while it lives.</summary>
