@@ -27,14 +27,11 @@ namespace Happy_BuYu
     }
 
     /// <summary>
-    /// Run types of BY_CenterServerManage.m_iRunType (0 release, 1 local, 2 test, 3 live, 4 debug).
+    /// Run type of BY_CenterServerManage.m_iRunType in which the Poco test driver is kept; it is
+    /// none of the run types 0-4 that BY_CenterServerManage describes.
     /// </summary>
     public enum RunEnum
     {
-        RELEASE = 0,
-        LOCAL = 1,
-        TEST = 2,
-        ONLINE = 3,
-        DEBUG_WRITE = 4,
+        DEBUG_WRITE = 5,
     }
 }
