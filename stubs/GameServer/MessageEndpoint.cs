@@ -100,11 +100,13 @@ namespace GameServer
         private static GetPictureVerificationCodeResDef PictureCode(AccountStore store, Server server)
         {
             byte[] png = File.ReadAllBytes(Path.Combine(server.DataPath, "accounts", "picture_code.png"));
+            UnityEngine.Texture2D image = new UnityEngine.Texture2D(0, 0);
+            image.LoadImage(png);
             return new GetPictureVerificationCodeResDef
             {
                 sessionId = store.IssuePictureCode(),
-                width = (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19],
-                height = (png[20] << 24) | (png[21] << 16) | (png[22] << 8) | png[23],
+                width = image.width,
+                height = image.height,
                 bytes = png,
             };
         }

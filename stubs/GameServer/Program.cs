@@ -55,7 +55,6 @@ namespace GameServer
             MessageEndpoint.Map(app, this);
             ResourceHost.Map(app, this);
             EventTrack.Map(app, this);
-            YooAssetHost.Map(app, this);
             LoginPages.Map(app, this);
             SafetyPages.Map(app, this);
         }

@@ -1,5 +1,6 @@
 // Stand-in for the game's resource host: the installer's version reply, the module CRC lists and
-// files, the pre-download reply and zips, and the new installer. Everything is read from data/
+// files, the pre-download reply and zips, the new installer, and the YooAsset packages' files
+// (data/yoo: version files, manifests, files). Everything is read from data/
 // on each request (tests change it); files are served with Content-Length, HEAD and Range.
 using System.IO;
 using Microsoft.AspNetCore.Builder;
@@ -21,6 +22,7 @@ namespace GameServer
             app.MapMethods("/update/package/{**path}", GetHead, (string path) => FileOf(server, "res/package", path));
             app.MapMethods("/download/prozip/{name}", GetHead, (string name) => FileOf(server, "res/prozip", name));
             app.MapMethods("/installer/{name}", GetHead, (string name) => FileOf(server, "res/installer", name));
+            app.MapMethods("/yoo/{name}", GetHead, (string name) => FileOf(server, "yoo", name));
         }
 
         private static IResult Json(Server server, string name)
