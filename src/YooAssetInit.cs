@@ -98,11 +98,17 @@ public class YooAssetInit
     }
 
     /// <summary>
-    /// Reuses the operation built by StartDownload, so StartDownload must have run first; only the
-    /// downloader step is started again.
+    /// Reuses the operation built by StartDownload and starts only its downloader step again; when
+    /// StartDownload has not run, sets the system up and runs the whole patch flow.
     /// </summary>
     public void StartDownloadInGame(InstallerEventDelegate.LoadProgress loadProgress, InstallerEventDelegate.LoadCompeted loadCompeted)
     {
+        if (operation == null)
+        {
+            Init();
+            StartDownload(loadProgress, loadCompeted);
+            return;
+        }
         m_loadProgressCallback = loadProgress;
         m_loadCompetedCallback = loadCompeted;
        YooAssets.StartOperationByName(operation,"FsmCreatePackageDownloader");

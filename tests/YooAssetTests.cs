@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading.Tasks;
 using Happy_BuYu;
 using Happy_BuYu.Common;
@@ -90,10 +91,13 @@ namespace Tests
         [Fact]
         public void DownloadAllInTheLoginShowsTheLoadPanelUntilTheEnd()
         {
-            Start(true);
-            RunUntil(InLogin, "the login scene");
+            // The login scene started directly: no YooAsset run of the installer in this process.
+            typeof(YooAssetInit).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            UniEvent.Destroy();
+            YooAssets.Destroy();
+            if (Directory.Exists(CacheRoot)) Directory.Delete(CacheRoot, true);
+            World.Load("BY_Login_QQGame");
             string shark = CacheRoot + "/DefaultPackage/CacheFiles/defaultpackage_shark.bundle";
-            File.Delete(shark);
             World.Run(0.5f);
             World.Do("click btn_allUpdate");
             World.Run(1f);
@@ -108,7 +112,7 @@ namespace Tests
                 Assert.Equal(load.gameObject.activeSelf, Global.IsDownloadAll);
                 return !load.gameObject.activeSelf;
             }, "the load panel to hide");
-            Assert.Contains("资源下载中:  1/1 0.0MB/0.0MB    100%", texts);
+            Assert.Contains("资源下载中:  5/5 0.0MB/0.0MB    100%", texts);
             Assert.True(File.Exists(shark));
             Assert.Empty(Engine.Exceptions);
         }
