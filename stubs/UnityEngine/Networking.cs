@@ -116,7 +116,8 @@ namespace UnityEngine.Networking
             {
                 if (m_done) return 1f;
                 long total = Interlocked.Read(ref m_contentLength);
-                return total > 0 ? (float)downloadedBytes / total : 0f;
+                // Below 1 until the request is done (the file closed), as in Unity.
+                return total > 0 ? Math.Min((float)downloadedBytes / total, 0.99f) : 0f;
             }
         }
 
