@@ -31,14 +31,15 @@ namespace Player
             double last = 0;
             while (!Engine.QuitRequested)
             {
+                // A frame first, so the scene has started before the first command.
+                double now = clock.Elapsed.TotalSeconds;
+                player.Frame((float)(now - last));
+                last = now;
                 while (player.WaitLeft <= 0 && !Engine.QuitRequested && commands.TryTake(out string command))
                 {
                     string output = player.Execute(command);
                     if (output.Length > 0) Console.Write(output.EndsWith("\n") ? output : output + "\n");
                 }
-                double now = clock.Elapsed.TotalSeconds;
-                player.Frame((float)(now - last));
-                last = now;
                 Thread.Sleep(Math.Max(0, 16 - (int)((clock.Elapsed.TotalSeconds - now) * 1000)));
             }
             Engine.Reset();
