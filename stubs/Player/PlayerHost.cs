@@ -151,6 +151,7 @@ namespace Player
                 case UIToggle toggle: return " toggle=" + (toggle.value ? "on" : "off");
                 case UIButton button: return button.isEnabled ? "" : " disabled";
                 case Collider collider: return collider.enabled ? " [click]" : "";
+                case AudioSource audio: return audio.isPlaying ? " playing=" + audio.clip.name : "";
                 default: return "";
             }
         }
