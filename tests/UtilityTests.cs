@@ -553,6 +553,8 @@ namespace Tests
                 World.Run(0.05f);
                 return UIInput.selection.name;
             };
+            // Nothing selected yet: the first Tab goes to the first input.
+            Assert.Equal("account_input", selected());
             World.Do("type " + form + "account_input tom0001");
             Assert.Equal("password1_input", selected());
             // Back to the account by hand, then on again.

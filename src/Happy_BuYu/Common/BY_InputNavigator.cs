@@ -18,10 +18,10 @@ namespace Happy_BuYu.Common
 
         private void Start()
         {
-            // int.MaxValue keeps Tab active before any field is selected; the first Tab wraps it
-            // to index 0.
-            m_curSelectIndex = int.MaxValue;
             m_uiInput = transform.GetComponentsInChildren<UIInput>();
+            // The last index keeps Tab active before any field is selected; the first Tab wraps it
+            // to index 0.
+            m_curSelectIndex = m_uiInput.Length - 1;
             for (int i = 0; i < m_uiInput.Length; ++i)
             {
                 UIEventListener.Get(m_uiInput[i].gameObject).onSelect = InputSelectHandle;
