@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -93,7 +94,10 @@ namespace Tests
             _ = World.Player;
             Application.platform = RuntimePlatform.WindowsPlayer;
             Assert.Equal(0, PlatformAPI.GetPlatformId());
-            Assert.Matches("^([0-9A-F]{2}-){5}[0-9A-F]{2}$", PlatformAPI.GetMacAddress());
+            // The first interface's address, the loopback passed over.
+            PhysicalAddress card = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .Select(n => n.GetPhysicalAddress()).FirstOrDefault(a => a.GetAddressBytes().Length > 0);
+            Assert.Equal(card == null ? "" : BitConverter.ToString(card.GetAddressBytes()), PlatformAPI.GetMacAddress());
             Assert.Equal(Environment.CommandLine, PlatformAPI.ReadCmdline());
             IntPtr hwnd = PlatformAPI_WIN32.GetCurrentWindowHandle();
             Assert.True(PlatformAPI_WIN32.IsWindow(hwnd));

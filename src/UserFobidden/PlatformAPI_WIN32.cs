@@ -263,7 +263,7 @@ namespace UserFobidden
 
                 foreach (NetworkInterface adaper in nice)
                 {
-                    if (!adaper.GetPhysicalAddress().ToString().Equals(""))
+                    if (adaper.NetworkInterfaceType != NetworkInterfaceType.Loopback && !adaper.GetPhysicalAddress().ToString().Equals(""))
                     {
                         physicalAddress = adaper.GetPhysicalAddress().ToString();
                         // Inserts five dashes at 2, 5, 8, 11 and 14, so a 12-hex-digit address
