@@ -144,6 +144,22 @@ namespace Tests
             RunUntil(() => Shown("AlertPanel"), "the alert");
             Assert.Equal("下载安装包失败！请联系客服人员", Text("AlertPanel/txt"));
             Assert.False(Engine.QuitRequested);
+
+            // The game program is missing from the resource root and can't be had: no module is fetched.
+            Serve();
+            File.Delete(Data + "/res/game/Catchfish.run");
+            File.Delete(Root + "/Catchfish.run");
+            try
+            {
+                Start();
+                RunUntil(() => Shown("AlertPanel"), "the alert");
+                Assert.Equal("下载安装包失败！请联系客服人员", Text("AlertPanel/txt"));
+                Assert.False(Directory.Exists(Bundle));
+            }
+            finally
+            {
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "data", "res", "game", "Catchfish.run"), Root + "/Catchfish.run");
+            }
         }
 
         [Fact]

@@ -180,21 +180,20 @@ namespace Tests
         }
 
         [Fact]
-        public void FirstLogin_RepairDeletesTheResourceRootAndReopensTheInstaller()
+        public void FirstLogin_RepairEmptiesTheResourceRootThenTheInstallerRefillsItAndTheGameStarts()
         {
             Open(consent: true);
+            MyPlayerPrefs.SetString("RememberInfo", "player01,abc123|");
+            MyPlayerPrefs.SetString("abc123", DateTime.Now.Ticks.ToString());
+            MyPlayerPrefs.SetInt("RememberPwd", 1);
+            // The server's version reply as built: modules by CRC lists, then the login scene.
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "data", "version.json"), Path.Combine(World.Server.DataPath, "version.json"), true);
             string root = Global.GetReourceRoot();
             string keep = Path.Combine(World.Temp, "GameRes-kept");
             if (Directory.Exists(keep)) Directory.Delete(keep, true);
             CopyTree(root, keep);
-            // The installer would end the other test hosts and start its own run, so the scene
-            // reopened here is a plain one of that name.
-            string basePath = Engine.BasePath;
-            Directory.CreateDirectory(Path.Combine(World.Temp, "base", "Scenes"));
-            File.WriteAllText(Path.Combine(World.Temp, "base", "Scenes", "InstallerScene.view"), "Installer\n");
             try
             {
-                Engine.BasePath = Path.Combine(World.Temp, "base");
                 for (int i = 0; i < 120; i++)
                 {
                     string file = Path.Combine(root, "repair", "m" + (i % 3), i + ".bundle");
@@ -211,14 +210,18 @@ namespace Tests
                 Assert.True(On(load));
                 Assert.Matches("^正在删除资源中    [1-9][0-9]%$", load.transform.Find("loadingPart/percent").GetComponent<UILabel>().text);
                 World.RunUntil(() => Engine.ActiveSceneName == "InstallerScene", "the installer scene");
-                Assert.NotNull(GameObject.Find("Installer"));
                 Assert.Empty(Directory.GetFiles(root, "*", SearchOption.AllDirectories));
                 Assert.Equal(1, PlayerPrefs.GetInt("Is_Delete_All_Resing"));
+
+                // The installer fetches the game program and the modules again; the remembered account logs in.
+                World.RunUntil(() => Engine.ActiveSceneName == "BY_Login_QQGame", "the login scene");
+                World.Run(0.1f);
+                Assert.Equal("player01", BY_AccountLoginPanel.GetInstance().account_input.value);
+                Click(ACCOUNT + "loginBtn");
+                GameStarts();
             }
             finally
             {
-                Engine.Reset();
-                Engine.BasePath = basePath;
                 CopyTree(keep, root);
             }
         }

@@ -11,7 +11,7 @@ using UnityEngine.Networking;
 namespace Happy_BuYu
 {
     /// <summary>
-    /// 启动校验：向服务器取版本信息，有新版本时询问并更新安装器，再取预下载信息
+    /// 启动校验：向服务器取版本信息，有新版本时询问并更新安装器，缺少游戏程序时下载它，再取预下载信息
     /// </summary>
     public class FilesUseable : MonoSingleton<FilesUseable>
     {
@@ -71,6 +71,17 @@ namespace Happy_BuYu
                 }
             }
 
+            // 游戏程序不在资源根目录（首次安装、修复之后）时从资源服务器下载
+            string gamePath = Global.GetReourceRoot() + "/Catchfish.run";
+            if (!File.Exists(gamePath))
+            {
+                yield return Download(BY_CenterConfig.GetString("main", "game_url", ""), gamePath, progress, error);
+                if (!m_loaded)
+                {
+                    yield break;
+                }
+            }
+
             yield return MonoSingleton<PreDownloadManger>.GetInstance().GetVersionInfo(progress);
             completed();
         }
@@ -82,6 +93,26 @@ namespace Happy_BuYu
         {
             string url = BY_CenterConfig.GetString("main", "installer_url", "");
             string savePath = Global.GetReourceRoot() + "/" + Path.GetFileName(new Uri(url).AbsolutePath);
+            yield return Download(url, savePath, progress, error);
+            if (!m_loaded)
+            {
+                yield break;
+            }
+            Global.RunExe(savePath);
+            Application.Quit();
+        }
+
+        /// <summary>
+        /// 下载成功时为true
+        /// </summary>
+        private bool m_loaded;
+
+        /// <summary>
+        /// 下载文件，失败时提示
+        /// </summary>
+        private IEnumerator Download(string url, string savePath, InstallerEventDelegate.LoadProgress progress, InstallerEventDelegate.LoadError error)
+        {
+            m_loaded = false;
             bool failed = false;
             yield return LoadFile.Load(url, savePath, progress, (string msg) =>
             {
@@ -97,8 +128,7 @@ namespace Happy_BuYu
                 error("下载安装包失败！请联系客服人员");
                 yield break;
             }
-            Global.RunExe(savePath);
-            Application.Quit();
+            m_loaded = true;
         }
     }
 }

@@ -64,7 +64,8 @@ namespace Happy_BuYu
             LaunchVersion = BY_CenterServerManage.m_fClientVersion;
             string root = Path.Combine(Path.GetDirectoryName(Application.dataPath), BY_CenterConfig.GetString("main", "res_root", "."));
             m_resourceRoot = Path.GetFullPath(root).Replace('\\', '/').TrimEnd('/');
-            g_PlayerPrefsFolderPath = m_resourceRoot + "/" + BY_CenterConfig.GetString("main", "prefs_folder", "Prefs");
+            // 放在资源根目录旁边，修复（清空资源根目录）时不被删除
+            g_PlayerPrefsFolderPath = Path.GetDirectoryName(m_resourceRoot).Replace('\\', '/') + "/" + BY_CenterConfig.GetString("main", "prefs_folder", "Prefs");
             g_PlayerPrefsFilePath = BY_CenterConfig.GetString("main", "prefs_file", "prefs.dat");
 
             ChannelUntil.bIsSelfSupport = BY_CenterConfig.GetInt("channel", "self_support", 0) == 1;

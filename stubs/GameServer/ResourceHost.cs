@@ -1,6 +1,6 @@
 // Stand-in for the game's resource host: the installer's version reply, the module CRC lists and
-// files, the pre-download reply and zips, the new installer, and the YooAsset packages' files
-// (data/yoo: version files, manifests, files). Everything is read from data/
+// files, the pre-download reply and zips, the new installer, the game program, and the YooAsset
+// packages' files (data/yoo: version files, manifests, files). Everything is read from data/
 // on each request (tests change it); files are served with Content-Length, HEAD and Range.
 using System.IO;
 using Microsoft.AspNetCore.Builder;
@@ -18,10 +18,11 @@ namespace GameServer
             app.MapGet("/version/getVersion.do", () => Json(server, "version.json"));
             app.MapGet("/version/getProDownloadVersion.do", () => Json(server, "res/predownload.json"));
 
-            // 模块 CRC 列表与文件（DownloadMgr）、预下载压缩包、新安装器（LoadFile）
+            // 模块 CRC 列表与文件（DownloadMgr）、预下载压缩包、新安装器与游戏程序（LoadFile）
             app.MapMethods("/update/package/{**path}", GetHead, (string path) => FileOf(server, "res/package", path));
             app.MapMethods("/download/prozip/{name}", GetHead, (string name) => FileOf(server, "res/prozip", name));
             app.MapMethods("/installer/{name}", GetHead, (string name) => FileOf(server, "res/installer", name));
+            app.MapMethods("/game/{name}", GetHead, (string name) => FileOf(server, "res/game", name));
             app.MapMethods("/yoo/{name}", GetHead, (string name) => FileOf(server, "yoo", name));
         }
 
