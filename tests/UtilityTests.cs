@@ -338,6 +338,17 @@ namespace Tests
             timers.AddEndOfFrameEvent(() => log.Add("end"));
             Frames(4, 0.25f);
             Assert.Equal(new[] { "end", "next" }, log);
+
+            // Past the cap of 500 a frame, the next frame goes on where the last one stopped.
+            int[] fired = new int[501];
+            for (int i = 0; i < fired.Length; i++)
+            {
+                int n = i;
+                timers.AddEvent(() => fired[n]++, 0.1f, -1);
+            }
+            Frames(2, 0.2f);
+            Assert.DoesNotContain(0, fired);
+            timers.ClearAllEvent();
         }
 
         [Fact]

@@ -223,10 +223,11 @@ public class TimerManager :MonoSingleton<TimerManager>
     //此参数为给定次数，帧循环中，最大可以处理事件的个数。（可以用来平衡突发的怪物AI逻辑效率问题）
     private int m_maxEventPerFrame = 500;
     /// <summary>
-    /// Per-frame counters reset at the start of every LateUpdate.
+    /// The batch count is reset at the start of every LateUpdate. The iterator keeps the next
+    /// index to visit when the cap ends a frame's pass, and is -1 once a pass has reached the start.
     /// </summary>
     private int m_eventBatch = 0;
-    private int m_eventIterator = 0;
+    private int m_eventIterator = -1;
 
     /// <summary>
     /// 添加事件（首次延迟等于间隔时间）
@@ -423,12 +424,15 @@ public class TimerManager :MonoSingleton<TimerManager>
     void LateUpdate()
     {
         // Walks the list from the end, so RemoveAt does not shift entries not yet visited. New
-        // events added by callbacks sit past the start index and wait for the next frame.
+        // events added by callbacks sit past the start index and wait for the next pass.
         this.m_eventBatch = 0;
-        this.m_eventIterator = this.m_activeList.Count - 1;
+        if (this.m_eventIterator < 0)
+        {
+            this.m_eventIterator = this.m_activeList.Count - 1;
+        }
 
         // At most m_maxEventPerFrame live events run per frame. Events at lower indices beyond the
-        // cap are skipped this frame.
+        // cap wait for the next frame, which goes on from where this one stopped.
         while ((this.m_activeList.Count > 0) && (this.m_eventIterator >= 0) && (this.m_eventBatch < this.m_maxEventPerFrame))
         {
             if (this.m_activeList[this.m_eventIterator].VALID_ENABLE == false)
