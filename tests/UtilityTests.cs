@@ -253,6 +253,10 @@ namespace Tests
 
             IOHelper.WriteFile(root + "/c/d.bin", new byte[] { 1, 2 });
             Assert.True(IOHelper.TryWirteFile(root + "/c/e.bin", new byte[] { 3 }, 3));
+            using (new FileStream(root + "/c/d.bin", FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.False(IOHelper.TryWirteFile(root + "/c/d.bin", new byte[] { 9 }, 3));
+            }
             IOHelper.FileCopy(root + "/c/d.bin", root + "/copy/d.bin");
             IOHelper.FileMove(root + "/c/e.bin", root + "/copy/d.bin");
             Assert.Equal(new byte[] { 3 }, File.ReadAllBytes(root + "/copy/d.bin"));

@@ -269,12 +269,13 @@ namespace Common.Util
             }
             catch (Exception)
             {
-                // A write that throws is retried with one fewer attempt.
-                result = TryWirteFile(filePath, content, count - 1);
+                // A write that throws is retried with one fewer attempt, and that retry's result
+                // is the result.
+                return TryWirteFile(filePath, content, count - 1);
             }
 
-            // Success is judged only by the file existing afterwards, so a file left by an earlier
-            // failed try still counts as true.
+            // Reached only after a write that did not throw; success is the file existing
+            // afterwards.
             if (File.Exists(filePath))
             {
                 result = true;
