@@ -401,6 +401,24 @@ namespace Tests
             Assert.Contains(dir + "/a.txt|cbf43926|9\n", CRC32Util.GetDirectory(dir, false));
             Assert.Equal("", CRC32Util.GetDirectory(dir + "/new", true));
             Assert.True(Directory.Exists(dir + "/new"));
+
+            // A running program is in use: it can be read, not opened for writing.
+            Directory.CreateDirectory(dir + "/busy");
+            File.Copy("/bin/sleep", dir + "/busy/run");
+            using (System.Diagnostics.Process run = System.Diagnostics.Process.Start(dir + "/busy/run", "30"))
+            {
+                try
+                {
+                    string crc = CRC32Util.GetBytes(File.ReadAllBytes(dir + "/busy/run"));
+                    Assert.Equal(crc, CRC32Util.GetFile(dir + "/busy/run"));
+                    Assert.StartsWith("run|" + crc + "|", CRC32Util.GetDirectory(dir + "/busy", true));
+                }
+                finally
+                {
+                    run.Kill();
+                    run.WaitForExit();
+                }
+            }
         }
 
         [Fact]

@@ -49,7 +49,7 @@ namespace Framework.Util
                 }
                 // The whole file is read into memory at once, so very large files cost their full
                 // size in RAM.
-                FileStream pFileStream = new FileStream(file, FileMode.Open);
+                using FileStream pFileStream = new FileStream(file, FileMode.Open, FileAccess.Read);
                 datas = new byte[pFileStream.Length];
                 pFileStream.Read(datas, 0, datas.Length);
                 pFileStream.Close();
@@ -71,7 +71,7 @@ namespace Framework.Util
         {
             // Reads the entire file before hashing; a missing file throws rather than returning a
             // value.
-            FileStream pStream = new FileStream(path, FileMode.Open);
+            using FileStream pStream = new FileStream(path, FileMode.Open, FileAccess.Read);
             byte[] bytes = new byte[pStream.Length];
             pStream.Read(bytes, 0, bytes.Length);
             pStream.Close();
