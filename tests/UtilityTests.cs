@@ -278,6 +278,7 @@ namespace Tests
         public void MD5Util_HashesStringsBytesAndFiles()
         {
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", MD5Util.GetMD5String("abc"));
+            Assert.Equal("73643bdabe5b0df8cbebd204da7a121a", MD5Util.GetMD5String("捕鱼"));
             Assert.Equal("900150983CD24FB0D6963F7D28E17F72", MD5Util.GetMd5String(Encoding.ASCII.GetBytes("abc"), false));
             string file = Path.Combine(Fresh("md5"), "abc.txt");
             File.WriteAllText(file, "abc");
@@ -389,6 +390,7 @@ namespace Tests
         public void CRC32Util_ChecksStringsBytesFilesAndFolders()
         {
             Assert.Equal("cbf43926", CRC32Util.GetString("123456789"));
+            Assert.Equal("2b0db7f8", CRC32Util.GetString("捕鱼"));
             Assert.Equal("6b9df6f", CRC32Util.GetBytes(new byte[] { (byte)'c' }));
             Assert.Equal("0", CRC32Util.GetBytes(new byte[0]));
             string dir = Fresh("crc");

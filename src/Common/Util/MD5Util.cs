@@ -10,8 +10,8 @@ namespace Common.Util
     {
         public static string GetMD5String(string inputStr)
         {
-            // ASCII turns non-ASCII characters into '?' before hashing.
-            string result = GetMd5String(Encoding.ASCII.GetBytes(inputStr));
+            // Hashes the text's UTF-8 bytes; ASCII text gives the same bytes as in ASCII.
+            string result = GetMd5String(Encoding.UTF8.GetBytes(inputStr));
             return result;
         }
 

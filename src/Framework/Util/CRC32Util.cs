@@ -85,9 +85,8 @@ namespace Framework.Util
         /// <returns>16进制字符串</returns>
         public static string GetString(string content)
         {
-            // ASCII turns any non-ASCII character into '?', so strings that differ only in such
-            // characters get the same checksum.
-            return GetBytes(Encoding.ASCII.GetBytes(content));
+            // Checksums the text's UTF-8 bytes; ASCII text gives the same bytes as in ASCII.
+            return GetBytes(Encoding.UTF8.GetBytes(content));
         }
         /// <summary>
         /// 获取字节数组的16进制数CRC32校验值
