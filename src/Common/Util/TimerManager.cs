@@ -154,9 +154,9 @@ public class TimerManager :MonoSingleton<TimerManager>
                 //如果，中途被暂停，那么，事件含有条件的预期时间也得往后偏移
                 if (PAUSE_ENABLE)
                 {
-                    // While paused, the due time moves forward by each frame's delta, so the
-                    // remaining wait is kept across the pause.
-                    m_dueTime += deltaTime;
+                    // While paused, the due time moves forward by each frame's delta on the
+                    // timer's own clock, so the remaining wait is kept across the pause.
+                    m_dueTime += m_bRealTime ? Time.unscaledDeltaTime : deltaTime;
                     return;
                 }
 
@@ -165,7 +165,8 @@ public class TimerManager :MonoSingleton<TimerManager>
                 m_executeCount = 0;
                 // Loops to catch up when more than one interval has passed since the last frame.
                 // For example, a 0.1 s timer after a 0.35 s stall fires three times in one frame.
-                while ((m_bRealTime && Time.realtimeSinceStartup >= m_dueTime) || (!m_bRealTime && Time.time >= m_dueTime))
+                // A callback that cancels or pauses the timer ends the catch-up.
+                while (VALID_ENABLE && !PAUSE_ENABLE && ((m_bRealTime && Time.realtimeSinceStartup >= m_dueTime) || (!m_bRealTime && Time.time >= m_dueTime)))
                 {
                     // An exception in one callback is logged and does not stop the timer or the
                     // other events.
