@@ -42,9 +42,11 @@ namespace Common.Util
             {
                 if (File.Exists(paths[i]))
                 {
-                    getMd5File = File.OpenRead(paths[i]);
-                    md5 = TransBytesToHexString(md5Hash.ComputeHash(getMd5File));
-                    getMd5File.Close();
+                    using (getMd5File = File.OpenRead(paths[i]))
+                    {
+                        md5 = TransBytesToHexString(md5Hash.ComputeHash(getMd5File));
+                        getMd5File.Close();
+                    }
                 }
                 else
                 {
@@ -65,7 +67,7 @@ namespace Common.Util
             // A null path returns null; a missing file throws.
             if (path == null) return null;
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
-            FileStream file = File.OpenRead(path);
+            using FileStream file = File.OpenRead(path);
             string ret = TransBytesToHexString((md5.ComputeHash(file)));
             file.Close();
             if (file != null)
