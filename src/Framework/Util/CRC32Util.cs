@@ -115,10 +115,11 @@ namespace Framework.Util
         /// </summary>
         private static void GetCRC32Table()
         {
-            // Not locked, so two threads may both build the table; each builds identical contents.
+            // Not locked, so two threads may both build the table; each builds identical contents
+            // and publishes it only once it is filled.
             if (s_crc32Table == null)
             {
-                s_crc32Table = new ulong[256];
+                ulong[] table = new ulong[256];
                 ulong Crc;
                 for (int iCount = 0; iCount < 256; iCount++)
                 {
@@ -132,8 +133,9 @@ namespace Framework.Util
                         else
                             Crc >>= 1;
                     }
-                    s_crc32Table[iCount] = Crc;
+                    table[iCount] = Crc;
                 }
+                s_crc32Table = table;
             }
         }
     }
