@@ -29,7 +29,7 @@ public class MyPlayerPrefs
         var result = defaultValue;
         try
         {
-            Microsoft.Win32.RegistryKey registry = GetRegistryKey();
+            using Microsoft.Win32.RegistryKey registry = GetRegistryKey();
             // A missing value makes GetValue return null, so ToString throws. The read then goes
             // to the file store instead of returning the default directly.
             result = registry.GetValue(key).ToString();
@@ -68,7 +68,7 @@ public class MyPlayerPrefs
     {
         try
         {
-            Microsoft.Win32.RegistryKey registry = GetRegistryKey();
+            using Microsoft.Win32.RegistryKey registry = GetRegistryKey();
             registry.SetValue(key, value);
             registry.Close();
         }
@@ -85,7 +85,7 @@ public class MyPlayerPrefs
     {
         try
         {
-            Microsoft.Win32.RegistryKey registry = GetRegistryKey();
+            using Microsoft.Win32.RegistryKey registry = GetRegistryKey();
             registry.SetValue(key, value);
             registry.Close();
         }
@@ -193,9 +193,9 @@ public class MyPlayerPrefs
                     {
                         // Only a matching entry whose value parses as an int returns here.
                         // Otherwise the search moves on to later lines.
-                        if (int.TryParse(keyValue[1], out result))
+                        if (int.TryParse(keyValue[1], out int value))
                         {
-                            return result;
+                            return value;
                         }
                     }
                 }
