@@ -606,6 +606,17 @@ namespace Tests
             Click(OK);
             World.Run(3f);
             Assert.Equal(1, timedOut);
+
+            // Forced ones still replace a normal one after a forced one was shown; a kick-out replaces a forced one.
+            alert.Display("普通");
+            Assert.True(alert.Display("强制", "", null, false, null, 0, null, 1));
+            alert.closeSocketFun = () => timedOut = -1;
+            alert.exitGameFun = () => timedOut = 9;
+            alert.AddictionCaseExitGame("防沉迷踢出", true);
+            Assert.Equal((-1, "防沉迷踢出"), (timedOut, alert.messageContent.text));
+            World.Run(0.2f);
+            Click(OK);
+            Assert.Equal(9, timedOut);
         }
 
         [Fact]

@@ -14,8 +14,8 @@ namespace Happy_BuYu.Common
 	{
 		public static BY_AlertPanel m_instance;
 		/// <summary>
-		/// Set by a forced display (iEnForce == 1) and never cleared here, so after one forced
-		/// message no later call can replace the visible one.
+		/// Whether the message shown last was forced (iEnForce == 1); a forced message cannot
+		/// replace a forced one.
 		/// </summary>
 		private  bool m_bCurIsForce;
 		public UIButton alert_cancel_btn;
@@ -150,8 +150,7 @@ namespace Happy_BuYu.Common
 				if(!bEn)
 					return false;
 			}			
-			if (iEnForce == 1)
-				m_bCurIsForce = true;
+			m_bCurIsForce = iEnForce == 1;
 			
 			// Stops any countdown left from the previous message before this one is set up.
 			base.CancelInvoke();
@@ -331,6 +330,8 @@ namespace Happy_BuYu.Common
 
         public void AddictionCaseExitGame(string szTip, bool bForce)
         {
+            // The socket closes below, so this exit message replaces even a forced one.
+            m_bCurIsForce = false;
             if (szTip.StartsWith("您未实名认证"))
             {
                 this.Display(szTip, null, new MessageCallBack(this.ExitGameForAddicition), false, null, 10, new MessageCallBack(this.ExitGameForAddicition), 1);
