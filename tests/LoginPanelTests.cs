@@ -607,6 +607,13 @@ namespace Tests
             World.Run(3f);
             Assert.Equal(1, timedOut);
 
+            // A timeout callback may open the next alert, which keeps its own countdown.
+            alert.Display("超时", "", null, false, null, 1, () => alert.Display("下一个", "", null, false, null, 2, () => timedOut++));
+            World.Run(1.2f);
+            Assert.Equal((true, "下一个"), (On(alert), alert.messageContent.text));
+            World.Run(2f);
+            Assert.Equal((2, false), (timedOut, On(alert)));
+
             // Forced ones still replace a normal one after a forced one was shown; a kick-out replaces a forced one.
             alert.Display("普通");
             Assert.True(alert.Display("强制", "", null, false, null, 0, null, 1));

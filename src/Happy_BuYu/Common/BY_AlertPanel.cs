@@ -373,13 +373,13 @@ namespace Happy_BuYu.Common
                 // own countdown.
                 base.CancelInvoke();
                 this.timeDelay.text = "";
+                // Hides before timeFun, so timeFun may open a new alert that then stays shown.
+                this.gameObject.SetActive(false);
+                Close();
                 if (this.timeFun != null)
                 {
                     this.timeFun();
                 }
-                // Hides after timeFun, so an alert that timeFun opens is hidden at once as well.
-                this.gameObject.SetActive(false);
-                Close();
             }
             else
             {
