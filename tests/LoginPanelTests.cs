@@ -549,6 +549,12 @@ namespace Tests
             alert.ClickCloseBtn();
             Assert.Equal("closed", calls[^1]);
             Assert.False(On(alert));
+            int n = calls.Count;
+            alert.Display("无取消");
+            World.Run(0.2f);
+            alert.ClickCloseBtn();
+            Assert.Equal(n, calls.Count);
+            Assert.False(On(alert));
 
             // The forced exits.
             alert.exceptionExitFun = () => calls.Add("exception");

@@ -109,8 +109,7 @@ namespace Happy_BuYu.Common
 					this.selectNoTipFun();
 				}
 				Close();
-				// cancelFun is reset only when a cancel button is requested, so without that it
-				// still holds the handler from an earlier display.
+				// cancelFun is set by every display, to defaultFun when no cancel was given.
 				this.cancelFun();
 				return;
 			}
@@ -180,11 +179,11 @@ namespace Happy_BuYu.Common
                 this.confirmFun = confirm;
             }
 			this.alert_cancel_btn.gameObject.SetActive(isCancelBtn);
-            if (isCancelBtn && cancel == null)
+            if (cancel == null)
             {
                 this.cancelFun = this.defaultFun;
             }
-            if (isCancelBtn && cancel != null)
+            if (cancel != null)
             {
                 this.cancelFun = cancel;
             }
