@@ -613,6 +613,16 @@ namespace Tests
             World.Run(3f);
             Assert.Equal(1, timedOut);
 
+            // Ignored calls leave the shown message as it is.
+            alert.DisplayChangeTextColor("白", "", null, false, null, 0, null);
+            World.Run(0.2f);
+            alert.Display("第二");
+            alert.Display("第二", "", null, false, null, 0, null, true, () => timedOut++);
+            alert.DisplayWithColor("第三", "", null, false, null, 0, null, true, () => timedOut++, Vector3.zero);
+            Assert.Equal(("白", new Vector3(0, 42, 0), Color.white, false), (alert.messageContent.text, alert.messageContent.transform.localPosition, alert.messageContent.color, On(alert.noTipAgain_box_spr)));
+            Click(OK);
+            Assert.Equal(1, timedOut);
+
             // A timeout callback may open the next alert, which keeps its own countdown.
             alert.Display("超时", "", null, false, null, 1, () => alert.Display("下一个", "", null, false, null, 2, () => timedOut++));
             World.Run(1.2f);

@@ -128,8 +128,8 @@ namespace Happy_BuYu.Common
 		}
 		public void DisplayChangeTextColor(string content, string strConfirmLabel, MessageCallBack confirm, bool isCancelBtn, MessageCallBack cancel, int time, MessageCallBack timeFinal, int iEnForce = 0)
 		{
-			this.Display(content, strConfirmLabel, confirm, isCancelBtn, cancel, time, timeFinal, iEnForce);
-			messageContent.color = Color.white;
+			if (this.Display(content, strConfirmLabel, confirm, isCancelBtn, cancel, time, timeFinal, iEnForce))
+				messageContent.color = Color.white;
 		}
 
 		/// <summary>
@@ -138,9 +138,6 @@ namespace Happy_BuYu.Common
 		/// </summary>
 		public bool Display(string content, string strConfirmLabel = "", MessageCallBack confirm = null, bool isCancelBtn = false, MessageCallBack cancel = null, int time = 0, MessageCallBack timeFinal = null, int iEnForce = 0)
 		{
-			messageContent.color = new Color(66/255f,114/255f,181/255f);
-			messageContent.overflowMethod = UILabel.Overflow.ShrinkContent;
-			messageContent.pivot = UIWidget.Pivot.Center;
 			if(this.gameObject.activeSelf)
 			{
 				bool bEn = false;
@@ -149,6 +146,9 @@ namespace Happy_BuYu.Common
 				if(!bEn)
 					return false;
 			}			
+			messageContent.color = new Color(66/255f,114/255f,181/255f);
+			messageContent.overflowMethod = UILabel.Overflow.ShrinkContent;
+			messageContent.pivot = UIWidget.Pivot.Center;
 			m_bCurIsForce = iEnForce == 1;
 			
 			// Stops any countdown left from the previous message before this one is set up.
@@ -238,7 +238,8 @@ namespace Happy_BuYu.Common
 				this.Display(content, strConfirmLabel, confirm, isCancelBtn, cancel, time, timeFinal, isCancelBtnDown);
 				return;
 			}
-			this.Display(content, strConfirmLabel, confirm, isCancelBtn, cancel, 0, null, isCancelBtnDown);
+			if (!this.Display(content, strConfirmLabel, confirm, isCancelBtn, cancel, 0, null, isCancelBtnDown))
+				return;
 			this.noTipAgain_box_spr.gameObject.SetActive(true);
 			this.messageContent.transform.localPosition = new Vector3(0,71,0);
             this.noTipAgain_click_spr.gameObject.SetActive(bNoTipClick);
@@ -247,7 +248,8 @@ namespace Happy_BuYu.Common
 			this.selectNoTipFun = onSelectNoTipAgain;
 		}
 
-        public void Display(string content, string strConfirmLabel, MessageCallBack confirm, bool isCancelBtn, MessageCallBack cancel, int time, MessageCallBack timeFinal, bool isCancelBtnDown, string strCancelLabel = "")
+        /// <summary>Returns false when the call is ignored because the dialog is already showing.</summary>
+        public bool Display(string content, string strConfirmLabel, MessageCallBack confirm, bool isCancelBtn, MessageCallBack cancel, int time, MessageCallBack timeFinal, bool isCancelBtnDown, string strCancelLabel = "")
         {
             if (this.transform.Find("timeDelayReplenish") != null)
             {
@@ -256,7 +258,7 @@ namespace Happy_BuYu.Common
 			// The force flag is always 0, so this overload can never replace a dialog that is
 			// already showing.
 			if(!Display(content, strConfirmLabel, confirm, isCancelBtn, cancel, time, timeFinal, 0))
-				return;
+				return false;
             if (isCancelBtnDown)
             {
                 Vector3 p = alert_cancel2_btn.transform.localPosition;
@@ -283,6 +285,7 @@ namespace Happy_BuYu.Common
                     this.cancelFun = cancel;
                 }
             }
+            return true;
         }
 
 		public void DisplayWithColor(string content, string strConfirmLabel, MessageCallBack confirm, bool isCancelBtn, MessageCallBack cancel, int time, MessageCallBack timeFinal, bool isShowNoTipChoice, MessageCallBack onSelectNoTipAgain, Vector3 pos, bool isCancelBtnDown = false, bool bNoTipClick = true, bool NoTipToday = false)
@@ -296,7 +299,8 @@ namespace Happy_BuYu.Common
 				this.Display(content, strConfirmLabel, confirm, isCancelBtn, cancel, time, timeFinal, isCancelBtnDown);
 				return;
 			}
-			this.Display(content, strConfirmLabel, confirm, isCancelBtn, cancel, 0, null, isCancelBtnDown);
+			if (!this.Display(content, strConfirmLabel, confirm, isCancelBtn, cancel, 0, null, isCancelBtnDown))
+				return;
 			this.noTipAgain_box_spr.gameObject.SetActive(true);
 			this.messageContent.transform.localPosition = pos;
 			this.noTipAgain_click_spr.gameObject.SetActive(bNoTipClick);
