@@ -603,6 +603,9 @@ namespace Tests
             Assert.Equal("name_input", selected());
             World.Do("type " + form + "verification_input 1234");
             Assert.Equal("account_input", selected());
+            // Every input disabled: Tab leaves the selection as it is, and the game goes on.
+            foreach (UIInput input in World.Find("BY_CreateAccountPanel").GetComponentsInChildren<UIInput>()) input.enabled = false;
+            Assert.Equal("account_input", selected());
             Assert.DoesNotContain(Engine.Exceptions, e => e.ToString().Contains("BY_InputNavigator"));
         }
 

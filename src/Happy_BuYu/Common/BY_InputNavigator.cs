@@ -60,7 +60,7 @@ namespace Happy_BuYu.Common
                 if (Input.GetKeyDown(KeyCode.Tab))
                 {
                     SetCorrectIndex();
-                    if (m_curSelectIndex != m_lastSelectIndex)
+                    if (m_curSelectIndex != m_lastSelectIndex && m_uiInput[m_curSelectIndex].enabled)
                     {
                         m_lastSelectIndex = m_curSelectIndex;
                         m_uiInput[m_curSelectIndex].isSelected = true;
@@ -71,11 +71,13 @@ namespace Happy_BuYu.Common
 
         private void SetCorrectIndex()
         {
-            // Skips disabled fields; if every field is disabled this loop never ends.
+            // Skips disabled fields; if every field is disabled it stops after one round, back
+            // on the field it started from.
+            int steps = 0;
             do
             {
                 SetNextSelectIndex();
-            } while (!m_uiInput[m_curSelectIndex].enabled);
+            } while (!m_uiInput[m_curSelectIndex].enabled && ++steps < m_uiInput.Length);
         }
 
         private void SetNextSelectIndex()
