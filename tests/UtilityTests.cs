@@ -610,6 +610,28 @@ namespace Tests
         }
 
         [Fact]
+        public void PanelWithoutTweens_EntersAndLeavesAtOnce()
+        {
+            _ = World.Player;
+            Engine.Reset();
+            GameObject root = new GameObject("PlainPanel");
+            root.AddComponent<BoxCollider>();
+            BY_BasePanelNew panel = root.AddComponent<BY_BasePanelNew>();
+            int clicks = 0;
+            panel.registerMouseClick(go => clicks++);
+            panel.AddClick(root);
+            panel.InitBase();
+            root.SetActive(false); // as SetParent leaves a new singleton
+            panel.EnterScene();
+            Assert.True(root.activeSelf);
+            panel.LeaveScene();
+            Assert.False(root.activeSelf);
+            panel.EnterScene();
+            World.Click("PlainPanel");
+            Assert.Equal(1, clicks);
+        }
+
+        [Fact]
         public void TweenAlphaSpine_SkeletonAlphaFollowsThePanelTween()
         {
             _ = World.Player;

@@ -231,9 +231,14 @@ namespace Happy_BuYu.UITool
         public void EnterScene()
         {
             // Only a fully left panel may enter, so repeated calls during an animation are
-            // ignored.
+            // ignored; an entered one, as a panel without tweens is from InitBase on, is only
+            // shown.
             if (m_status != PanelStatus.ALREADY_LEAVE_SCREEN)
+            {
+                if (m_status == PanelStatus.ALREADY_ENTER_SCREEN)
+                    this.gameObject.SetActive(true);
                 return;
+            }
 
             this.gameObject.SetActive(true);
             m_status = PanelStatus.ENTERING_SCREEN;
@@ -261,6 +266,9 @@ namespace Happy_BuYu.UITool
                 m_alphaFinal = false;
                 m_tweenAlpha.PlayForward();
             }
+
+            // Without tweens no callback comes, so the panel settles here.
+            CheckFinal();
         }
 
         //退场
@@ -296,6 +304,8 @@ namespace Happy_BuYu.UITool
                 m_tweenAlpha.PlayReverse();
                 m_alphaFinal = false;
             }
+
+            CheckFinal();
         }
 
         /// <summary>
@@ -351,8 +361,8 @@ namespace Happy_BuYu.UITool
         }
 
         /// <summary>
-        /// Runs after each tween finishes; only when the last one is done does the status settle,
-        /// and a leaving panel is then hidden.
+        /// Runs after each tween finishes and at the end of EnterScene and LeaveScene; only when
+        /// the last one is done does the status settle, and a leaving panel is then hidden.
         /// </summary>
         void CheckFinal()
         {
