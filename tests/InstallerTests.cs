@@ -230,6 +230,25 @@ namespace Tests
         }
 
         [Fact]
+        public void DialogCallbackMayOpenTheNextDialog()
+        {
+            Serve(update: 1);
+            Start();
+            RunUntil(() => Shown("VersionPanel"), "the version question");
+            List<int> answers = new List<int>();
+            // A confirm whose callback asks again, as a retry prompt does: each dialog gets its own one answer.
+            AlertPanel.Show("a", t => { answers.Add(t); if (t == 1) AlertPanel.Show("b", u => answers.Add(10 + u), true); }, true);
+            World.Do("click AlertPanel/btn");
+            Assert.Equal("b", Text("AlertPanel/txt"));
+            World.Do("click AlertPanel/close");
+            VersionPanel.Show("a", t => { answers.Add(t); if (t == 1) VersionPanel.Show("b", u => answers.Add(10 + u), true); }, true);
+            World.Do("click VersionPanel/btn");
+            Assert.Equal("b", Text("VersionPanel/txt"));
+            World.Do("click VersionPanel/close");
+            Assert.Equal(new[] { 1, 10, 1, 10 }, answers);
+        }
+
+        [Fact]
         public void TestEnvironmentChoosesChannelServerAndDownloadFirst()
         {
             Serve(update: 1);

@@ -60,17 +60,18 @@ namespace Happy_BuYu
         void OnClick(GameObject go)
         {
             gameObject.SetActive(false);
-            if (alertCallBack != null)
+            var callBack = alertCallBack;
+            alertCallBack = null;
+            if (callBack != null)
             {
                 if (go == btn)
                 {
-                    alertCallBack(YES);
+                    callBack(YES);
                 }
                 else
                 {
-                    alertCallBack(NO);
+                    callBack(NO);
                 }
-                alertCallBack = null;
             }
 
         }

@@ -71,19 +71,21 @@ namespace Happy_BuYu
             // fresh dialog.
             gameObject.SetActive(false);
 
-            if(alertCallBack!=null)
+            // Cleared before it runs, so a second click cannot answer the same dialog twice and
+            // a dialog that the callback opens keeps its own callback.
+            InstallerEventDelegate.AlertCallBack callBack = alertCallBack;
+            alertCallBack = null;
+
+            if(callBack!=null)
             {
                 if(go==btn)
                 {
-                    alertCallBack(YES);
+                    callBack(YES);
                 }
                 else
                 {
-                    alertCallBack(NO);
+                    callBack(NO);
                 }
-
-                // Cleared so a second click cannot answer the same dialog twice.
-                alertCallBack = null;
             }
         }
     }
