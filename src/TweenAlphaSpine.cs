@@ -36,9 +36,8 @@ public class TweenAlphaSpine : TweenAlpha
             // Unity's bool check skips destroyed components still held in the array.
             if (anima)
             {
-                // Skeleton alpha takes the raw tween factor (0 to 1), not the from/to value of the
-                // base tween.
-                anima.skeleton.A = factor;
+                // Skeleton alpha takes the base tween's alpha (from to to), not the raw factor.
+                anima.skeleton.A = value;
             }
         }
     }

@@ -657,6 +657,15 @@ namespace Tests
             Frames(12, 0.05f);
             Assert.Equal(0f, skeleton.skeleton.A);
             Assert.False(root.activeSelf);
+
+            // A fade-out tween (1 to 0): the skeleton fades out with the panel.
+            TweenAlpha fade = root.GetComponent<TweenAlpha>();
+            (fade.from, fade.to) = (1f, 0f);
+            root.SetActive(true);
+            fade.PlayForward();
+            Frames(3, 0.05f);
+            Assert.InRange(skeleton.skeleton.A, 0.5f, 0.95f);
+            Assert.Equal(root.GetComponent<UIPanel>().alpha, skeleton.skeleton.A, 4);
             Assert.Empty(Engine.Exceptions);
         }
     }
