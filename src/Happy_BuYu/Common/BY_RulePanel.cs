@@ -14,6 +14,7 @@ namespace Happy_BuYu.Common
 		public UILabel ruleLab;
 		public UIScrollView ScrollView;
 		private BoxCollider ruleCollider;
+		private int ruleFontSize;
 
 		public static void InitPanelInfo()
 		{
@@ -26,6 +27,7 @@ namespace Happy_BuYu.Common
 			titleSpr.gameObject.SetActive(true);
 			titleLabel.gameObject.SetActive(false);
 			ruleLab.spacingY = 10;
+			ruleFontSize = ruleLab.fontSize;
 			ruleCollider = ruleLab.gameObject.GetComponent<BoxCollider>();
 
 			ScrollView = this.transform.Find("root/scroll/ruleInfo").GetComponent<UIScrollView>();
@@ -38,6 +40,7 @@ namespace Happy_BuYu.Common
 
 		public void ShowPanelByStr(string str)
 		{
+			CancelInvoke("ClosePanelActivie");
 			ruleLab.text = str;
 
 			// The collider is fitted to the label's new text so dragging covers all of it. The
@@ -52,6 +55,8 @@ namespace Happy_BuYu.Common
 		public void ShowRulePanelByStr(string str)
 		{
 			titleSpr.spriteName = "tf_rule";
+			ruleLab.spacingY = 10;
+			ruleLab.fontSize = ruleFontSize;
 			this.ShowPanelByStr(str);
 		}
 
