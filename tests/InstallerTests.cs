@@ -5,6 +5,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Happy_BuYu;
 using Happy_BuYu.GlobalVO;
 using Newtonsoft.Json.Linq;
@@ -155,6 +159,34 @@ namespace Tests
                 RunUntil(() => Shown("AlertPanel"), "the alert");
                 Assert.Equal("下载安装包失败！请联系客服人员", Text("AlertPanel/txt"));
                 Assert.False(Directory.Exists(Bundle));
+
+                // Its host answers the size query without a length.
+                TcpListener host = new TcpListener(IPAddress.Loopback, 0);
+                host.Start();
+                Task.Run(() =>
+                {
+                    using (TcpClient client = host.AcceptTcpClient())
+                    using (StreamReader reader = new StreamReader(client.GetStream()))
+                    {
+                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        client.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nConnection: close\r\n\r\n"));
+                    }
+                });
+                string config = Path.Combine(World.Temp, "Resources", "CenterConfig.txt"), settings = File.ReadAllText(config);
+                File.WriteAllText(config, settings.Replace(World.Server.Url + "/game/", "http://127.0.0.1:" + ((IPEndPoint)host.LocalEndpoint).Port + "/"));
+                BY_CenterConfig.Init();
+                try
+                {
+                    Start();
+                    RunUntil(() => Shown("AlertPanel"), "the alert");
+                    Assert.Equal("下载安装包失败！请联系客服人员", Text("AlertPanel/txt"));
+                }
+                finally
+                {
+                    File.WriteAllText(config, settings);
+                    BY_CenterConfig.Init();
+                    host.Stop();
+                }
             }
             finally
             {

@@ -71,19 +71,20 @@ namespace Happy_BuYu
                 // to poll the flag.
                 if (!string.IsNullOrEmpty(headRequest.error))
                 {
+                    headRequest.Dispose();
                     isLoadError = true;
                     yield break;
                 }
 
-                // long.Parse throws if the server sends no Content-Length header; a length of zero
-                // is treated as an error.
-                totalLength = long.Parse(headRequest.GetResponseHeader("Content-Length"));
+                // A missing or unreadable Content-Length header leaves the length at zero, which is
+                // treated as an error.
+                long.TryParse(headRequest.GetResponseHeader("Content-Length"), out totalLength);
+                headRequest.Dispose();
                 if (totalLength == 0L)
                 {
                     isLoadError = true;
                     yield break;
                 }
-                headRequest.Dispose();
             }
 
             totalStr = MathUtil.ByteToString((ulong)totalLength);
