@@ -127,7 +127,7 @@ namespace Happy_BuYu
                             }
                             UpdateDownloadInfo((long)request.downloadedBytes, totalLength);
 
-                            if (request.isDone || request.isHttpError || request.isNetworkError || request.downloadProgress >= 1)
+                            if (request.isDone || request.isHttpError || request.isNetworkError)
                             {
                                 break;
                             }
