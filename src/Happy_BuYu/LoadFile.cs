@@ -142,7 +142,7 @@ namespace Happy_BuYu
                         {
 
                             // The request succeeded but the file is missing on disk. On the last
-                            // attempt this reports a save failure, yet isLoadError stays false.
+                            // attempt this reports a save failure and sets isLoadError.
                             if (!File.Exists(saveFilePath))
                             {
                                 request.Dispose();
@@ -154,7 +154,7 @@ namespace Happy_BuYu
                                     {
                                         loadErrorCallback("安装包保存失败！请使用管理员身份重启客户端或联系客服人员");
                                     }
-                                    isLoadError = false;
+                                    isLoadError = true;
                                     break;
                                 }
                                 else
