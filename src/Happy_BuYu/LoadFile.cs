@@ -98,6 +98,8 @@ namespace Happy_BuYu
                 try
                 {
                     request = UnityWebRequest.Get(url);
+                    // Each attempt fetches the file from its start again.
+                    lastDownloadBytes = 0;
 
                     long remoteLength = 0;
 
