@@ -387,6 +387,7 @@ namespace Happy_BuYu
 
                     if (!string.IsNullOrEmpty(request.error))
                     {
+                        fileResInfos.Remove(info);
                         isErrorStop = true;
                         Debug.Log(string.Format("下载失败({0}次)->" , i) + url);
                         if (i == retryCount - 1)
