@@ -335,7 +335,9 @@ namespace Happy_BuYu
 
                 if (Time.realtimeSinceStartup - timestamp >= 1f || downloadBytesSize == 0)
                 {
-                    downloadSpeed = (ulong)((bytes - downloadBytesSize) / (Time.realtimeSinceStartup - timestamp));
+                    // The first sample, taken within a frame of the start, and one after a failed
+                    // try has dropped its bytes give no speed.
+                    downloadSpeed = downloadBytesSize == 0 || bytes < downloadBytesSize ? 0 : (ulong)((bytes - downloadBytesSize) / (Time.realtimeSinceStartup - timestamp));
                     timestamp = Time.realtimeSinceStartup;
                     downloadBytesSize = bytes;
                 }
