@@ -501,6 +501,14 @@ namespace Tests
             host.StartCoroutine(ZipUtil.UnZipStreamCoro(root + "/copy.zip", root + "/coro2", "lydr_123", progress.Add, errors.Add));
             World.RunUntil(() => progress.Contains(1f), "unzip stream coroutine");
             Assert.Equal("B", File.ReadAllText(root + "/coro2/sub/b.txt"));
+            // A wrong password fails every entry: the error comes instead of progress 1, the zip stays.
+            progress.Clear();
+            host.StartCoroutine(ZipUtil.UnZipFileCoro(root + "/copy.zip", root + "/coro3", "other", true, progress.Add, errors.Add));
+            World.RunUntil(() => errors.Count == 2, "unzip with a wrong password");
+            host.StartCoroutine(ZipUtil.UnZipStreamCoro(root + "/copy.zip", root + "/coro3", "other", progress.Add, errors.Add));
+            World.RunUntil(() => errors.Count == 3, "unzip stream with a wrong password");
+            Assert.DoesNotContain(1f, progress);
+            Assert.True(File.Exists(root + "/copy.zip"));
 
             using (Ionic.Zip.ZipFile evil = new Ionic.Zip.ZipFile())
             {
@@ -512,7 +520,7 @@ namespace Tests
             Assert.False(File.Exists(root + "/evil.txt"));
             progress.Clear();
             host.StartCoroutine(ZipUtil.UnZipFileCoro(root + "/evil.zip", root + "/safe", null, false, progress.Add, errors.Add));
-            World.RunUntil(() => progress.Contains(1f), "unzip of a bad entry");
+            World.RunUntil(() => errors.Count == 4, "unzip of a bad entry");
             Assert.False(File.Exists(root + "/evil.txt"));
             Assert.Equal("C", File.ReadAllText(root + "/safe/ok/c.txt"));
             Assert.Empty(Engine.Exceptions);

@@ -244,6 +244,7 @@ namespace Framework.Util
             ZipEntry entry = null;
 
             zip.Password = password;
+            string failed = null;
 
             // Extracts one entry per frame. Progress is i/Count, reported before the yield, so it
             // never reaches 1 inside the loop; the final callback(1) does that.
@@ -259,6 +260,7 @@ namespace Framework.Util
                 catch(Exception e)
 				{
                     Debug.Log($"解压失败:" + e.Message);
+                    failed = "解压失败:" + entry.FileName + " " + e.Message;
                     // A failed entry is logged and skipped without waiting a frame, and its
                     // progress callback is not raised.
                     continue;
@@ -267,6 +269,13 @@ namespace Framework.Util
             }
 
             zip.Dispose();
+
+            // After a failed entry the zip is kept and errorCallback is raised instead of callback(1).
+            if (failed != null)
+            {
+                errorCallback(failed);
+                yield break;
+            }
 
             if (bDeleteZip)
             {
@@ -293,6 +302,7 @@ namespace Framework.Util
             Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(zipPath);
             ZipEntry entry = null;
             zip.Password = password;
+            string failed = null;
             for (int i = 0; i < zip.Count; ++i)
             {
                 entry = zip[i];
@@ -312,6 +322,7 @@ namespace Framework.Util
                 catch
                 {
                     Debug.LogError("解压失败" + entry.FileName);
+                    failed = "解压失败" + entry.FileName;
                 }
 
                 // The last entry skips its own callback, because callback(1) follows the loop.
@@ -324,6 +335,12 @@ namespace Framework.Util
             }
 
             zip.Dispose();
+            // After a failed entry errorCallback is raised instead of callback(1).
+            if (failed != null)
+            {
+                errorCallback(failed);
+                yield break;
+            }
             callback(1);
         }
     }
