@@ -308,15 +308,16 @@ namespace Framework.Util
                 entry = zip[i];
                 try
                 {
-                    // Removes a leftover "<entry>.tmp" from an earlier run, relative to the
-                    // working directory rather than dirPath.
-                    if (File.Exists(entry.FileName + ".tmp"))
-                    {
-                        File.Delete(entry.FileName + ".tmp");
-                    }
-
                     if (!entry.IsDirectory && fileNameFunc != null) entry.FileName = fileNameFunc(entry.FileName);
                     CheckEntryPath(dirPath, entry.FileName);
+
+                    // Removes a leftover "<entry>.tmp" from an earlier run in dirPath, once the
+                    // entry's path has passed the check.
+                    if (File.Exists(Path.Combine(dirPath, entry.FileName + ".tmp")))
+                    {
+                        File.Delete(Path.Combine(dirPath, entry.FileName + ".tmp"));
+                    }
+
                     entry.Extract(dirPath, ExtractExistingFileAction.OverwriteSilently);
                 }
                 catch
