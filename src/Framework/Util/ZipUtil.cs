@@ -49,10 +49,10 @@ namespace Framework.Util
                 IOHelper.CreateDirectory(dirName);
 
                 // Entry names use the system default encoding here, but ZipDir uses UTF-8.
-                Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(zipPath, Encoding.Default);
+                using Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(zipPath, Encoding.Default);
                 zip.CompressionLevel = CompressionLevel.BestCompression;
 
-                FileStream file = new FileStream(filePath, FileMode.Open);
+                using FileStream file = new FileStream(filePath, FileMode.Open);
                 zip.Password = password;
                 // Entry name is the part after the last backslash or slash.
                 zip.AddEntry(filePath.Substring(filePath.LastIndexOfAny(new char[] { '\\', '/' }) + 1), file);
@@ -114,7 +114,7 @@ namespace Framework.Util
 
                 IOHelper.CreateDirectory(dirName);
 
-                Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(zipPath, Encoding.UTF8);
+                using Ionic.Zip.ZipFile zip = new Ionic.Zip.ZipFile(zipPath, Encoding.UTF8);
                 zip.Password = password;
                 zip.CompressionLevel = CompressionLevel.BestCompression;
                 zip.AddDirectory(dirPath);
@@ -146,7 +146,7 @@ namespace Framework.Util
 
                 IOHelper.CreateDirectory(dirPath);
 
-                Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(zipPath);
+                using Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(zipPath);
 
                 zip.Password = password;
 
@@ -180,7 +180,7 @@ namespace Framework.Util
             {
                 IOHelper.CreateDirectory(dirPath);
 
-                Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(stream);
+                using Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(stream);
                 ZipEntry entry = null;
                 zip.Password = password;
                 for (int i = 0; i < zip.Count; ++i)
