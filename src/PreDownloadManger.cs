@@ -182,16 +182,6 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
                 uwr.downloadHandler = new DownloadHandlerFile(filePath, true);
                 uwr.SetRequestHeader("Range", "bytes=" + nowFileLength + "-" + totaleSize);
                 uwr.SendWebRequest();
-                if (uwr.isNetworkError || uwr.isHttpError)
-                {
-                    if (i == retryCount - 1)
-                    {
-                        break;
-                    }
-                    UnityEngine.Debug.LogWarning("预下载包出错:" + modeName + "  " + uwr.error);
-                    yield return new WaitForSeconds(1f);
-                    continue;
-                }
                 while (!uwr.isDone)
                 {
                     var nowDowned = (long)uwr.downloadedBytes;
@@ -208,6 +198,18 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
                         yield break;
                     }
                     yield return null;
+                }
+                // Checked once the request is done. A retry resumes from the bytes now on disk.
+                if (uwr.isNetworkError || uwr.isHttpError)
+                {
+                    if (i == retryCount - 1)
+                    {
+                        break;
+                    }
+                    UnityEngine.Debug.LogWarning("预下载包出错:" + modeName + "  " + uwr.error);
+                    nowFileLength = File.Exists(filePath) ? new FileInfo(filePath).Length : 0;
+                    yield return new WaitForSeconds(1f);
+                    continue;
                 }
                 UnityEngine.Debug.Log(modeName + "下载完成");
                 yield break;

@@ -344,6 +344,27 @@ namespace Tests
         }
 
         [Fact]
+        public void PreDownloadThatFailsIsTriedAgain()
+        {
+            Serve(login: 1);
+            Directory.CreateDirectory(Yoo);
+            File.WriteAllBytes(Yoo + "fish_3", Zip.Take(100).ToArray());
+            using (ConsoleLog log = new ConsoleLog())
+            {
+                // Another program holds the partial file at first, so the first try cannot write it.
+                using (new FileStream(Yoo + "fish_3", FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    Start();
+                    RunUntil(() => log.Count("预下载包出错:fish") == 1 || Engine.QuitRequested, "a failed try");
+                }
+                RunUntil(() => Engine.QuitRequested, "the pre-download");
+                World.Run(0.2f);
+                Assert.Equal(1, log.Count("fish下载完成"));
+            }
+            Assert.Equal(Zip, File.ReadAllBytes(Yoo + "fish_3"));
+        }
+
+        [Fact]
         public void FileIsTriedFiveTimesThenTheAlertShows()
         {
             Serve();
