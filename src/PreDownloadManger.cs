@@ -178,7 +178,7 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
             retryCount = 5;
             for (int i = 0; i < retryCount; i++)
             {
-                UnityWebRequest uwr = UnityWebRequest.Get(remotePath);
+                using UnityWebRequest uwr = UnityWebRequest.Get(remotePath);
                 uwr.downloadHandler = new DownloadHandlerFile(filePath, true);
                 uwr.SetRequestHeader("Range", "bytes=" + nowFileLength + "-" + totaleSize);
                 uwr.SendWebRequest();
@@ -239,7 +239,7 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
         retryCount = 5;
         for (int i = 0; i < retryCount; i++)
         {
-            UnityWebRequest huwr = UnityWebRequest.Head(remotePath);
+            using UnityWebRequest huwr = UnityWebRequest.Head(remotePath);
             yield return huwr.SendWebRequest();
             if (huwr.isNetworkError || huwr.isHttpError)
             {
