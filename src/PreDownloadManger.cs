@@ -226,8 +226,9 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
     {
         // "Complete" means the local file length equals the server's Content-Length. In unpack
         // mode the renamed ".zip" copy is checked too. totaleSize keeps the HEAD value for the
-        // download that follows.
+        // download that follows, 0 when every HEAD fails.
         isComplate = false;
+        totaleSize = 0;
         string filePath = fileSaveZipPath + modeName + "_" + version;
         // In unpack mode, a module with neither file present skips the HEAD request and stays
         // incomplete.
