@@ -254,7 +254,8 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
             else
             {
                 //得到下载所需要的长度                    
-                totaleSize = long.Parse(huwr.GetResponseHeader("Content-Length"));
+                // A missing or unreadable Content-Length leaves the size at 0, as a failed HEAD does.
+                long.TryParse(huwr.GetResponseHeader("Content-Length"), out totaleSize);
                 UnityEngine.Debug.Log("第一次request，成功:" + modeName + "  总长度:" + totaleSize);
                 if (File.Exists(filePath))//判断已存在的zip包
                 {
