@@ -340,14 +340,15 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
                 KillProcess(pid);
             }
         }
+        string unZipError = null;
         yield return ZipUtil.UnZipFileCoro(filePath + ".zip", GetSavePath(moudleName), unZipKey, true, progress =>
         {
             progressFun?.Invoke(progress, "解压资源进度:");
         }, error =>
         {
-
+            unZipError = error;
         });
-        UnityEngine.Debug.Log("解压：" + moudleName + "完成!");
+        UnityEngine.Debug.Log("解压：" + moudleName + (unZipError == null ? "完成!" : "失败:" + unZipError));
     }
 
     // 获取保存路径
