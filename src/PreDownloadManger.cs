@@ -317,8 +317,8 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
             catch (Exception e)
             {
                 UnityEngine.Debug.Log(e);
-                // If the rename fails and a process running from this file is found, the module is
-                // skipped.
+                // If the rename fails, the module is skipped, whether or not a process running from
+                // this file is found.
                 var pid = GetProcessId(filePath); //获取占用文件的进程id
                 UnityEngine.Debug.Log("重命名时获取占用文件的进程" + pid);
                 if (pid > 0)
@@ -326,7 +326,7 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
                     isRenmae = true;
                 }
             }
-            if (isRenmae)
+            if (isRenmae || !File.Exists(filePath + ".zip"))
             {
                 yield break;
             }
