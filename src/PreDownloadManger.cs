@@ -405,6 +405,10 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
                 UnityEngine.Debug.Log("无法访问进程的主模块名，可能是权限问题");
             }
         }
+        foreach (var process in processes)
+        {
+            process.Dispose();
+        }
         return pid;
     }
 
@@ -414,7 +418,7 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
         try
         {
             // 获取目标进程
-            Process targetProcess = Process.GetProcessById(processId);
+            using Process targetProcess = Process.GetProcessById(processId);
 
             // 结束进程
             if (!targetProcess.HasExited)
