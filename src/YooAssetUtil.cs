@@ -84,8 +84,8 @@ public class YooAssetUtil
             {
                 
                     var handle = YooAssets.LoadAssetAsync(assetKey);
-                    // While this awaits, another call may cache the same key, so the result is
-                    // stored by overwrite when the key exists.
+                    // While this awaits, another call may cache the same key; then this handle is
+                    // released and the cached one is used, so no handle is left unreleased.
                     await handle.ToUniTask();
 
 
@@ -96,7 +96,8 @@ public class YooAssetUtil
                     }
                     else
                     {
-                        s_assetDic[assetKey] = handle;
+                        handle.Release();
+                        handle = s_assetDic[assetKey];
                     }
 
               
