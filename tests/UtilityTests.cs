@@ -507,6 +507,11 @@ namespace Tests
             World.RunUntil(() => errors.Count == 2, "unzip with a wrong password");
             host.StartCoroutine(ZipUtil.UnZipStreamCoro(root + "/copy.zip", root + "/coro3", "other", progress.Add, errors.Add));
             World.RunUntil(() => errors.Count == 3, "unzip stream with a wrong password");
+            // So does a damaged archive.
+            File.WriteAllText(root + "/bad.zip", "not a zip");
+            host.StartCoroutine(ZipUtil.UnZipFileCoro(root + "/bad.zip", root + "/coro3", null, true, progress.Add, errors.Add));
+            host.StartCoroutine(ZipUtil.UnZipStreamCoro(root + "/bad.zip", root + "/coro3", null, progress.Add, errors.Add));
+            World.RunUntil(() => errors.Count == 5, "unzip of a damaged archive");
             Assert.DoesNotContain(1f, progress);
             Assert.True(File.Exists(root + "/copy.zip"));
 
@@ -520,7 +525,7 @@ namespace Tests
             Assert.False(File.Exists(root + "/evil.txt"));
             progress.Clear();
             host.StartCoroutine(ZipUtil.UnZipFileCoro(root + "/evil.zip", root + "/safe", null, false, progress.Add, errors.Add));
-            World.RunUntil(() => errors.Count == 4, "unzip of a bad entry");
+            World.RunUntil(() => errors.Count == 6, "unzip of a bad entry");
             Assert.False(File.Exists(root + "/evil.txt"));
             Assert.Equal("C", File.ReadAllText(root + "/safe/ok/c.txt"));
             Assert.Empty(Engine.Exceptions);

@@ -239,7 +239,18 @@ namespace Framework.Util
 
             IOHelper.CreateDirectory(dirPath);
 
-            Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(zipPath);
+            Ionic.Zip.ZipFile zip;
+            try
+            {
+                zip = Ionic.Zip.ZipFile.Read(zipPath);
+            }
+            catch (Exception e)
+            {
+                // A damaged archive is reported like a failed entry.
+                Debug.LogError("解压失败:" + e.Message);
+                errorCallback("解压失败:" + zipPath + " " + e.Message);
+                yield break;
+            }
 
             ZipEntry entry = null;
 
@@ -299,7 +310,18 @@ namespace Framework.Util
         {
             IOHelper.CreateDirectory(dirPath);
 
-            Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(zipPath);
+            Ionic.Zip.ZipFile zip;
+            try
+            {
+                zip = Ionic.Zip.ZipFile.Read(zipPath);
+            }
+            catch (Exception e)
+            {
+                // A damaged or missing archive is reported like a failed entry.
+                Debug.LogError("解压失败" + zipPath);
+                errorCallback("解压失败" + zipPath + " " + e.Message);
+                yield break;
+            }
             ZipEntry entry = null;
             zip.Password = password;
             string failed = null;
