@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Happy_BuYu;
 using Happy_BuYu.Common;
 using Happy_BuYu.GlobalVO;
@@ -387,6 +388,20 @@ namespace Tests
             account.account_input.value = "new0001";
             account.RecordMemoryState();
             Assert.Equal("old0001,oldpass2|", MyPlayerPrefs.GetString("RememberInfo", ""));
+
+            // The dropdown follows the list: a new account is listed first and chosen, also after every row is deleted.
+            for (int i = 0; i < 2; i++)
+            {
+                if (i == 1) account.RecordNewCreateAccount("old0001");
+                account.RecordNewCreateAccount("made000" + i);
+                account.ShowPanel();
+                Assert.Equal("made000" + i, account.account_input.value);
+                if (i == 0) Click(ACCOUNT + "dropdown"); // still open from before the hide
+                Click(ACCOUNT + "dropdown");
+                Assert.Equal(new[] { "made000" + i, "old0001" }, account.account_container.GetComponentsInChildren<UILabel>().Select(l => l.text));
+                Click("account_item(Clone)/delete_btn#1");
+                Click("account_item(Clone)/delete_btn#1");
+            }
             Assert.Empty(Engine.Exceptions);
         }
 

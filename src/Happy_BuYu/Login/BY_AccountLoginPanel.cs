@@ -274,10 +274,19 @@ namespace Happy_BuYu.Login
 			} else {
                 if (!m_isInitAccount)
                 {
+                    // Rows of an earlier list go back to the pool before the list is laid out anew.
+                    foreach (SavedAccountItem old in itemShowList)
+                    {
+                        old.go.SetActive(false);
+                    }
+                    itemPoolList.AddRange(itemShowList);
+                    selectItem = null;
                     itemShowList.Clear();
                     for (int i = m_lisAccountInfo.Count - 1; i >= 0; i--)
                     {
                         SavedAccountItem item = GetIdleItem();
+                        // A pooled row is moved last, so the grid lays the rows out in list order.
+                        item.go.transform.SetAsLastSibling();
                         item.SetAccountInfo(m_lisAccountInfo[i]);
                         itemShowList.Add(item);
                     }
@@ -370,6 +379,7 @@ namespace Happy_BuYu.Login
                     m_lisAccountInfo.Remove(saveInfo);
                 }
             }
+            m_isInitAccount = false;
             MyPlayerPrefs.SetString (REMEMBER_INFO, GetToSaveString ());
             MyPlayerPrefs.SetInt (REMENBER_ID, idflag ? 1 : 0);
             MyPlayerPrefs.SetInt (REMENBER_PWD, pwdflag ? 1 : 0);
@@ -379,6 +389,7 @@ namespace Happy_BuYu.Login
         {
             SavedAccountInfo info = new SavedAccountInfo(accountId, "");
             m_lisAccountInfo.Add(info);
+            m_isInitAccount = false;
             account_input.value = accountId;
             pwd_input.value = "";
         }
@@ -521,6 +532,7 @@ namespace Happy_BuYu.Login
                 saveInfo.pwd = "";
                 m_lisAccountInfo.Remove(saveInfo);
                 m_lisAccountInfo.Add(saveInfo);
+                m_isInitAccount = false;
                 MyPlayerPrefs.SetString(REMEMBER_INFO, GetToSaveString());
             }
         }
