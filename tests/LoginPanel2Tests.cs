@@ -103,7 +103,7 @@ namespace Tests
 
         static Account NewAccount(string realName)
         {
-            Account a = new Account { account = "p" + Environment.TickCount64 % 10000000, pwd = "abc123", nickName = "新渔夫", realName = realName, idCard = realName == "" ? "" : "110105199003070053" };
+            Account a = new Account { account = "p" + Environment.TickCount64 % 10000000, pwd = "abc123", nickName = "新_渔夫", realName = realName, idCard = realName == "" ? "" : "110105199003070053" };
             World.Server.Accounts.Add(a);
             return a;
         }

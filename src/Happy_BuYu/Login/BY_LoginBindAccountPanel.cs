@@ -129,14 +129,13 @@ namespace Happy_BuYu.Login
                     yield break;
                 }
 
-                // Every separator is '_', so the reply splits on each underscore; the shape
-                // "ok_userId_name_vip_rank" is expected, and a user name containing '_' would
-                // shift the later fields.
+                // Every separator is '_' and the shape is "ok_userId_name_vip_rank"; the name may
+                // hold '_' itself, so it is all that lies between the user ID and the last two fields.
                 String[] strArray = tmpStr.Split(new char[] {'_', '_', '_', '_'});
                 userId = strArray[1];
-                userName = strArray[2];
-                vipType = strArray[3];
-                rank = strArray[4];
+                userName = String.Join("_", strArray, 2, strArray.Length - 4);
+                vipType = strArray[strArray.Length - 2];
+                rank = strArray[strArray.Length - 1];
 
                 AccountInfo mAccountInfo = new AccountInfo();
                 mAccountInfo.userId = userId;
