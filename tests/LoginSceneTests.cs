@@ -111,6 +111,24 @@ namespace Tests
         }
 
         [Fact]
+        public void WebMainUrlOfNoWebAddressAndOfOneWithoutDataPath()
+        {
+            try
+            {
+                BY_CenterServerManage.m_iRunType = 0;
+                Assert.Equal("", BY_CenterServerManage.GetWebMainUrl());
+                BY_CenterServerManage.m_iRunType = 3;
+                BY_CenterServerManage.iUrl = "http://127.0.0.1:9/msg.do?hex=";
+                Assert.Equal("http://127.0.0.1:9", BY_CenterServerManage.GetWebMainUrl());
+            }
+            finally
+            {
+                BY_CenterServerManage.m_iRunType = 2;
+                BY_CenterServerManage.iUrl = "";
+            }
+        }
+
+        [Fact]
         public void EveryLobbyMessageGoesToTheServerAndItsReplyClearsItsSlot()
         {
             Load();

@@ -164,9 +164,13 @@ namespace Happy_BuYu.GlobalVO
         public static string GetWebMainUrl()
         {
             string url = GetWebUrl(false);
+            // Run types without a web address (0 and 4) have no main address either.
+            if (url.Length <= 7) return "";
             url = url.Substring(7);
+            // The main address is what comes before "/data", else the server's root.
             int index = url.IndexOf("/data");
-            return "http://" + url.Substring(0, index);
+            if (index < 0) index = url.IndexOf('/');
+            return "http://" + (index < 0 ? url : url.Substring(0, index));
         }
         #endregion
 
