@@ -142,7 +142,7 @@ namespace Tests
                     m.Invoke(null, m.GetParameters().Select(p => p.ParameterType == typeof(string) ? "" : p.ParameterType.IsArray ? new int[3] : Activator.CreateInstance(p.ParameterType)).ToArray());
                 }
                 BY_LbHttpMsgReq.SendCommentRewardReq();
-                Assert.Equal(105, Pending().Length);
+                Assert.Equal(106, Pending().Length);
                 Assert.Equal(18, log.Count("已废弃消息"));
                 World.RunUntil(() => Pending().Length == 0 && log.Count("message 832 ") == 2, "every reply");
                 Assert.Equal(1, log.Count("message 21 "));

@@ -1702,9 +1702,7 @@ namespace Happy_BuYu.Lobby
             mm.reqType = reqType;
             mm.operateParam = operateParam;
             mm.operateParam1 = operateParam2;
-            // Type 326 is also sent by SendZiXuanBoxReq with a different message class. While
-            // either is pending, the other is dropped.
-            HttpSendMsg(326, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_LIANXINMIBAO_ACT, mm);
         }
         /// <summary>
         /// 自选箱

@@ -203,10 +203,6 @@ namespace Happy_BuYu.Lobby
         public const int HANDLE_XIYOU_DZ_DATA = 537;//西游大聚惠
 
         #region 84段活动
-        /// <summary>
-        /// 326 is also used for HANDLE_LIANXINMIBAO_ACT below. Both names carry the same number, so
-        /// the server cannot tell them apart.
-        /// </summary>
         public const int HANDLE_ZIXUAN_BOX_DATA = 326;//自选宝盒活动协议号
         public const int HANDLE_CHANGE_SOUL_DATA = 327;//指使我时工具活动协议
         public const int HANDLE_ACTIVITY84 = 328; // 活动84 --- 活动84协议
@@ -224,10 +220,11 @@ namespace Happy_BuYu.Lobby
 
 
         /// <summary>
-        /// 324 and 325 come just before the 326-329 block, though they are written after it.
+        /// 324 and 325 come just before the 326-329 block, and 330 just after it, though they are
+        /// written here.
         /// </summary>
         public const int HANDLE_JIJIA_BOUNTY_RANK_ACT = 325;  //元气激活挑战协议
-        public const int HANDLE_LIANXINMIBAO_ACT = 326;  //连心密宝协议 
+        public const int HANDLE_LIANXINMIBAO_ACT = 330;  //连心密宝协议 
 
 
         public const int BLDIPCSLL_ACTIVITY_REQ = 338;  //百里挑一拼财势临活动 
