@@ -448,8 +448,8 @@ namespace Tests
                     World.Do(i % 2 == 0 ? "click " + CREATE + "alert_confirm_btn" : "key Return");
                     World.Run(0.05f);
                     Assert.Equal(step[6], TakeAlert());
-                    // The account is emptied on each submit and only put back when the password equals it.
-                    Assert.Equal(i == 2 ? "newuser1" : "", create.account_input.value);
+                    // The typed account stays.
+                    Assert.Equal(step[0], create.account_input.value);
                 }
 
                 // With the code the server printed, the account is made and account login shows it.

@@ -138,9 +138,6 @@ namespace Happy_BuYu.Login
         void SendRegistReq()
         {
             string account = account_input.value;
-            // The account field is emptied on every submit. It is only written back when the
-            // password matches the account.
-            account_input.value = null;
             string password1 = password1_input.value;
             string password2 = password2_input.value;
             string name = name_input.value;
@@ -162,7 +159,7 @@ namespace Happy_BuYu.Login
                 return;
             }
             // A password equal to the account is rejected. Both password fields are then cleared
-            // and the account is put back.
+            // and the account is kept.
             if (password1 == account)
             {
                 account_input.value = account;
