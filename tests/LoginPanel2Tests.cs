@@ -419,6 +419,7 @@ namespace Tests
             Click("phone_item(Clone)#2");
             Click("confirmBtn");
             Assert.False(On(history));
+            Assert.Equal("13800000003", BY_PhoneLoginPanel.GetInstance().phoneNum_input.value);
 
             // the rows are used again
             int rows = Engine.AllObjects().Count(g => g.name == "phone_item(Clone)");

@@ -178,7 +178,10 @@ namespace Happy_BuYu.Login
                 return;
             }
 
+            // The chosen number goes into phone login, where its SMS code is asked for.
+            nowTel = selectItem.info.telId;
             HidePanel();
+            BY_PhoneLoginPanel.GetInstance().phoneNum_input.value = nowTel;
         }
     }
 }
