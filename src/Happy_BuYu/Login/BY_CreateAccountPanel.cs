@@ -123,6 +123,8 @@ namespace Happy_BuYu.Login
                 Texture2D texture = new Texture2D(serverPicVerificationCode.iImgWidth, serverPicVerificationCode.iImgHeight);
                 texture.LoadImage(serverPicVerificationCode.bytes);
                 verification_code.gameObject.SetActive(true);
+                // The previous picture is destroyed, so refreshes don't pile up textures.
+                if (verification_code.mainTexture != null) Destroy(verification_code.mainTexture);
                 verification_code.mainTexture = texture;
                 verification_code.width = iPicCodeWidth;
                 verification_code.height = iPicCodeHeight;

@@ -118,10 +118,12 @@ namespace Happy_BuYu.Login
             {
                 this.gameObject.SetActive(false);
                 BY_AlertPanel.GetInstance().Display(www.error);
+                www.Dispose();
             }
             else
             {
                 string tmpStr = www.text;
+                www.Dispose();
                 if (!tmpStr.StartsWith("ok"))
                 {
                     this.gameObject.SetActive(false);

@@ -153,10 +153,12 @@ namespace Happy_BuYu.Login
             if (www.error != null)
             {
                 BY_AlertPanel.GetInstance().Display(www.error);
+                www.Dispose();
             }
             else
             {
                 string tmpStr = www.text;
+                www.Dispose();
                 if (!tmpStr.StartsWith("ok"))
                 {
                     BY_AlertPanel.GetInstance().Display(tmpStr);

@@ -80,9 +80,11 @@ namespace Happy_BuYu.Login
             if (uwr.isHttpError || uwr.isNetworkError)
             {
                 Debug.Log(uwr.error);
+                uwr.Dispose();
                 yield break;
             }
             string str = uwr.downloadHandler.text;
+            uwr.Dispose();
             imgInfo = JsonConvert.DeserializeObject<QrcodeImgInfo>(str);
 
             // If the first response has no qrcodeUrl, imgInfo or its field is null here and the
@@ -98,8 +100,11 @@ namespace Happy_BuYu.Login
                 byte[] backBytes = qrcodeUwr.downloadHandler.data;
                 Texture2D tex = new Texture2D(512, 512);
                 tex.LoadImage(backBytes);
+                // The previous code's image is destroyed, so refreshes don't pile up textures.
+                if (image.mainTexture != null) Destroy(image.mainTexture);
                 image.mainTexture = tex;
             }
+            qrcodeUwr.Dispose();
             // Polling starts even when the image download failed, since the uuid is still valid
             // for a scan.
             StartCoroutine(GetCode(imgInfo.uuidUrl));
@@ -117,9 +122,11 @@ namespace Happy_BuYu.Login
             if (uwr.isHttpError || uwr.isNetworkError)
             {
                 Debug.LogError(uwr.error);
+                uwr.Dispose();
                 yield break;
             }
             string curatusText = uwr.downloadHandler.text;
+            uwr.Dispose();
             if (curatusText.Contains("wx_errcode=403"))
             {
                 //扫描成功，需要取消确认

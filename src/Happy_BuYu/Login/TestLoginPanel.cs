@@ -118,6 +118,7 @@ namespace Happy_BuYu.Login
                     userId.text = str;
                 }
             }
+            www.Dispose();
         }
     }
 }

@@ -116,6 +116,7 @@ namespace Happy_BuYus.Util
                 return;
             // For example, user 7 with step 3 produces "<requestUrl>?userId=7&recordId=3".
             string url = requestUrl + "?userId=" + m_iUserId.ToString() + "&recordId=" + needUpdateData[0].ToString();
+            if (www != null) www.Dispose();
             www = new WWW(url);
             // The step is removed from the queue once the request starts. The response is not
             // checked.
