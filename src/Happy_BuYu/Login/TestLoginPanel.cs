@@ -62,9 +62,10 @@ namespace Happy_BuYu.Login
             }
             else if (go == start_btn.gameObject)
             {
-                // Throws if the label holds non-numeric text, for example an error message left
+                // Does nothing while the label holds no user id, for example an error message left
                 // there by Register.
-                Global.m_iUserId = int.Parse(userId.text);
+                if (!int.TryParse(userId.text, out int id)) return;
+                Global.m_iUserId = id;
                 Global.agentId = "11";
                 ClosePanel();
             }
