@@ -58,15 +58,16 @@ namespace Happy_BuYu.Login
 
         protected override void OnClick(GameObject go)
         {
+            // The dialog is hidden before the callback runs, so a callback may show it again.
+            Action callBack = onClickCallBack;
+            HidePanel();
             if (go == btnConfirm.gameObject)
             {
-                if (onClickCallBack != null)
+                if (callBack != null)
                 {
-                    onClickCallBack();
+                    callBack();
                 }
             }
-
-            HidePanel();
         }
     }
 }
