@@ -654,9 +654,8 @@ namespace Happy_BuYu.Login
             PlayerPrefs.SetInt("Is_Delete_All_Resing", 1);
 
             string path = Global.GetReourceRoot();
-            // If the root folder does not exist, the coroutine stops here with the load panel
-            // still open and no scene reload.
-            if (!System.IO.Directory.Exists(path)) yield break;
+            // A missing root folder is made empty, so the repair still ends in the installer scene.
+            if (!System.IO.Directory.Exists(path)) System.IO.Directory.CreateDirectory(path);
 
             // 获取所有文件
             string[] files = Directory.GetFiles(path, "*", SearchOption.AllDirectories);
