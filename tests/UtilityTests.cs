@@ -111,7 +111,7 @@ namespace Tests
             PlatformAPI.WinExec("Catchfish.run");
             PlatformAPI.FlashWindow();
 
-            PlatformAPI_WIN32.SetWindowLong(hwnd, -16, 0x00CF0000L);
+            PlatformAPI_WIN32.SetWindowLong(hwnd, -16, 0x00CF0000);
             PlatformAPI_WIN32.HideTitleBar();
             Assert.Equal(0x00030000L, PlatformAPI_WIN32.GetWindowLong(hwnd, -16));
             PlatformAPI_WIN32.HideMe(null);
@@ -124,25 +124,27 @@ namespace Tests
             Assert.Equal(0L, PlatformAPI_WIN32.GetWindowLong(hwnd, -20) & 0x80L);
             Assert.True(PlatformAPI_WIN32.ShowWindow(hwnd, 5));
 
-            // The hooked procedure passes messages on, swallows the system menu and turns a
-            // press and release on the close button into SC_CLOSE; WM_CLOSE unhooks it.
+            // The hooked procedure passes messages on (a pointer lParam and result whole), swallows
+            // the system menu and turns a press and release on the close button into SC_CLOSE;
+            // WM_CLOSE unhooks it.
             List<string> got = new List<string>();
-            PlatformAPI_WIN32.WindowProc original = (h, msg, w, l) => { got.Add(msg + ":" + w); return 0; };
-            IntPtr originalPtr = Marshal.GetFunctionPointerForDelegate(original);
-            PlatformAPI_WIN32.SetWindowLong(hwnd, -4, originalPtr);
+            PlatformAPI_WIN32.WindowProc original = (h, msg, w, l) => { got.Add(msg + ":" + w); return l; };
+            IntPtr originalPtr = Marshal.GetFunctionPointerForDelegate(original), big = new IntPtr(0x123456789A);
+            PlatformAPI_WIN32.SetWindowLongPtr(hwnd, -4, originalPtr);
             PlatformAPI.HookWndProc();
             GC.Collect();
             GC.WaitForPendingFinalizers();
             int hWnd = (int)PlatformAPI.GetHWND();
             PlatformAPI.SendMsg(hWnd, 0x100, 65, 0);
+            Assert.Equal(big, PlatformAPI_WIN32.CallWindowProcIntPtr(PlatformAPI_WIN32.GetWindowLongPtr(hwnd, -4), hwnd, 0x24, IntPtr.Zero, big));
             PlatformAPI.SendMsg(hWnd, 164, 2, 0);
             PlatformAPI.SendMsg(hWnd, 161, 20, 0);
             PlatformAPI.SendMsg(hWnd, 162, 20, 0, false);
             PlatformAPI.SendMsg(hWnd, 16, 0, 0);
-            Assert.Equal(new[] { "256:65", "274:61536", "16:0" }, got);
-            Assert.Equal((long)originalPtr, PlatformAPI_WIN32.GetWindowLong(hwnd, -4));
+            Assert.Equal(new[] { "256:65", "36:0", "274:61536", "16:0" }, got);
+            Assert.Equal(originalPtr, PlatformAPI_WIN32.GetWindowLongPtr(hwnd, -4));
             PlatformAPI.UnHookWndProc();
-            PlatformAPI_WIN32.SetWindowLong(hwnd, -4, IntPtr.Zero);
+            PlatformAPI_WIN32.SetWindowLongPtr(hwnd, -4, IntPtr.Zero);
             GC.KeepAlive(original);
         }
 

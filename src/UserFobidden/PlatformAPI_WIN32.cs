@@ -43,7 +43,7 @@ namespace UserFobidden
         private static IntPtr newWndProcPtr;
 
         //监听Win32消息
-        public delegate int WindowProc(IntPtr hwnd, uint msg, uint wParam, uint lParam);
+        public delegate IntPtr WindowProc(IntPtr hwnd, uint msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll", SetLastError = true)]
         public static extern bool EnumWindows(WNDENUMPROC lpEnumFunc, uint lParam);
@@ -76,10 +76,30 @@ namespace UserFobidden
                                     int nShowCmd);
 
         [DllImport("user32.dll")]
-        public static extern long GetWindowLong(IntPtr hWnd, int index);
+        public static extern int GetWindowLong(IntPtr hWnd, int index);
 
         [DllImport("user32.dll")]
         public static extern long SetWindowLong(System.IntPtr hWnd, int index, IntPtr dwNewLong);
+
+        [DllImport("user32.dll", EntryPoint = "GetWindowLongPtr")]
+        private static extern IntPtr GetWindowLongPtr64(IntPtr hWnd, int index);
+
+        [DllImport("user32.dll", EntryPoint = "SetWindowLongPtr")]
+        private static extern IntPtr SetWindowLongPtr64(IntPtr hWnd, int index, IntPtr dwNewLong);
+
+        /// <summary>
+        /// Pointer-sized window values such as the window procedure: a 64-bit user32 has them only
+        /// through the Ptr forms, which a 32-bit user32 doesn't export (there they are the LONG ones).
+        /// </summary>
+        public static IntPtr GetWindowLongPtr(IntPtr hWnd, int index)
+        {
+            return IntPtr.Size == 8 ? GetWindowLongPtr64(hWnd, index) : (IntPtr)GetWindowLong(hWnd, index);
+        }
+
+        public static IntPtr SetWindowLongPtr(IntPtr hWnd, int index, IntPtr dwNewLong)
+        {
+            return IntPtr.Size == 8 ? SetWindowLongPtr64(hWnd, index, dwNewLong) : (IntPtr)SetWindowLong(hWnd, index, (int)dwNewLong);
+        }
 
         [DllImport("user32.dll")]
         public static extern short GetKeyState(int nVirtKey);
@@ -125,7 +145,7 @@ namespace UserFobidden
         public static extern uint WinExec(string lpCmdLine, uint uCmdShow);
        
         [DllImport("user32.dll")]
-        public static extern int SetWindowLong(IntPtr hwnd, int _nIndex, long dwNewLong);
+        public static extern int SetWindowLong(IntPtr hwnd, int _nIndex, int dwNewLong);
 
 
         [DllImport("user32.dll")]
@@ -152,14 +172,14 @@ namespace UserFobidden
             System.IntPtr handle = GetCurrentWindowHandle();
 
             // Index -16 is GWL_STYLE.
-            long lStyle = GetWindowLong(handle, -16);
+            int lStyle = GetWindowLong(handle, -16);
             // 0x0CC0000 is WS_CAPTION (0x00C00000) plus WS_THICKFRAME (0x00040000), so this
             // removes both the title bar and the resizable border.
             lStyle &= ~0x0CC0000;
             SetWindowLong(handle, -16, lStyle);
         }
         public static bool hadShow = true;
-        private static long oldStyle = -1;
+        private static int oldStyle = -1;
         /// <summary>
         /// Hides the window and adds WS_EX_TOOLWINDOW (0x80) to the extended style at index -20, so
         /// it drops out of the taskbar. The callback argument is not stored.
@@ -176,7 +196,7 @@ namespace UserFobidden
                 oldStyle = GetWindowLong(handle, -20);
             }
 
-            SetWindowLong(handle, -20, 0x80L | GetWindowLong(handle, -20));
+            SetWindowLong(handle, -20, 0x80 | GetWindowLong(handle, -20));
             hadShow = false;
         }
         /// <summary>
@@ -380,8 +400,8 @@ namespace UserFobidden
                 SystemParametersInfo(0x30, 0, ptr, 0x02);
                 WORKAREA_RECT = (RECT)(Marshal.PtrToStructure(ptr, typeof(RECT)));
 
-                oldWndProc = (System.IntPtr)PlatformAPI_WIN32.GetWindowLong(GetCurrentWindowHandle(), PlatformAPI_WIN32.GWL_WNDPROC);
-                PlatformAPI_WIN32.SetWindowLong(GetCurrentWindowHandle(), PlatformAPI_WIN32.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(hookProc = new WindowProc(WindowProc2)));
+                oldWndProc = PlatformAPI_WIN32.GetWindowLongPtr(GetCurrentWindowHandle(), PlatformAPI_WIN32.GWL_WNDPROC);
+                PlatformAPI_WIN32.SetWindowLongPtr(GetCurrentWindowHandle(), PlatformAPI_WIN32.GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(hookProc = new WindowProc(WindowProc2)));
                 IsWndHooked = true;
                 Debug.Log("hook window ok.");
             }
@@ -396,7 +416,7 @@ namespace UserFobidden
             {
                 IsWndHooked = false;
                 Debug.Log("Unhook wnd proc.");
-                PlatformAPI_WIN32.SetWindowLong(GetCurrentWindowHandle(), PlatformAPI_WIN32.GWL_WNDPROC, oldWndProc);
+                PlatformAPI_WIN32.SetWindowLongPtr(GetCurrentWindowHandle(), PlatformAPI_WIN32.GWL_WNDPROC, oldWndProc);
             }
         }
 
@@ -411,7 +431,7 @@ namespace UserFobidden
         /// Replacement window procedure. Handled messages return 0 without reaching the original
         /// procedure; everything else is forwarded.
         /// </summary>
-        private static int WindowProc2(IntPtr hWnd, uint msg, uint wParam, uint lParam)
+        private static IntPtr WindowProc2(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)
         {
             switch (msg)
             {
@@ -420,7 +440,7 @@ namespace UserFobidden
                 case 16://WM_CLOSE
                     {
                         _UnHookWndProc();
-                        PlatformAPI_WIN32.PostMessage(hWnd.ToInt32(), 16, wParam, lParam);
+                        PlatformAPI_WIN32.PostMessage(hWnd.ToInt32(), 16, (uint)wParam, (uint)lParam);
                         break;
                     }
                     case 260://WM_SYSKEYDOWN
@@ -433,7 +453,7 @@ namespace UserFobidden
                         }
                         else
                         {
-                            return PlatformAPI_WIN32.CallWindowProc(oldWndProc, hWnd, msg, wParam, lParam);
+                            return PlatformAPI_WIN32.CallWindowProcIntPtr(oldWndProc, hWnd, msg, wParam, lParam);
                         }
                         break;
                     }
@@ -477,7 +497,7 @@ namespace UserFobidden
                         }
                         else
                         {
-                            PlatformAPI_WIN32.CallWindowProc(oldWndProc, hWnd, msg, wParam, lParam);
+                            PlatformAPI_WIN32.CallWindowProcIntPtr(oldWndProc, hWnd, msg, wParam, lParam);
                         }
                         break;
                     }
@@ -489,7 +509,7 @@ namespace UserFobidden
                         }
                         else
                         {
-                            PlatformAPI_WIN32.CallWindowProc(oldWndProc, hWnd, msg, wParam, lParam);
+                            PlatformAPI_WIN32.CallWindowProcIntPtr(oldWndProc, hWnd, msg, wParam, lParam);
                         }
                         break;
                     }
@@ -523,7 +543,7 @@ namespace UserFobidden
                         }
                         else
                         {
-                            CallWindowProc(oldWndProc, hWnd, msg, wParam, lParam);
+                            CallWindowProcIntPtr(oldWndProc, hWnd, msg, wParam, lParam);
                         }
                         break;
                     }
@@ -536,7 +556,7 @@ namespace UserFobidden
                         break;
                     }
                 default:
-                    return CallWindowProc(oldWndProc, hWnd, msg, wParam, lParam);
+                    return CallWindowProcIntPtr(oldWndProc, hWnd, msg, wParam, lParam);
             }
             return 0;
         }

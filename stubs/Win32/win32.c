@@ -13,14 +13,14 @@
 #define WINDOW ((void *)0x10001)
 #define GWL_WNDPROC (-4)
 
-typedef int (*WndProc)(void *hwnd, unsigned msg, uintptr_t wparam, intptr_t lparam);
+typedef intptr_t (*WndProc)(void *hwnd, unsigned msg, uintptr_t wparam, intptr_t lparam);
 typedef int (*EnumProc)(void *hwnd, unsigned lparam);
 
 typedef struct { int left, top, right, bottom; } Rect;
 
-static int default_proc(void *hwnd, unsigned msg, uintptr_t wparam, intptr_t lparam) { return 0; }
+static intptr_t default_proc(void *hwnd, unsigned msg, uintptr_t wparam, intptr_t lparam) { return 0; }
 
-static long long styles[32];
+static intptr_t styles[32];
 static WndProc proc = default_proc;
 static int visible = 1;
 static char title[1024];
@@ -101,18 +101,32 @@ int ShellExecute(void *hwnd, const uint16_t *op, const uint16_t *file, const uin
     return 42;
 }
 
-long long GetWindowLong(void *hwnd, int index)
+intptr_t GetWindowLongPtr(void *hwnd, int index)
 {
-    if (index == GWL_WNDPROC) return (long long)(intptr_t)proc;
+    if (index == GWL_WNDPROC) return (intptr_t)proc;
     return index < 0 && index > -32 ? styles[-index] : 0;
 }
 
-long long SetWindowLong(void *hwnd, int index, long long value)
+intptr_t SetWindowLongPtr(void *hwnd, int index, intptr_t value)
 {
-    long long old = GetWindowLong(hwnd, index);
-    if (index == GWL_WNDPROC) proc = value ? (WndProc)(intptr_t)value : default_proc;
+    intptr_t old = GetWindowLongPtr(hwnd, index);
+    if (index == GWL_WNDPROC) proc = value ? (WndProc)value : default_proc;
     else if (index < 0 && index > -32) styles[-index] = value;
     return old;
+}
+
+/* The LONG forms: as in 64-bit Windows, they fail (ERROR_INVALID_INDEX) on the window procedure,
+ * which a LONG can't hold. */
+int GetWindowLong(void *hwnd, int index)
+{
+    if (index == GWL_WNDPROC && sizeof(void *) > sizeof(int)) { SetLastError(1413); return 0; }
+    return (int)GetWindowLongPtr(hwnd, index);
+}
+
+int SetWindowLong(void *hwnd, int index, int value)
+{
+    if (index == GWL_WNDPROC && sizeof(void *) > sizeof(int)) { SetLastError(1413); return 0; }
+    return (int)SetWindowLongPtr(hwnd, index, value);
 }
 
 int ShowWindow(void *hwnd, int cmd)
@@ -124,7 +138,7 @@ int ShowWindow(void *hwnd, int cmd)
 
 short GetKeyState(int key) { return 0; }
 
-int CallWindowProc(WndProc previous, void *hwnd, unsigned msg, uintptr_t wparam, intptr_t lparam)
+intptr_t CallWindowProc(WndProc previous, void *hwnd, unsigned msg, uintptr_t wparam, intptr_t lparam)
 {
     return previous ? previous(hwnd, msg, wparam, lparam) : 0;
 }
