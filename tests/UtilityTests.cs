@@ -114,6 +114,11 @@ namespace Tests
             PlatformAPI_WIN32.SetWindowLong(hwnd, -16, 0x00CF0000);
             PlatformAPI_WIN32.HideTitleBar();
             Assert.Equal(0x00030000L, PlatformAPI_WIN32.GetWindowLong(hwnd, -16));
+            // ShowMe before any HideMe leaves the extended style as it is.
+            typeof(PlatformAPI_WIN32).GetField("oldStyle", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+            PlatformAPI_WIN32.SetWindowLong(hwnd, -20, 0x100);
+            PlatformAPI_WIN32.ShowMe();
+            Assert.Equal(0x100, PlatformAPI_WIN32.GetWindowLong(hwnd, -20));
             PlatformAPI_WIN32.HideMe(null);
             PlatformAPI_WIN32.HideMe(null);
             Assert.False(PlatformAPI_WIN32.hadShow);

@@ -201,13 +201,16 @@ namespace UserFobidden
         }
         /// <summary>
         /// Restores the saved extended style and shows the window with SW_SHOW (5). If HideMe never
-        /// ran, oldStyle is still -1 and that value is written as the style.
+        /// ran, oldStyle is still -1 and the style is left as it is.
         /// </summary>
         public static void ShowMe()
         {
             hadShow = true;
             System.IntPtr handle = GetCurrentWindowHandle();
-            SetWindowLong(handle, -20, oldStyle);
+            if (oldStyle != -1)
+            {
+                SetWindowLong(handle, -20, oldStyle);
+            }
             ShowWindow(handle, 5);
         }
 
