@@ -13,6 +13,7 @@ using Framework.Util;
 using Happy_BuYu;
 using Happy_BuYu.GlobalVO;
 using Happy_BuYu.UITool;
+using New.PokerUtil;
 using Spine.Unity;
 using UnityEngine;
 using UserFobidden;
@@ -149,6 +150,17 @@ namespace Tests
             Assert.Equal(new[] { "256:65", "36:0", "274:61536", "16:0" }, got);
             Assert.Equal(originalPtr, PlatformAPI_WIN32.GetWindowLongPtr(hwnd, -4));
             PlatformAPI.UnHookWndProc();
+
+            // UnityWindowMsg's hook hands message 1280 to its callback and on, likewise.
+            got.Clear();
+            UnityWindowMsg.HookWndProc((h, msg, w, l) => { got.Add("callback " + msg); return IntPtr.Zero; });
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            PlatformAPI.SendMsg(hWnd, 1280, 7, 0);
+            Assert.Equal(big, UnityWindowMsg.CallWindowProc(PlatformAPI_WIN32.GetWindowLongPtr(hwnd, -4), hwnd, 0x24, IntPtr.Zero, big));
+            Assert.Equal(new[] { "callback 1280", "1280:7", "36:0" }, got);
+            UnityWindowMsg.UnHookWndProc();
+            Assert.Equal(originalPtr, PlatformAPI_WIN32.GetWindowLongPtr(hwnd, -4));
             PlatformAPI_WIN32.SetWindowLongPtr(hwnd, -4, IntPtr.Zero);
             GC.KeepAlive(original);
         }

@@ -42,7 +42,7 @@ namespace New.PokerUtil
         public const int GWL_WNDPROC = -4;//get
 
         //监听Win32消息
-        public delegate int WindowProc(IntPtr hwnd, uint msg, uint wParam, int lParam);
+        public delegate IntPtr WindowProc(IntPtr hwnd, uint msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll", SetLastError = true)]
         public static extern bool EnumWindows(WNDENUMPROC lpEnumFunc, uint lParam);
@@ -77,7 +77,7 @@ namespace New.PokerUtil
         [DllImport("user32.dll")]
         public static extern long SetWindowLong(System.IntPtr hWnd, int index, IntPtr dwNewLong);
         [DllImport("user32.dll")]
-        public static extern int CallWindowProc(IntPtr oldWndProc, IntPtr hwnd, uint msg, uint wParam, int lParam);
+        public static extern IntPtr CallWindowProc(IntPtr oldWndProc, IntPtr hwnd, uint msg, IntPtr wParam, IntPtr lParam);
         [DllImport("user32.dll")]
         public static extern int DefWindowProc(IntPtr hwnd, uint msg, uint wParam, int lParam);
         [DllImport("user32.dll")]
@@ -193,9 +193,10 @@ namespace New.PokerUtil
 
         private static bool IsWndHooked = false;
         private static WindowProc g_pWinProc = null;
+        private static WindowProc hookProc;
         /// <summary>
         /// Acts only in the Windows standalone player and only once. The given proc is kept for
-        /// message 1280, but the WindowProc2 delegate is not held anywhere after this call.
+        /// message 1280, and the WindowProc2 delegate in hookProc while native code calls it.
         /// </summary>
         public static void HookWndProc(WindowProc proc)
         {
@@ -203,8 +204,8 @@ namespace New.PokerUtil
             {
                 if (!IsWndHooked)
                 {
-                    oldWndProc = (System.IntPtr)GetWindowLong(GetCurrentWindowHandle(), GWL_WNDPROC);
-                    SetWindowLong(GetCurrentWindowHandle(), GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(new WindowProc(WindowProc2)));
+                    oldWndProc = PlatformAPI_WIN32.GetWindowLongPtr(GetCurrentWindowHandle(), GWL_WNDPROC);
+                    PlatformAPI_WIN32.SetWindowLongPtr(GetCurrentWindowHandle(), GWL_WNDPROC, Marshal.GetFunctionPointerForDelegate(hookProc = new WindowProc(WindowProc2)));
                     g_pWinProc = proc;
                     IsWndHooked = true;
                 }
@@ -217,10 +218,10 @@ namespace New.PokerUtil
                 IsWndHooked = false;
                 // Does not clear g_pWinProc, so the same callback stays referenced after
                 // unhooking.
-                SetWindowLong(GetCurrentWindowHandle(), GWL_WNDPROC, oldWndProc);
+                PlatformAPI_WIN32.SetWindowLongPtr(GetCurrentWindowHandle(), GWL_WNDPROC, oldWndProc);
             }
         }
-        public static int WindowProc2(IntPtr hWnd, uint msg, uint wParam, int lParam)
+        public static IntPtr WindowProc2(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam)
         {
             switch (msg)
             {
@@ -354,7 +355,7 @@ namespace New.PokerUtil
 
         static MOUSE_STATUS mouse_down = MOUSE_STATUS.NULL;
 
-        public static int CallNextWndProc(IntPtr hwnd, uint msg, uint wParam, int lParam)
+        public static IntPtr CallNextWndProc(IntPtr hwnd, uint msg, IntPtr wParam, IntPtr lParam)
         {
             return CallWindowProc(oldWndProc, hwnd, msg, wParam, lParam);
         }
