@@ -462,7 +462,8 @@ namespace UserFobidden
                     }
                 // Minimize and close are only noted here and acted on at button-up, so releasing
                 // outside the button cancels them. A caption press records the cursor and window
-                // rect and captures the mouse for the drag.
+                // rect and captures the mouse for the drag. Other presses, such as on a border or
+                // the maximize button, go to the original procedure.
                 case WM_NCLBUTTONDOWN:
                     {
                         if (wParam == HTMINBUTTON)
@@ -488,6 +489,10 @@ namespace UserFobidden
                             mouse_down = MOUSE_STATUS.CAPTION;
                             SetCapture(hWnd);
                             Marshal.FreeHGlobal(lpPoint);
+                        }
+                        else
+                        {
+                            CallWindowProcIntPtr(oldWndProc, hWnd, msg, wParam, lParam);
                         }
                         break;
                     }

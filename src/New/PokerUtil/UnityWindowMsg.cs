@@ -233,6 +233,7 @@ namespace New.PokerUtil
                     break;
                 // Minimize and close act only at button-up over the same button. A caption press
                 // stores the cursor position and the window's top-left corner as the drag origin.
+                // Other presses, such as on a border or the maximize button, go to the original.
                 case WM_NCLBUTTONDOWN:
                     {
                         if (wParam == HTMINBUTTON)
@@ -262,6 +263,10 @@ namespace New.PokerUtil
 
                             Marshal.FreeHGlobal(lpwindow);
                             Marshal.FreeHGlobal(lpPoint);
+                        }
+                        else
+                        {
+                            CallWindowProc(oldWndProc, hWnd, msg, wParam, lParam);
                         }
                         break;
                     }
