@@ -1,4 +1,4 @@
-// Tests of the login panels (issue 6): the panel framework, the first login, account login,
+// Tests of the login panels: the panel framework, the first login, account login,
 // account creation, privacy, alert, rule, tip and load panels, driven through the login scene.
 using System;
 using System.Collections.Generic;

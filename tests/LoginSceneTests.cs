@@ -1,4 +1,4 @@
-// Issue 5: the login scene's start, the HTTP message protocol, BY_LbHttpMsgReq's pending slots,
+// The login scene's start, the HTTP message protocol, BY_LbHttpMsgReq's pending slots,
 // BY_LoginCommand's replies and the server's message endpoint.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 8: the password panels, change (a logged-in player) and reset (from account login's
+// The password panels, change (a logged-in player) and reset (from account login's
 // "forgot password"), against the server's SMS code and /safety/ pages.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 9: the utilities, the platform calls and the small components, called as their callers
+// The utilities, the platform calls and the small components, called as their callers
 // call them (the player, the login scene, a few lines of C#).
 using System;
 using System.Collections.Generic;

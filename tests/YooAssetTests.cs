@@ -1,4 +1,4 @@
-// The YooAsset patch flow (issue 4): the installer's download of both packages, "download all" in
+// The YooAsset patch flow: the installer's download of both packages, "download all" in
 // the login scene, the retry of a failed step, loading downloaded assets with YooAssetUtil, the
 // built-in file query.
 using System;

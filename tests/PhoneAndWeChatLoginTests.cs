@@ -1,4 +1,4 @@
-// Tests of the login panels of issue 7: phone login, account choice, binding, WeChat scan login,
+// Tests of the login panels: phone login, account choice, binding, WeChat scan login,
 // real name and identity award, phone history and test login, driven through the login scene
 // against the server stand-in's pages.
 using System;
@@ -21,7 +21,7 @@ using static Tests.World;
 
 namespace Tests
 {
-    public class LoginPanel2Tests : IDisposable
+    public class PhoneAndWeChatLoginTests : IDisposable
     {
         const string PHONE = "BY_PhoneLoginPanel/";
         const string SELECT = "BY_AccountSelectPanel/";
