@@ -148,7 +148,7 @@ public class PlatformAPI
     }
     public static uint GetHWND()
     {
-        return (uint)((System.IntPtr)(PlatformAPI_WIN32.GetCurrentWindowHandle())).ToInt32();
+        return (uint)PlatformAPI_WIN32.GetCurrentWindowHandle().ToInt32();
     }
     public static void SendMsg(int hWnd, uint iMsg, uint wParam, uint lParam, bool bSync=true)
     {

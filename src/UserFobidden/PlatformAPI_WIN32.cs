@@ -237,7 +237,7 @@ namespace UserFobidden
             // EnumWindows returns false both on failure and when the callback stops early; the
             // callback clears the last error before stopping, so false with error 0 means a window
             // was found and cached.
-            if (EnumWindows(new WNDENUMPROC(EnumWindowsProc), currentProcessID) == false && Marshal.GetLastWin32Error() == 0)
+            if (!EnumWindows(new WNDENUMPROC(EnumWindowsProc), currentProcessID) && Marshal.GetLastWin32Error() == 0)
             {
                 objWnd = processWnd[currentProcessID];
                 if (objWnd != null)
@@ -282,9 +282,9 @@ namespace UserFobidden
 
             try
             {
-                NetworkInterface[] nice = NetworkInterface.GetAllNetworkInterfaces();
+                NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
 
-                foreach (NetworkInterface adaper in nice)
+                foreach (NetworkInterface adaper in interfaces)
                 {
                     if (adaper.NetworkInterfaceType != NetworkInterfaceType.Loopback && !adaper.GetPhysicalAddress().ToString().Equals(""))
                     {
@@ -317,7 +317,7 @@ namespace UserFobidden
         /// </summary>
         public static void SendMsg(int hWnd, uint iMsg, uint wParam, uint lParam, bool bSync)
         {
-            if (bSync==true)
+            if (bSync)
             {
                 SendMessage(hWnd, iMsg, wParam, lParam);
             }
@@ -606,7 +606,7 @@ namespace UserFobidden
             }
 
             // SWP_NOSIZE makes the 10x10 size arguments ignored; only the position changes.
-            PlatformAPI_WIN32.SetWindowPos(hWnd, 0, pos_x, pos_y, 10, 10, SWP_NOSIZE | SWP_NOZORDER);
+            PlatformAPI_WIN32.SetWindowPos(hWnd, HWND_TOP, pos_x, pos_y, 10, 10, SWP_NOSIZE | SWP_NOZORDER);
             Marshal.FreeHGlobal(lpPoint);
         }
 

@@ -11,7 +11,7 @@ namespace Common.Util
     {
         public float delayTime = 1.0f;
 
-        private bool m_bFlag = false;
+        private bool m_bRestartOnEnable = false;
 
         void Start()
         {
@@ -22,12 +22,12 @@ namespace Common.Util
 
         void OnEnable()
         {
-            // The flag is set only after a delayed show or Stop. A later re-enable schedules a
-            // fresh delayed show, clears the flag and hides the object again.
-            if (m_bFlag)
+            // m_bRestartOnEnable is set only after a delayed show or Stop. A later re-enable
+            // schedules a fresh delayed show, clears it and hides the object again.
+            if (m_bRestartOnEnable)
             {
                 Invoke("InvokeDelayFunc1", 0.01f);
-                m_bFlag = false;
+                m_bRestartOnEnable = false;
                 this.gameObject.SetActive(false);
             }
         }
@@ -48,14 +48,14 @@ namespace Common.Util
         {
             this.gameObject.SetActive(true);
             // Marks that the next OnEnable should restart the hide-then-show cycle.
-            m_bFlag = true;
+            m_bRestartOnEnable = true;
         }
 
         public void Stop()
         {
-            // Cancels pending shows. The flag makes the next enable restart the delay.
+            // Cancels pending shows. m_bRestartOnEnable makes the next enable restart the delay.
             CancelInvoke();
-            m_bFlag = true;
+            m_bRestartOnEnable = true;
         }
         //子弹子会死亡，回到连发状态，需要回复自身状态，当子弹到达黑洞，需要改变自身状态
         public void ResetActiveState()

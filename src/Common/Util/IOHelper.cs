@@ -187,10 +187,10 @@ namespace Common.Util
                 fs.Dispose();
             }
             // Appends as UTF-8 and adds a newline after each call.
-            StreamWriter f2 = new StreamWriter(Path, true, System.Text.Encoding.UTF8);
-            f2.WriteLine(Strings);
-            f2.Close();
-            f2.Dispose();
+            StreamWriter writer = new StreamWriter(Path, true, System.Text.Encoding.UTF8);
+            writer.WriteLine(Strings);
+            writer.Close();
+            writer.Dispose();
         }
 
         public static void WriteFileReset(string Path, string Strings, int encodingType = 1)
@@ -207,10 +207,10 @@ namespace Common.Util
             // overwritten.
             if (encodingType == 1)
                 code = System.Text.Encoding.UTF8;
-            StreamWriter f2 = new StreamWriter(Path, false, code);
-            f2.WriteLine(Strings);
-            f2.Close();
-            f2.Dispose();
+            StreamWriter writer = new StreamWriter(Path, false, code);
+            writer.WriteLine(Strings);
+            writer.Close();
+            writer.Dispose();
         }
 
 
@@ -224,10 +224,10 @@ namespace Common.Util
                 fs.Dispose();
             }
             // ASCII writes non-ASCII characters as '?'.
-            StreamWriter f2 = new StreamWriter(Path, true, System.Text.Encoding.ASCII);
-            f2.WriteLine(Strings);
-            f2.Close();
-            f2.Dispose();
+            StreamWriter writer = new StreamWriter(Path, true, System.Text.Encoding.ASCII);
+            writer.WriteLine(Strings);
+            writer.Close();
+            writer.Dispose();
         }
 
         public static void WriteFile(string filePath, byte[] content)
@@ -300,10 +300,10 @@ namespace Common.Util
             {
                 // Decodes as GB2312; on Unity this encoding may need extra encoding support at
                 // runtime.
-                StreamReader f2 = new StreamReader(Path, System.Text.Encoding.GetEncoding("gb2312"));
-                strings = f2.ReadToEnd();
-                f2.Close();
-                f2.Dispose();
+                StreamReader reader = new StreamReader(Path, System.Text.Encoding.GetEncoding("gb2312"));
+                strings = reader.ReadToEnd();
+                reader.Close();
+                reader.Dispose();
             }
             return strings;
         }

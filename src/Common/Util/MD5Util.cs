@@ -11,8 +11,7 @@ namespace Common.Util
         public static string GetMD5String(string inputStr)
         {
             // Hashes the text's UTF-8 bytes; ASCII text gives the same bytes as in ASCII.
-            string result = GetMd5String(Encoding.UTF8.GetBytes(inputStr));
-            return result;
+            return GetMd5String(Encoding.UTF8.GetBytes(inputStr));
         }
 
         //获取二进制md5:
@@ -68,7 +67,7 @@ namespace Common.Util
             if (path == null) return null;
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             using FileStream file = File.OpenRead(path);
-            string ret = TransBytesToHexString((md5.ComputeHash(file)));
+            string ret = TransBytesToHexString(md5.ComputeHash(file));
             file.Close();
             if (file != null)
             {
@@ -80,9 +79,9 @@ namespace Common.Util
         {
             string md5_str = "";
             string tempStr;
-            for (int 样本 = 0; 样本 < data.Length; 样本++)   //按字节去轮训
+            for (int i = 0; i < data.Length; i++)   //按字节去轮训
             {
-                tempStr = data[样本].ToString("X"); //以X的形式把数据放到临时数组中
+                tempStr = data[i].ToString("X"); //以X的形式把数据放到临时数组中
                 // Pads single-digit bytes so 0x0A becomes "0A", giving a fixed width of two
                 // characters per byte.
                 if (tempStr.Length == 1)

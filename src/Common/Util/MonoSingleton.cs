@@ -18,19 +18,19 @@ namespace Common.Util
             if (s_ist == null)
             {
                 System.Type type = typeof(T);
-                T[] tracks = GameObject.FindObjectsOfType<T>();
-                if (tracks.Length >= 1)
+                T[] instances = GameObject.FindObjectsOfType<T>();
+                if (instances.Length >= 1)
                 {
                     // The first component the search returns is kept. Any extra copies are
                     // destroyed at once, together with their whole GameObjects.
-                    s_ist = tracks[0];
-                    if (tracks.Length > 1)
+                    s_ist = instances[0];
+                    if (instances.Length > 1)
                     {
                         Debug.LogWarning("There is more than one instance of Singleton of type \"" + type + "\". Keeping the first. Destroying the others.");
 
-                        for (int i = 1; i < tracks.Length; i++)
+                        for (int i = 1; i < instances.Length; i++)
                         {
-                            GameObject.DestroyImmediate(tracks[i].gameObject);
+                            GameObject.DestroyImmediate(instances[i].gameObject);
                         }
                     }
                 }
@@ -75,12 +75,12 @@ namespace Common.Util
                 }
 
                 //删除搜索到的所有物体对象
-                T[] tracks = GameObject.FindObjectsOfType<T>();
+                T[] instances = GameObject.FindObjectsOfType<T>();
                 // Also destroys every other T still found in the scene, so no copy is left behind
                 // after deletion.
-                foreach (T track in tracks)
+                foreach (T instance in instances)
                 {
-                    GameObject.DestroyImmediate(track.gameObject);
+                    GameObject.DestroyImmediate(instance.gameObject);
                 }
 
                 //赋空

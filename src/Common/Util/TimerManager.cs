@@ -436,7 +436,7 @@ public class TimerManager :MonoSingleton<TimerManager>
         // cap wait for the next frame, which goes on from where this one stopped.
         while ((this.m_activeList.Count > 0) && (this.m_eventIterator >= 0) && (this.m_eventBatch < this.m_maxEventPerFrame))
         {
-            if (this.m_activeList[this.m_eventIterator].VALID_ENABLE == false)
+            if (!this.m_activeList[this.m_eventIterator].VALID_ENABLE)
             {
                 m_poolList.Add(this.m_activeList[this.m_eventIterator]);
                 this.m_activeList.RemoveAt(this.m_eventIterator);

@@ -29,7 +29,7 @@ namespace Framework.Util
             // Recurses into subfolders; each output line is "path|crc|length\n" in the order
             // GetFiles returns them.
             string[] fileList = Directory.GetFiles(inputDir, "*.*", SearchOption.AllDirectories);
-            string fileName;
+            string crc;
             byte[] datas;
             StringBuilder builder = new StringBuilder(fileList.Length * 64);
             // 遍历所有的文件和目录
@@ -53,10 +53,10 @@ namespace Framework.Util
                 datas = new byte[pFileStream.Length];
                 pFileStream.Read(datas, 0, datas.Length);
                 pFileStream.Close();
-                fileName = GetBytes(datas);
+                crc = GetBytes(datas);
 
                 builder.Append("|");
-                builder.Append(fileName); //CRC32值
+                builder.Append(crc); //CRC32值
                 builder.Append("|");
                 builder.Append(datas.Length.ToString() + "\n");
             }

@@ -44,11 +44,11 @@ namespace Framework.Util
         /// <summary>
         /// Bounds may be given in either order; Clamp(5, 10, 0) returns 5.
         /// </summary>
-        public static float Clamp(float value, float num1, float num2)
+        public static float Clamp(float value, float bound1, float bound2)
         {
-            if (num1 < num2)
-                return Mathf.Clamp(value, num1, num2);
-            return Mathf.Clamp(value, num2, num1);
+            if (bound1 < bound2)
+                return Mathf.Clamp(value, bound1, bound2);
+            return Mathf.Clamp(value, bound2, bound1);
         }
 
         /// <summary>
@@ -167,30 +167,30 @@ namespace Framework.Util
         /// <summary>
         /// 字节转成友好显示的形式
         /// </summary>
-        public static string ByteToString(ulong num)
+        public static string ByteToString(ulong byteCount)
         {
             // Thresholds are powers of 1024; KB is truncated by integer division, so 2047 bytes
             // shows "1KB".
-            if (num < ONE_KB)
+            if (byteCount < ONE_KB)
             {
-                return num.ToString() + "B";
+                return byteCount.ToString() + "B";
             }
-            else if (num < ONE_MB)
+            else if (byteCount < ONE_MB)
             {
-                return (num / ONE_KB).ToString() + "KB";
+                return (byteCount / ONE_KB).ToString() + "KB";
             }
-            else if (num < ONE_GB)
+            else if (byteCount < ONE_GB)
             {
                 // 在[1, 1024)之间保留两位小数
-                decimal zero = num * decimal.One / ONE_MB * decimal.One;
+                decimal size = byteCount * decimal.One / ONE_MB * decimal.One;
                 // "0.##" drops trailing zeros: 1.5 MB shows "1.5MB", exactly 2 MB shows "2MB".
-                return $"{zero:0.##}" + "MB";
+                return $"{size:0.##}" + "MB";
             }
             else
             {
                 // 在[1024, +∞)之间保留两位小数
-                decimal zero = num * decimal.One / ONE_GB * decimal.One;
-                return $"{zero:0.##}" + "GB";
+                decimal size = byteCount * decimal.One / ONE_GB * decimal.One;
+                return $"{size:0.##}" + "GB";
             }
         }
     }

@@ -44,7 +44,6 @@ namespace Framework.Util
                 }
 
                 string dirName = Path.GetDirectoryName(zipPath);
-                string fileName = Path.GetFileName(zipPath);
 
                 IOHelper.CreateDirectory(dirName);
 
@@ -108,7 +107,6 @@ namespace Framework.Util
                 }
 
                 string dirName = Path.GetDirectoryName(zipPath);
-                string fileName = Path.GetFileName(zipPath);
                 // Removes any old archive so Save does not add to it.
                 IOHelper.FileDel(zipPath);
 
@@ -270,7 +268,7 @@ namespace Framework.Util
                 }
                 catch(Exception e)
 				{
-                    Debug.Log($"解压失败:" + e.Message);
+                    Debug.Log("解压失败:" + e.Message);
                     failed = "解压失败:" + entry.FileName + " " + e.Message;
                     // A failed entry is logged and skipped without waiting a frame, and its
                     // progress callback is not raised.

@@ -61,8 +61,8 @@ namespace Happy_BuYus.Util
             string key = "BY_GameRecord_" + userId;
             // GetInt returns 0 when nothing is stored yet, so a step of 0 or below is never
             // queued.
-            int lastTime = PlayerPrefs.GetInt(key);
-            if (recordId > lastTime)
+            int lastRecordId = PlayerPrefs.GetInt(key);
+            if (recordId > lastRecordId)
             {
                 PlayerPrefs.SetInt(key, recordId);
                 PlayerPrefs.Save();
@@ -79,8 +79,8 @@ namespace Happy_BuYus.Util
             int userId = Global.m_iUserId;
             int recordId = step;
             string key = "BY_GameRecord_" + userId;
-            int lastTime = PlayerPrefs.GetInt(key);
-            if (recordId > lastTime)
+            int lastRecordId = PlayerPrefs.GetInt(key);
+            if (recordId > lastRecordId)
             {
                 PlayerPrefs.SetInt(key, recordId);
                 PlayerPrefs.Save();

@@ -107,31 +107,31 @@ namespace Happy_BuYus.Util
             }
         }
 
-        private static void SetMouseImageNormal(Texture2D m_mouseImage, Vector2 hotspot, CursorMode cursorMode = CursorMode.Auto)
+        private static void SetMouseImageNormal(Texture2D image, Vector2 hotspot, CursorMode cursorMode = CursorMode.Auto)
         {
             // The last applied cursor settings are stored in static fields, shared by all
             // instances.
-            nowMouseImage = m_mouseImage;
+            nowMouseImage = image;
             nowHotspot = hotspot;
             nowCursorMode = cursorMode;
-            Cursor.SetCursor(m_mouseImage, hotspot, cursorMode);
+            Cursor.SetCursor(image, hotspot, cursorMode);
         }
 
         public GameObject GetGameObject(string key)
         {
-            bool isNewCreate = true;
+            bool hasPooled = true;
             // Reuses the first pooled object when the pool for the key has one. Otherwise a fresh
             // copy of objDj is made, or null is returned when objDj is unset.
             if (!m_dicEff.ContainsKey(key))
             {
                 m_dicEff[key] = new List<GameObject>();
-                isNewCreate = false;
+                hasPooled = false;
             }
             if (m_dicEff[key].Count <= 0)
             {
-                isNewCreate = false;
+                hasPooled = false;
             }
-            if (isNewCreate)
+            if (hasPooled)
             {
                 GameObject go = m_dicEff[key][0];
                 m_dicEff[key].RemoveAt(0);
@@ -141,12 +141,12 @@ namespace Happy_BuYus.Util
             {
                 return null;
             }
-            GameObject go2 = (GameObject)GameObject.Instantiate(objDj);
-            if (go2 == null)
+            GameObject newEffect = GameObject.Instantiate(objDj);
+            if (newEffect == null)
             {
                 Debug.LogError("GetGameObject:" + key);
             }
-            return go2;
+            return newEffect;
         }
 
         public static void ReturnGameObject(string key, GameObject go)
