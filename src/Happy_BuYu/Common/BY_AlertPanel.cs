@@ -63,7 +63,7 @@ namespace Happy_BuYu.Common
 			this.transform.localScale = Vector3.one * 0.85f;
 			// Callbacks left null by the caller fall back to this, so the buttons and timer only
 			// close the dialog.
-			this.defaultFun = new MessageCallBack(Close);
+			this.defaultFun = Close;
 			this.showPanelInLayer = ShowPanelInLayer.Top;
 		}
 
@@ -183,7 +183,7 @@ namespace Happy_BuYu.Common
             {
                 this.cancelFun = this.defaultFun;
             }
-            if (cancel != null)
+            else
             {
                 this.cancelFun = cancel;
             }
@@ -337,7 +337,7 @@ namespace Happy_BuYu.Common
             m_bCurIsForce = false;
             if (szTip.StartsWith("您未实名认证"))
             {
-                this.Display(szTip, null, new MessageCallBack(this.ExitGameForAddicition), false, null, 10, new MessageCallBack(this.ExitGameForAddicition), 1);
+                this.Display(szTip, null, this.ExitGameForAddicition, false, null, 10, this.ExitGameForAddicition, 1);
                 // The socket closes right after the forced message is queued, so the only way on
                 // from here is exitGameFun.
                 this.closeSocketFun();

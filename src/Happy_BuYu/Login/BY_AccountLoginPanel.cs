@@ -398,10 +398,10 @@ namespace Happy_BuYu.Login
             StringBuilder info = new StringBuilder ();
             for (int i = 0; i < m_lisAccountInfo.Count; i++)
             {
-                SavedAccountInfo accountf = m_lisAccountInfo [i];
-                info.Append (accountf.id);
+                SavedAccountInfo account = m_lisAccountInfo [i];
+                info.Append (account.id);
                 info.Append (',');
-                info.Append (accountf.pwd);
+                info.Append (account.pwd);
                 info.Append ('|');
             }
             return info.ToString ();
@@ -439,8 +439,8 @@ namespace Happy_BuYu.Login
             if (!string.IsNullOrEmpty (pwdTimer))
             {
                 System.DateTime tmpTime = new System.DateTime (long.Parse (pwdTimer));
-                double intervalDay = (System.DateTime.Now - tmpTime).TotalSeconds;
-                if (intervalDay < (7 * 60 * 60 * 24))
+                double intervalSeconds = (System.DateTime.Now - tmpTime).TotalSeconds;
+                if (intervalSeconds < (7 * 60 * 60 * 24))
                 {
                     return true;
                 }
@@ -450,15 +450,15 @@ namespace Happy_BuYu.Login
 
         void CreatBtnNewAccount()
         {
-            GameObject bg = Object.Instantiate (forgwtPwd.transform.Find ("Label/line").gameObject);
-            bg.name = "account_Create_Btn";
-            bg.transform.SetParent (loginBtn.transform.parent);
-            bg.GetComponent<UILabel> ().text = "_________";
-            bg.GetComponent<UILabel> ().color = new Color (0.77f, 1f, 0.76f);
+            GameObject createBtn = Object.Instantiate (forgwtPwd.transform.Find ("Label/line").gameObject);
+            createBtn.name = "account_Create_Btn";
+            createBtn.transform.SetParent (loginBtn.transform.parent);
+            createBtn.GetComponent<UILabel> ().text = "_________";
+            createBtn.GetComponent<UILabel> ().color = new Color (0.77f, 1f, 0.76f);
 
             GameObject lbl = new GameObject ();
             lbl.name = "account_Login_lbl";
-            lbl.transform.SetParent (bg.transform);
+            lbl.transform.SetParent (createBtn.transform);
             lbl.transform.localScale = Vector3.one;
             lbl.transform.localPosition = new Vector3 (0f, 6.5f,0);
             lbl.AddComponent (typeof(UILabel));
@@ -474,10 +474,10 @@ namespace Happy_BuYu.Login
             lbl.GetComponent<UILabel> ().effectColor = new Color (0.16f, 0.4f, 0.74f);
             lbl.GetComponent<UILabel> ().effectDistance = new Vector2 (2f, 2f);
 
-            bg.AddComponent<BoxCollider> ();
-            bg.GetComponent<BoxCollider> ().size = new Vector3 (100f, 40f, 1f);
-            bg.AddComponent<UIButtonScale> ();
-            UIEventListener.Get (bg).onClick += delegate(GameObject go)
+            createBtn.AddComponent<BoxCollider> ();
+            createBtn.GetComponent<BoxCollider> ().size = new Vector3 (100f, 40f, 1f);
+            createBtn.AddComponent<UIButtonScale> ();
+            UIEventListener.Get (createBtn).onClick += delegate(GameObject go)
             {
                 HidePanel();
                 BY_CreateAccountPanel.GetInstance().ShowPanel(() => {
@@ -485,8 +485,8 @@ namespace Happy_BuYu.Login
                 });
             };
 
-            bg.transform.localPosition = new Vector3(151,-128f,0);
-            bg.SetActive (true);
+            createBtn.transform.localPosition = new Vector3(151,-128f,0);
+            createBtn.SetActive (true);
         }
         string GetLastLoginAccountId()
         {

@@ -102,7 +102,7 @@ namespace Happy_BuYu.Login
         {
             // The flag blocks a second request or coroutine while one is pending. If no response
             // ever clears it, new fetches are blocked for good.
-            if (serverPicVerificationCode.bGettingServerCode == false)
+            if (!serverPicVerificationCode.bGettingServerCode)
             {
                 serverPicVerificationCode.bGettingServerCode = true;
                 Lobby.BY_LbHttpMsgReq.SendGetPictureVerificationCodeReq();
@@ -113,7 +113,7 @@ namespace Happy_BuYu.Login
         IEnumerator RefreshCode()
         {
             // Poll once per frame until the response handler clears the flag.
-            while (serverPicVerificationCode.bGettingServerCode == true)
+            while (serverPicVerificationCode.bGettingServerCode)
             {
                 yield return null;
             }

@@ -39,7 +39,7 @@ namespace Happy_BuYu.Login
 
         public static void InitPanelInfo()
         {
-            BY_SingletonPanel<BY_FirstLoginPanel>.s_panelInfo = new Happy_BuYu.UITool.BY_SingletonPanelInfo("CenterAnchor", "Login/prefab/BY_FirstLoginPanel");
+            s_panelInfo = new BY_SingletonPanelInfo("CenterAnchor", "Login/prefab/BY_FirstLoginPanel");
         }
 
         public UISprite shi_ling_ti_shi;        //是否实名的提示
@@ -92,7 +92,7 @@ namespace Happy_BuYu.Login
             }
             else {
                 //手机登录:1 账号登录:0
-                isPhoneLogin = GlobalVO.ChannelUntil.iIsPhoneLogin == 1 ? true : false;
+                isPhoneLogin = GlobalVO.ChannelUntil.iIsPhoneLogin == 1;
                 SetButtonShowState(1);
             }
 
@@ -116,7 +116,7 @@ namespace Happy_BuYu.Login
 
             CheckLaunchVersion();
 
-            alert_check_spr.gameObject.SetActive(PlayerPrefs.GetInt("BY_NewProtocol_0", 0) == 1 ? true : false);  //根据是否第一次激活来决定是否选中
+            alert_check_spr.gameObject.SetActive(PlayerPrefs.GetInt("BY_NewProtocol_0", 0) == 1);  //根据是否第一次激活来决定是否选中
 
             gameObject.SetActive(true);
             SoundManager.Instance.PlaySound(PATH_SOUND_BGM);
@@ -130,7 +130,7 @@ namespace Happy_BuYu.Login
         /// </summary>
         void CheckLaunchVersion()
         {
-            alert_check_spr.gameObject.SetActive(PlayerPrefs.GetInt("BY_NewProtocol_0", 0) == 1 ? true : false);  //根据是否第一次激活来决定是否选中
+            alert_check_spr.gameObject.SetActive(PlayerPrefs.GetInt("BY_NewProtocol_0", 0) == 1);  //根据是否第一次激活来决定是否选中
 
             if (alert_check_spr.gameObject.activeSelf)
             { // 已勾选隐私协议时，直接打开上次使用的登录界面
@@ -198,7 +198,7 @@ namespace Happy_BuYu.Login
                 startBtn.gameObject.transform.localPosition = new Vector3(-203.5f, -204, 0);
                 phoneBtn.gameObject.SetActive(false);
                 weixinBtn.gameObject.SetActive(true);
-                weixinBtn.gameObject.transform.localPosition = new Vector3(224, -204, 0); ;
+                weixinBtn.gameObject.transform.localPosition = new Vector3(224, -204, 0);
             }
             else if (showBtnNum == 4)
             {//四个按钮 微信登录, 手机号登录, 账号登录, 
@@ -206,7 +206,7 @@ namespace Happy_BuYu.Login
                 accountLogin_btn.gameObject.transform.localPosition = new Vector3(-260, -204, 0);
                 startBtn.gameObject.SetActive(false);
                 weixinBtn.gameObject.SetActive(true);
-                weixinBtn.gameObject.transform.localPosition = new Vector3(0, -204, 0); ;
+                weixinBtn.gameObject.transform.localPosition = new Vector3(0, -204, 0);
                 phoneBtn.gameObject.SetActive(true);
                 phoneBtn.gameObject.transform.localPosition = new Vector3(260, -204, 0);
             }
@@ -332,7 +332,7 @@ namespace Happy_BuYu.Login
             obj.AddComponent<UIButtonScale>();      //按钮的缩放动画啥的
         }
 
-        private void SetBtnLbl(GameObject obj, String lbl, Color c1, Color c2, Color c3)        //设置按钮的文字
+        private void SetBtnLbl(GameObject obj, String lbl, Color gradientTop, Color gradientBottom, Color shadowColor)        //设置按钮的文字
         {
             obj.transform.localScale = Vector3.one;     //局部缩放
             obj.transform.localPosition = new Vector3(0, 2, 0);
@@ -345,10 +345,10 @@ namespace Happy_BuYu.Login
             obj.GetComponent<UILabel>().text = lbl;
             obj.GetComponent<UILabel>().fontSize = 33;
             obj.GetComponent<UILabel>().applyGradient = true;       //是否需要渐变效果
-            obj.GetComponent<UILabel>().gradientTop = c1;
-            obj.GetComponent<UILabel>().gradientBottom = c2;
+            obj.GetComponent<UILabel>().gradientTop = gradientTop;
+            obj.GetComponent<UILabel>().gradientBottom = gradientBottom;
             obj.GetComponent<UILabel>().effectStyle = UILabel.Effect.Shadow;
-            obj.GetComponent<UILabel>().effectColor = c3;
+            obj.GetComponent<UILabel>().effectColor = shadowColor;
             obj.GetComponent<UILabel>().effectDistance = new Vector2(2, 2);
         }
 
@@ -490,7 +490,7 @@ namespace Happy_BuYu.Login
             // again.
             if (mCallBack != null)
             {
-                (mCallBack as System.Action)();
+                mCallBack();
                 mCallBack = null;
             }
         }
@@ -504,7 +504,7 @@ namespace Happy_BuYu.Login
         {
             if (mLoginCB != null)
             {
-                (mLoginCB as System.Action)();
+                mLoginCB();
                 mLoginCB = null;
             }
         }
@@ -527,8 +527,7 @@ namespace Happy_BuYu.Login
                 return new List<string>();
             }
             else {
-                List<string> tempTel = new List<string>(telPhoneStr.Split('|'));
-                return tempTel;
+                return new List<string>(telPhoneStr.Split('|'));
             }
         }
 

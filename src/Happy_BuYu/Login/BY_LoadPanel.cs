@@ -28,7 +28,7 @@ namespace Happy_BuYu.Login
 
         public static void InitPanelInfo()
         {
-            BY_SingletonPanel<BY_LoadPanel>.s_panelInfo = new Happy_BuYu.UITool.BY_SingletonPanelInfo("CenterAnchor", "Login/prefab/BY_LoadPanel");
+            s_panelInfo = new BY_SingletonPanelInfo("CenterAnchor", "Login/prefab/BY_LoadPanel");
         }
 
         public override void InitBase()

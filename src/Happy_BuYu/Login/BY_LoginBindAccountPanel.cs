@@ -133,7 +133,7 @@ namespace Happy_BuYu.Login
 
                 // Every separator is '_' and the shape is "ok_userId_name_vip_rank"; the name may
                 // hold '_' itself, so it is all that lies between the user ID and the last two fields.
-                String[] strArray = tmpStr.Split(new char[] {'_', '_', '_', '_'});
+                String[] strArray = tmpStr.Split('_');
                 userId = strArray[1];
                 userName = String.Join("_", strArray, 2, strArray.Length - 4);
                 vipType = strArray[strArray.Length - 2];
@@ -150,7 +150,7 @@ namespace Happy_BuYu.Login
                 Global.m_loginType = 0;
                 // Login type 0 is sent with the bound user ID parsed from the reply together with
                 // the same tel and SMS code used for binding.
-                BY_LbHttpMsgReq.SendPcLogin(0, int.Parse(userId), nowTel, "", smsCode, ""); ;
+                BY_LbHttpMsgReq.SendPcLogin(0, int.Parse(userId), nowTel, "", smsCode, "");
 
                 this.gameObject.SetActive(false);
             }

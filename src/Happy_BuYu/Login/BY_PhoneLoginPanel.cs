@@ -170,7 +170,7 @@ namespace Happy_BuYu.Login
         private void SetTimeLab()
         {
             leftTime -= 1;
-            cutDownLab.text = string.Format("剩余" + leftTime + "s");
+            cutDownLab.text = "剩余" + leftTime + "s";
             // Stops exactly at 0; leftTime is only reset by Countdown, so the timer must be
             // cancelled here.
             if (leftTime == 0)

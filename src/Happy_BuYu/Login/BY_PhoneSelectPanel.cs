@@ -106,11 +106,7 @@ namespace Happy_BuYu.Login
 
         private void OnItemClick(BY_PhoneItem item)
         {
-            if (item == selectItem)
-            {
-                //none
-            }
-            else
+            if (item != selectItem)
             {
                 if (selectItem != null)
                 {

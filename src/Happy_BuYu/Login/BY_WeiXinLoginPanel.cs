@@ -38,7 +38,7 @@ namespace Happy_BuYu.Login
 
         public static void InitPanelInfo()
         {
-            s_panelInfo = new BY_SingletonPanelInfo(UILayoutPattern.CenterAnchor, "Login/prefab/BY_WeiXinLoginPanel");
+            s_panelInfo = new BY_SingletonPanelInfo(BY_PanelInfoType.CenterAnchor, "Login/prefab/BY_WeiXinLoginPanel");
         }
 
         public override void InitBase()
@@ -125,19 +125,19 @@ namespace Happy_BuYu.Login
                 uwr.Dispose();
                 yield break;
             }
-            string curatusText = uwr.downloadHandler.text;
+            string statusText = uwr.downloadHandler.text;
             uwr.Dispose();
-            if (curatusText.Contains("wx_errcode=403"))
+            if (statusText.Contains("wx_errcode=403"))
             {
                 //扫描成功，需要取消确认
                 Debug.Log("扫描成功");
             }
-            else if (curatusText.Contains("wx_errcode=405"))
+            else if (statusText.Contains("wx_errcode=405"))
             {
                 // 9 is the length of "wx_code='", so codeStart is the first character of the code;
                 // the code runs up to the last single quote in the reply.
-                int codeStart = curatusText.IndexOf("wx_code='") + 9;
-                string code = curatusText.Substring(codeStart, curatusText.LastIndexOf("'") - codeStart);
+                int codeStart = statusText.IndexOf("wx_code='") + 9;
+                string code = statusText.Substring(codeStart, statusText.LastIndexOf("'") - codeStart);
                 WeiXinLogin(code);
                 yield break;
             }
@@ -167,7 +167,6 @@ namespace Happy_BuYu.Login
             if (go == btnClose.gameObject)
             {
                 ClosePanel();
-                return;
             }
         }
 
@@ -176,7 +175,6 @@ namespace Happy_BuYu.Login
             this.CancelInvoke();
             this.StopAllCoroutines();
             this.gameObject.SetActive(false);
-            return;
         }
 
         IEnumerator SendSmsCode(string phoneNum)
@@ -186,7 +184,7 @@ namespace Happy_BuYu.Login
             Debug.Log(url);
             WWW www = new WWW(url);
 
-            while (www.isDone != true)
+            while (!www.isDone)
             {
                 yield return 0;
             }
@@ -221,7 +219,6 @@ namespace Happy_BuYu.Login
             // separate parameters.
             BY_LbHttpMsgReq.SendPcLogin(Global.m_loginType, 0, "", codeOther, "", code20);
             this.gameObject.SetActive(false);
-            return;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Happy_BuYu.Login
 
         public static void InitPanelInfo()
         {
-            s_panelInfo = new BY_SingletonPanelInfo(UILayoutPattern.CenterAnchor, "Login/prefab/TestLoginPanel");
+            s_panelInfo = new BY_SingletonPanelInfo(BY_PanelInfoType.CenterAnchor, "Login/prefab/TestLoginPanel");
         }
 
         public override void InitBase()
@@ -58,7 +58,6 @@ namespace Happy_BuYu.Login
             if (go == testCloseBtn.gameObject)
             {
                 this.gameObject.SetActive(false);
-                return;
             }
             else if (go == start_btn.gameObject)
             {

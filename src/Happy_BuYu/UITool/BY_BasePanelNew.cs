@@ -619,7 +619,7 @@ namespace Happy_BuYu.UITool
                 // 产生新的物体叫 s_panelInfo.m_path
                 GameObject goPrefab = Resources.Load<GameObject>(s_panelInfo.m_path);
 
-                GameObject goTemp = UnityEngine.Object.Instantiate(goPrefab) as GameObject;
+                GameObject goTemp = UnityEngine.Object.Instantiate(goPrefab);
                 // Object is named after the last path segment, e.g. "UI/Shop/ShopPanel" becomes
                 // "ShopPanel".
                 goTemp.name = s_panelInfo.m_path.Substring(s_panelInfo.m_path.LastIndexOf('/') + 1);

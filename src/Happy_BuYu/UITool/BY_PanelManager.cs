@@ -17,11 +17,6 @@ namespace Happy_BuYu.UITool
         public const string CenterAnchor = "CenterAnchor";
     }
 
-    public class UILayoutPattern
-    {
-        public const string CenterAnchor = "CenterAnchor";
-    }
-
     /// <summary>
     /// Keeps the shown panels in order: the last shown is on top, and ShowPanelInLayer.Top
     /// panels are above the rest. Each panel's UIPanel depths are moved to its place.
