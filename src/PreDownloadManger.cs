@@ -84,26 +84,26 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
 
                 UnityEngine.Debug.Log(request.downloadHandler.text);
                 //解析数据
-                var quData = JsonConvert.DeserializeObject<ResponseInfo>(request.downloadHandler.text);
-                version = quData.version;
-                IsSilentDownLoadZip = quData.isSilentDownLoadZip == 1;
-                isDownLoadZip = quData.isDownLoadZip == 1;
-                isStartUnZip = quData.isUnZip == 1;
+                var response = JsonConvert.DeserializeObject<ResponseInfo>(request.downloadHandler.text);
+                version = response.version;
+                IsSilentDownLoadZip = response.isSilentDownLoadZip == 1;
+                isDownLoadZip = response.isDownLoadZip == 1;
+                isStartUnZip = response.isUnZip == 1;
                 listDownloadMoudle.Clear();
                 // downloadMoudle is a '|'-separated list. Empty entries are skipped. Entries whose
                 // file path resolves outside the zip folder, such as ones containing "..", are
                 // dropped.
-                string[] m_Array = quData.downloadMoudle.Split('|');
-                for (int p = 0; p < m_Array.Length; p++)
+                string[] moduleNames = response.downloadMoudle.Split('|');
+                for (int p = 0; p < moduleNames.Length; p++)
                 {
-                    if (!string.IsNullOrEmpty(m_Array[p]))
+                    if (!string.IsNullOrEmpty(moduleNames[p]))
                     {
-                        if (!IsInsideZipFolder(fileSaveZipPath + m_Array[p] + "_" + version))
+                        if (!IsInsideZipFolder(fileSaveZipPath + moduleNames[p] + "_" + version))
                         {
-                            UnityEngine.Debug.LogWarning("预下载模块路径无效:" + m_Array[p]);
+                            UnityEngine.Debug.LogWarning("预下载模块路径无效:" + moduleNames[p]);
                             continue;
                         }
-                        listDownloadMoudle.Add(m_Array[p]);
+                        listDownloadMoudle.Add(moduleNames[p]);
                     }
                 }
                 UnityEngine.Debug.Log("获取预下载信息结束");               
@@ -149,17 +149,17 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
     }
 
     //下载文件
-    private IEnumerator DownloadFile(string modeName)
+    private IEnumerator DownloadFile(string moduleName)
     {
         // Sets the shared isComplate and totaleSize fields. Modules must therefore be handled one
         // after another, as the yield return here does.
-        yield return JudgePackageIsComplete(modeName);
+        yield return JudgePackageIsComplete(moduleName);
         if (isComplate)
         {
             yield break;
         }
-        string remotePath = Global.GetRemoteDownloadURL() + downloadUrl + modeName + "_" + version + ".zip";
-        string filePath = fileSaveZipPath + modeName + "_" + version;
+        string remotePath = Global.GetRemoteDownloadURL() + downloadUrl + moduleName + "_" + version + ".zip";
+        string filePath = fileSaveZipPath + moduleName + "_" + version;
         string folderPath = Path.GetDirectoryName(filePath);
         if (!Directory.Exists(folderPath))
         {
@@ -194,7 +194,7 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
                     // waiting for isDone.
                     if (nowFileLength + nowDowned >= totaleSize)
                     {
-                        UnityEngine.Debug.Log(modeName + "下载完成,主动结束");
+                        UnityEngine.Debug.Log(moduleName + "下载完成,主动结束");
                         yield break;
                     }
                     yield return null;
@@ -206,37 +206,37 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
                     {
                         break;
                     }
-                    UnityEngine.Debug.LogWarning("预下载包出错:" + modeName + "  " + uwr.error);
+                    UnityEngine.Debug.LogWarning("预下载包出错:" + moduleName + "  " + uwr.error);
                     nowFileLength = File.Exists(filePath) ? new FileInfo(filePath).Length : 0;
                     yield return new WaitForSeconds(1f);
                     continue;
                 }
-                UnityEngine.Debug.Log(modeName + "下载完成");
+                UnityEngine.Debug.Log(moduleName + "下载完成");
                 yield break;
             }
         }
         else
         {
-            UnityEngine.Debug.Log(modeName + "文件已完整存在，不能继续下载");
+            UnityEngine.Debug.Log(moduleName + "文件已完整存在，不能继续下载");
         }
     }
 
     // 获取长度比较
-    private IEnumerator JudgePackageIsComplete(string modeName, bool isUnZip = false)
+    private IEnumerator JudgePackageIsComplete(string moduleName, bool isUnZip = false)
     {
         // "Complete" means the local file length equals the server's Content-Length. In unpack
         // mode the renamed ".zip" copy is checked too. totaleSize keeps the HEAD value for the
         // download that follows, 0 when every HEAD fails.
         isComplate = false;
         totaleSize = 0;
-        string filePath = fileSaveZipPath + modeName + "_" + version;
+        string filePath = fileSaveZipPath + moduleName + "_" + version;
         // In unpack mode, a module with neither file present skips the HEAD request and stays
         // incomplete.
         if (isUnZip && !File.Exists(filePath) && !File.Exists(filePath + ".zip"))//如果只是为了解压文件，而文件不存在，直接跳过
         {
             yield break;
         }
-        string remotePath = Global.GetRemoteDownloadURL() + downloadUrl + modeName + "_" + version + ".zip";
+        string remotePath = Global.GetRemoteDownloadURL() + downloadUrl + moduleName + "_" + version + ".zip";
         retryCount = 5;
         for (int i = 0; i < retryCount; i++)
         {
@@ -256,7 +256,7 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
                 //得到下载所需要的长度                    
                 // A missing or unreadable Content-Length leaves the size at 0, as a failed HEAD does.
                 long.TryParse(huwr.GetResponseHeader("Content-Length"), out totaleSize);
-                UnityEngine.Debug.Log("第一次request，成功:" + modeName + "  总长度:" + totaleSize);
+                UnityEngine.Debug.Log("第一次request，成功:" + moduleName + "  总长度:" + totaleSize);
                 if (File.Exists(filePath))//判断已存在的zip包
                 {
                     FileInfo fileInfo = new FileInfo(filePath);
@@ -309,7 +309,7 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
         }
         if (isHave)
         {
-            bool isRenmae = false;
+            bool isFileInUse = false;
             try
             {
                 File.Move(filePath, filePath + ".zip");//不知道为什么，在主线程中解压对应的某块包提示进程被占用，将其重命名为zip包再解压就没事
@@ -323,10 +323,10 @@ public class PreDownloadManger : MonoSingleton<PreDownloadManger>
                 UnityEngine.Debug.Log("重命名时获取占用文件的进程" + pid);
                 if (pid > 0)
                 {
-                    isRenmae = true;
+                    isFileInUse = true;
                 }
             }
-            if (isRenmae || !File.Exists(filePath + ".zip"))
+            if (isFileInUse || !File.Exists(filePath + ".zip"))
             {
                 yield break;
             }

@@ -150,8 +150,8 @@ public class YooAssetInit
             // throwing.
             float progress = (defaultCurentBytes + soundCurentBytes) / totalBytes;
             // 1048576 bytes per MB, one decimal: 41943040 bytes gives "40.0".
-            string DownLoadSize = ((defaultCurentBytes + soundCurentBytes) / (float)(1024 * 1024)).ToString("f1");
-            string TotalDownloadSize = (totalBytes / (float)(1024 * 1024)).ToString("f1");
+            string DownLoadSize = ((defaultCurentBytes + soundCurentBytes) / (1024 * 1024)).ToString("f1");
+            string TotalDownloadSize = (totalBytes / (1024 * 1024)).ToString("f1");
 
 
             m_loadProgressCallback?.Invoke(progress, string.Format("资源下载中:  {0}/{1} {2}MB/{3}MB",defaultCurentCount + soundCurentCount,totalCount, DownLoadSize, TotalDownloadSize)); 
@@ -163,8 +163,8 @@ public class YooAssetInit
             soundCurentCount = msg.CurrentDownloadCount;
             // Same formula as the main package, using the main package's last reported values.
             float progress = (defaultCurentBytes + soundCurentBytes) / totalBytes;
-            string DownLoadSize = ((defaultCurentBytes + soundCurentBytes) / (float)(1024 * 1024)).ToString("f1");
-            string TotalDownloadSize = (totalBytes / (float)(1024 * 1024)).ToString("f1");
+            string DownLoadSize = ((defaultCurentBytes + soundCurentBytes) / (1024 * 1024)).ToString("f1");
+            string TotalDownloadSize = (totalBytes / (1024 * 1024)).ToString("f1");
 
 
             m_loadProgressCallback?.Invoke(progress, string.Format("资源下载中:  {0}/{1} {2}MB/{3}MB",defaultCurentCount + soundCurentCount,totalCount, DownLoadSize, TotalDownloadSize)); 

@@ -122,10 +122,9 @@ namespace Happy_BuYu
                 {
                     yield break;
                 }
-                var namesArray = moduleNamesArray;
                 CallLoadProgress((i + 1f) / infoCount, string.Format("获取资源网络配置中({0}/{1})", i+1, infoCount));
 
-                var moduleName = namesArray[i];
+                var moduleName = moduleNamesArray[i];
                 if (!loadInfoDict.ContainsKey(moduleName))
                 {
                     ModuleResInfo info = new ModuleResInfo();
@@ -356,7 +355,7 @@ namespace Happy_BuYu
                     {
                         str = $"完整资源下载：{downloadBytes}/{totalSizeStr}  速度：{downloadSpeedStr}/s  剩余时间：{leftTime}s";
                     }
-                    CallLoadProgress((float)bytes * 1.0f / (float)totalBytes, str);
+                    CallLoadProgress((float)bytes / totalBytes, str);
                 }
 
                 yield return null;

@@ -44,7 +44,7 @@ namespace Happy_BuYu
 
         private int progressBgWidth;
         private int progressBgWidthHalf;
-        private Vector3 progressListPos;
+        private Vector3 progressLightPos;
        
         private List<UIToggle> listObjBtnSelect = new List<UIToggle>();
 
@@ -76,15 +76,15 @@ namespace Happy_BuYu
                 "   ProcessorAffinity:" + currentProcess.ProcessorAffinity.ToString() +
                 "  dd:" + UserFobidden.PlatformAPI_WIN32.GetCurrentWindowHandle().ToString() +
                 "  " + UserFobidden.PlatformAPI_WIN32.FindWindow(null, "Lieyu3D_Installer").ToString());
-            Process[] npogressList = System.Diagnostics.Process.GetProcessesByName(currentProcess.ProcessName);
-            UnityEngine.Debug.Log("当前进程:" + npogressList[0].MainWindowHandle.ToString());
-            for (int i = 0; i < npogressList.Length; i++)
+            Process[] processList = System.Diagnostics.Process.GetProcessesByName(currentProcess.ProcessName);
+            UnityEngine.Debug.Log("当前进程:" + processList[0].MainWindowHandle.ToString());
+            for (int i = 0; i < processList.Length; i++)
             {
-                UnityEngine.Debug.Log("--进程--:" + npogressList[i].Id.ToString());
-                if (npogressList[i].Id != currentProcess.Id)
+                UnityEngine.Debug.Log("--进程--:" + processList[i].Id.ToString());
+                if (processList[i].Id != currentProcess.Id)
                 {
-                    UnityEngine.Debug.Log("杀进程:" + npogressList[i].Id.ToString());
-                    npogressList[i].Kill();
+                    UnityEngine.Debug.Log("杀进程:" + processList[i].Id.ToString());
+                    processList[i].Kill();
                 }
             }
             Happy_BuYu.GlobalVO.BY_GlobalMethod.Init();
@@ -195,7 +195,7 @@ namespace Happy_BuYu
             progressBgWidth = m_progressBg.width;
             progressBgWidthHalf = progressBgWidth >> 1;
             progressBarLight.SetActive(false);
-            progressListPos = progressBarLight.transform.localPosition;
+            progressLightPos = progressBarLight.transform.localPosition;
             alertPanel.SetActive(true);
             alertPanel.SetActive(false);
             btnGameDisableState.SetActive(true);
@@ -212,7 +212,7 @@ namespace Happy_BuYu
                 if (alertPanel.activeSelf) return;
                 AlertPanel.Show("您确定要退出吗？", (int type) =>
                 {
-                    if (type == 1)
+                    if (type == AlertPanel.YES)
                     {
                         Application.Quit();
                     }
@@ -276,7 +276,7 @@ namespace Happy_BuYu
             }
             AlertPanel.Show(msg, (int type) =>
             {
-                if (type == 1)
+                if (type == AlertPanel.YES)
                 {
                     Global.OpenCustomerServiceAgent();
                     Application.Quit();
@@ -286,9 +286,9 @@ namespace Happy_BuYu
 
         private void PlayBg()
         {
-            bool single = playIndex % 2 == 0;
-            UITexture outBg = single ? bg0 : bg1;
-            UITexture inBg = single ? bg1 : bg0;
+            bool isEvenIndex = playIndex % 2 == 0;
+            UITexture outBg = isEvenIndex ? bg0 : bg1;
+            UITexture inBg = isEvenIndex ? bg1 : bg0;
 
             Vector3 pos = inBg.transform.localPosition;
             pos.x = 1440;
@@ -355,8 +355,8 @@ namespace Happy_BuYu
             }
             m_progress.width = (int)(percent * m_progressBg.width);
             m_percent.text = tips + "    " + ((int)(percent * 100)).ToString() + "%";
-            progressListPos.x = (progressBgWidth * percent - progressBgWidthHalf);
-            progressBarLight.transform.localPosition = progressListPos;
+            progressLightPos.x = (progressBgWidth * percent - progressBgWidthHalf);
+            progressBarLight.transform.localPosition = progressLightPos;
             progressBarLight.SetActive(percent < 1);
         }
         private void OnBtnCustomerClick()

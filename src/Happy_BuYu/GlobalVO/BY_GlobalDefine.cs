@@ -92,7 +92,7 @@ namespace Happy_BuYu.GlobalVO
         {
             // The config is read and parsed only once per run; later calls return true without
             // reloading.
-            if (false == m_bReadManConfFile)
+            if (!m_bReadManConfFile)
             {
                 m_bReadManConfFile = true;
                 //读取web管理配置文件
@@ -131,7 +131,7 @@ namespace Happy_BuYu.GlobalVO
                 {
                     netUrl = "http://direct.game-server.example/data/handleMsg.do?hex=";
                 }
-                else if (pet == true && m_iRunType == 3)
+                else if (pet && m_iRunType == 3)
                 {
                     netUrl = "http://pet.game-server.example/data/handleMsg.do?hex=";
                 }

@@ -101,8 +101,8 @@ namespace Happy_BuYu.GlobalVO
                 QualitySettings.SetQualityLevel(3, false);
                 // 用户进行设置
                 // 获取用户设置的分辨率
-                int cx = UnityWindowMsg.GetSystemMetrics(0);
-                int cy = UnityWindowMsg.GetSystemMetrics(1);
+                int cx = UnityWindowMsg.GetSystemMetrics(UnityWindowMsg.SM_CXSCREEN);
+                int cy = UnityWindowMsg.GetSystemMetrics(UnityWindowMsg.SM_CYSCREEN);
                 // Picks the largest window size strictly smaller than the screen, always windowed;
                 // exact 1440x900 and 1366x768 screens get their own smaller sizes.
                 if (cx > 2000 && cy > 1200)
@@ -212,7 +212,7 @@ namespace Happy_BuYu.GlobalVO
         {
             // Each entry is replaced by one "*" in list order, so longer words must come before
             // words they contain to be masked whole.
-            string[] mWorldString = 
+            string[] maskWords = 
             {
                 "内部", "GM", "官方","客服","QQ", "群", 
                 "买", "卖", "交", "易", "收", "售",
@@ -222,9 +222,9 @@ namespace Happy_BuYu.GlobalVO
                 "腾讯","波克","kklieyu","oklieyu","cclieyu","yblieyu","ygbuyu","ylbuyu","cybuyu","lieyu","buyu"
             };
 
-            for (int i = 0; i < mWorldString.Length; i++)
+            for (int i = 0; i < maskWords.Length; i++)
             {
-                szContent = szContent.Replace(mWorldString[i], "*");
+                szContent = szContent.Replace(maskWords[i], "*");
             }
 
             return szContent;
@@ -264,7 +264,7 @@ namespace Happy_BuYu.GlobalVO
         /// </summary>
         public static long GetLongDataFromInt(uint iBefore, uint iAfter)
         {
-            return (long)((long)iBefore << 32) + iAfter;
+            return ((long)iBefore << 32) + iAfter;
         }
     }
 
