@@ -45,7 +45,7 @@ namespace Tests
             center.Init(new DispatcherInitInfo
             {
                 m_dispatcherKey = key, m_strURL = url, m_strBakURL = bakUrl, m_aesDec = new BY_HttpAesDecMd5(),
-                m_logicDataBale = new HttpLogicDataPackDefault(0, ""), m_httpDataPack = new HttpDataPackDefault(),
+                m_logicDataPack = new HttpLogicDataPackDefault(0, ""), m_httpDataPack = new HttpDataPackDefault(),
             });
             center.AddCommand(new BY_LoginCommand(god.GetComponent<BY_LoginMain>()));
             center.StartAction(true, false);

@@ -22,7 +22,7 @@ namespace BaseLogic
         public string m_strURL;
         public string m_strBakURL;
         public BY_HttpAesDecMd5 m_aesDec;
-        public HttpLogicDataPackDefault m_logicDataBale;
+        public HttpLogicDataPackDefault m_logicDataPack;
         public HttpDataPackDefault m_httpDataPack;
     }
 
@@ -62,16 +62,16 @@ namespace BaseLogic
             }
         }
 
-        public void SendMsg(int msgType, object obj)
+        public void SendMsg(int msgType, object msg)
         {
             if (!m_bStart)
             {
                 Debug.LogError("消息分发未开始，丢弃消息 " + msgType);
                 return;
             }
-            m_info.m_logicDataBale.m_iUserId = Global.m_iUserId;
-            m_info.m_logicDataBale.m_szToken = Global.m_szUserToken;
-            string text = m_info.m_logicDataBale.Pack(msgType, m_info.m_httpDataPack.Pack(obj));
+            m_info.m_logicDataPack.m_iUserId = Global.m_iUserId;
+            m_info.m_logicDataPack.m_szToken = Global.m_szUserToken;
+            string text = m_info.m_logicDataPack.Pack(msgType, m_info.m_httpDataPack.Pack(msg));
             StartCoroutine(Request(msgType, m_info.m_aesDec.Encrypt(text)));
         }
 
@@ -103,7 +103,7 @@ namespace BaseLogic
             }
             int msgType, userId;
             string token;
-            string body = m_info.m_logicDataBale.UnPack(text, out msgType, out userId, out token);
+            string body = m_info.m_logicDataPack.UnPack(text, out msgType, out userId, out token);
             for (int i = 0; i < m_commands.Count; i++)
             {
                 m_commands[i].OnMsg(msgType, body, m_info.m_httpDataPack);

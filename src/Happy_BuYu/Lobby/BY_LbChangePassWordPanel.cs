@@ -124,9 +124,9 @@ namespace Happy_BuYu.Lobby
             // the player as it is.
             if (!content.StartsWith("ok"))
             {
-                var panel1 = BY_SingletonPanel<BY_AlertPanel>.GetInstance();
+                var panel = BY_SingletonPanel<BY_AlertPanel>.GetInstance();
 
-                panel1.Display(content);
+                panel.Display(content);
             }
         }
         /// <summary>
@@ -290,8 +290,6 @@ namespace Happy_BuYu.Lobby
                 var panel = BY_SingletonPanel<BY_AlertPanel>.GetInstance();
 
                 panel.Display(content);
-
-                yield break;
             }
         }
         #endregion

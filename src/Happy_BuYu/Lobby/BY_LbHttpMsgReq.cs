@@ -58,9 +58,8 @@ namespace Happy_BuYu.Lobby
         }
 
         /// <summary>
-        /// Holds the wall-clock time of the most recent send, in whole seconds: UtcNow.Ticks /
-        /// 10000000, since one tick is 100 ns. It starts at 0 and is set only by the two send
-        /// helpers.
+        /// Holds the wall-clock time of the most recent send, in whole seconds (UtcNow.Ticks /
+        /// TicksPerSecond). It starts at 0 and is set only by the two send helpers.
         /// </summary>
         public static long m_sendMsgTime = 0;
         /// <summary>
@@ -75,12 +74,12 @@ namespace Happy_BuYu.Lobby
 
             // Uses the same seconds unit as m_sendMsgTime. Time.time cannot be used here because
             // this value is compared with a wall-clock stamp.
-            var curTime = System.DateTime.UtcNow.Ticks / 10000000;
+            var curUtcSeconds = System.DateTime.UtcNow.Ticks / System.TimeSpan.TicksPerSecond;
             // 30*60*1 is 1800 seconds, which is 30 minutes. The check also runs while
             // m_sendMsgTime is still 0, so before the first send the gap is always past the limit.
             // It fires only while hadShow is true. It is not throttled, so the exit callback is
             // invoked on every frame until a send resets m_sendMsgTime.
-            if (curTime - m_sendMsgTime > 30*60*1 && UserFobidden.PlatformAPI_WIN32.hadShow)//相差太大 需要显示退出界面
+            if (curUtcSeconds - m_sendMsgTime > 30*60*1 && UserFobidden.PlatformAPI_WIN32.hadShow)//相差太大 需要显示退出界面
             {
                 BY_SingletonPanel<BY_AlertPanel>.GetInstance().exitGameFun?.Invoke();
             }
@@ -90,14 +89,14 @@ namespace Happy_BuYu.Lobby
             // InvalidOperationException.
             if (m_dicSendReqMsg.Count > 0)
             {
-                float curTime1 = Time.time;
+                float curTime = Time.time;
                 List<int> noSendMsgList = new List<int>();
                 foreach (KeyValuePair<int, float> pair in m_dicSendReqMsg)
                 {
                     // Example: a request sent at Time.time 100.0 is cleared on the first frame
                     // after 120.0. From then on, that type can be sent again even if the server
                     // never replies.
-                    if (curTime1 > pair.Value + 20.0f)
+                    if (curTime > pair.Value + 20.0f)
                     {
                         //这个消息已经20秒 没有返回了 强制空出来//20s
                         noSendMsgList.Add(pair.Key);
@@ -135,16 +134,16 @@ namespace Happy_BuYu.Lobby
         /// <summary>
         /// 游戏内http发送消息
         /// </summary>
-        static void HttpSendMsgInGame(int byMsgType, object obj)
+        static void HttpSendMsgInGame(int byMsgType, object msg)
         {
             // The idle timer is refreshed even when the send is refused below, so a blocked
             // attempt still counts as activity for the 30-minute exit.
-            m_sendMsgTime = System.DateTime.UtcNow.Ticks / 10000000;
+            m_sendMsgTime = System.DateTime.UtcNow.Ticks / System.TimeSpan.TicksPerSecond;
             if (!m_dicSendReqMsg.ContainsKey(byMsgType))
             {
                 // Unlike HttpSendMsg, this targets the URL returned by GetWebUrl(false) instead of
                 // the dispatcher's default target.
-                DispatcherUtil.SendMsg(byMsgType, obj, BY_CenterServerManage.GetWebUrl(false));
+                DispatcherUtil.SendMsg(byMsgType, msg, BY_CenterServerManage.GetWebUrl(false));
                 // The request is marked pending only after it has been handed to the dispatcher. A
                 // second call before the reply arrives lands in the else branch and is logged, not
                 // sent.
@@ -159,12 +158,12 @@ namespace Happy_BuYu.Lobby
         /// This is the default send path. When the type is already pending, the call is dropped
         /// silently with no log. It still refreshes m_sendMsgTime.
         /// </summary>
-        static void HttpSendMsg(int byMsgType, object obj)
+        static void HttpSendMsg(int byMsgType, object msg)
         {
-            m_sendMsgTime = System.DateTime.UtcNow.Ticks / 10000000;
+            m_sendMsgTime = System.DateTime.UtcNow.Ticks / System.TimeSpan.TicksPerSecond;
             if (!m_dicSendReqMsg.ContainsKey(byMsgType))
             {
-                DispatcherUtil.SendMsg(byMsgType, obj);
+                DispatcherUtil.SendMsg(byMsgType, msg);
                 m_dicSendReqMsg[byMsgType] = Time.time;
             }
         }
@@ -325,7 +324,7 @@ namespace Happy_BuYu.Lobby
 
             ActivateReqDef mm = new ActivateReqDef();
 
-            HttpSendMsg(13, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_ACTIVATE, mm);
         }
         /// <summary>
         /// 玩料理游戏结束信息上报
@@ -359,7 +358,7 @@ namespace Happy_BuYu.Lobby
 
             // This bypasses HttpSendMsg, so type 832 is never tracked as pending. Repeated calls
             // all go out, and they do not refresh the idle timer.
-            DispatcherUtil.SendMsg(832, mm);
+            DispatcherUtil.SendMsg(BY_LbMsgType.COMMENT_SUCCESS, mm);
         }
         /// <summary>
         /// 领取VIP等级炮
@@ -402,7 +401,7 @@ namespace Happy_BuYu.Lobby
             EquipGunSeatReqDef mm = new EquipGunSeatReqDef();
             mm.iPropId = iPropId;
 
-            HttpSendMsg(18, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_EQUIP_GUN_SEAT, mm);
         }
 
         /// <summary>
@@ -428,7 +427,7 @@ namespace Happy_BuYu.Lobby
 
             // This is the one request here sent through the in-game URL path. A repeat call while
             // it is pending logs an error.
-            HttpSendMsgInGame(21, mm);
+            HttpSendMsgInGame(BY_LbMsgType.HANDLE_CHECK_INFULL, mm);
         }
         /// <summary>
         /// 退出游戏需要通知后台
@@ -438,7 +437,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendQuitReq");
 
             QuitReqDef mm = new QuitReqDef();
-            HttpSendMsg(22, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_QUIT, mm);
         }
         /// <summary>
         /// 兑换码兑换
@@ -451,7 +450,7 @@ namespace Happy_BuYu.Lobby
             ExchangeCodeReqDef mm = new ExchangeCodeReqDef();
             mm.szExchangeCode = szExchangeCode;
 
-            HttpSendMsg(23, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_EXCHANGE_CODE, mm);
         }
         /// <summary>
         /// 炸弹解锁、解封、强化请求
@@ -477,7 +476,7 @@ namespace Happy_BuYu.Lobby
             GeneralInfoReq mm = new GeneralInfoReq();
             mm.operateType = id;
             mm.operateParam = num;
-            HttpSendMsg(106, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_EXCHANGE_ENERGY, mm);
         }
         /// <summary>
         /// 分解材料请求
@@ -492,7 +491,7 @@ namespace Happy_BuYu.Lobby
             mm.iPropId = iPropId;
             mm.iPropNum = iPropNum;
 
-            HttpSendMsg(27, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_DECOMPOSE_MATERIAL, mm);
         }
         /// <summary>
         /// 获取昵称
@@ -506,7 +505,7 @@ namespace Happy_BuYu.Lobby
             mm.iUserID = iUserID;
             Debug.Log("iUserID" + iUserID);
 
-            HttpSendMsg(16, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GET_SZ_NICKNAME, mm);
         }
         /// <summary>
         /// 绑定码兑换
@@ -517,7 +516,7 @@ namespace Happy_BuYu.Lobby
 
             BindCodeReqDef mm = new BindCodeReqDef();
             
-            HttpSendMsg(32, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_BIND_CODE, mm);
         }
         
         /// <summary>
@@ -532,7 +531,7 @@ namespace Happy_BuYu.Lobby
             mm.code = code;
 
             // Type 536 is used only by this method.
-            HttpSendMsg(536, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_BIND_LOGIN_PHONE, mm);
         }
         /// <summary>
         /// 装扮相关
@@ -545,7 +544,7 @@ namespace Happy_BuYu.Lobby
 
             // Type 538 is shared with SendBuyDressReq. An equip request and a dress purchase block
             // each other while either is pending.
-            HttpSendMsg(538, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_EQUIP_DRESS, mm);
         }
         /// <summary>
         /// 称号相关
@@ -555,7 +554,7 @@ namespace Happy_BuYu.Lobby
             // operateParam defaults to 0 when the caller omits it.
             DressUpTitleReqDef mm = new DressUpTitleReqDef(){reqType = reqType,operateParam = operateParam};
 
-            HttpSendMsg(539, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_DRESSUP_REQ, mm);
         }
 
         /// <summary>
@@ -569,7 +568,7 @@ namespace Happy_BuYu.Lobby
             VerifyPresentPwdReqDef mm = new VerifyPresentPwdReqDef();
             mm.szPresentPwd = szPresentPwd;
 
-            HttpSendMsg(33, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_VERIFY_PRESENT_PWD, mm);
         }
         /// <summary>
         /// 请求用户金币奖池投资信息
@@ -579,7 +578,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendInvestInfoReq");
 
             InvestInfoReqDef mm = new InvestInfoReqDef();
-            HttpSendMsg(36, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_INVEST_INFO, mm);
         }
         /// <summary>
         /// 投资
@@ -592,7 +591,7 @@ namespace Happy_BuYu.Lobby
             InvestReqDef mm = new InvestReqDef();
             mm.iInvestType = iInvestType;
 
-            HttpSendMsg(34, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_INVEST, mm);
         }
         /// <summary>
         /// 领取玩家投资的收益
@@ -604,7 +603,7 @@ namespace Happy_BuYu.Lobby
 
             ReceiveYieldReqDef mm = new ReceiveYieldReqDef();
             mm.iInvestType = iInvestType;
-            HttpSendMsg(35, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_RECEIVE_YIELD, mm);
         }
         /// <summary>
         /// 请求快速报名比赛
@@ -617,7 +616,7 @@ namespace Happy_BuYu.Lobby
             SignUpFastMtchReqDef mm = new SignUpFastMtchReqDef();
             mm.iMatchType = iMatchType;
 
-            HttpSendMsg(39, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_SIGN_UP_FAST_MATCH, mm);
         }
         /// <summary>
         /// 请求qqpcmgr相关信息
@@ -627,7 +626,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendQqpcmgrInfoReq");
 
             QqpcmgrInfoReqDef mm = new QqpcmgrInfoReqDef();
-            HttpSendMsg(40, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_QQPCMGR_INFO, mm);
         }
         /// <summary>
         /// 领取通天塔(幸运转盘)奖励
@@ -649,7 +648,7 @@ namespace Happy_BuYu.Lobby
 
             QueryMonthDailySignReqDef mm = new QueryMonthDailySignReqDef();
 
-            HttpSendMsg(42, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_QUERY_MONTH_DAILY_SIGN, mm);
         }
         /// <summary>
         /// 领取月度签到奖励
@@ -660,7 +659,7 @@ namespace Happy_BuYu.Lobby
 
             GainMonthDailySignAwardReqDef mm = new GainMonthDailySignAwardReqDef();
 
-            HttpSendMsg(43, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GAIN_MONTH_DAILY_SIGN_AWARD, mm);
         }
         /// <summary>
         /// 签到补签
@@ -671,7 +670,7 @@ namespace Happy_BuYu.Lobby
 
             RetroactiveReqDef mm = new RetroactiveReqDef();
 
-            HttpSendMsg(51, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_RETROACTIVE, mm);
         }
         /// <summary>
         /// 购买商城物品协议
@@ -683,7 +682,7 @@ namespace Happy_BuYu.Lobby
             BuyItemReqDef mm = new BuyItemReqDef();
             mm.buyItemId = buyItemId;
 
-            HttpSendMsg(48, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_BUY_ITEM, mm);
         }
         /// <summary>
         /// 请求绝技信息
@@ -694,7 +693,7 @@ namespace Happy_BuYu.Lobby
 
             QueryFishSkillReqDef mm = new QueryFishSkillReqDef();
 
-            HttpSendMsg(54, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GET_FISH_SKILL_INFO, mm);
         }
         /// <summary>
         /// 学习鱼绝技
@@ -707,7 +706,7 @@ namespace Happy_BuYu.Lobby
             mm.skillType = skillType;
             mm.skillLevel = skillLevel;
 
-            HttpSendMsg(52, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_LEARN_FISH_SKILL, mm);
         }
         /// <summary>
         /// (解锁)绝技栏
@@ -724,7 +723,7 @@ namespace Happy_BuYu.Lobby
             mm.skill3 = skillTypes[2];
 
 
-            HttpSendMsg(53, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_EQUIMENT_FISH_SKILL, mm);
         }
         /// <summary>
         /// 请求合成鱼绝技
@@ -737,7 +736,7 @@ namespace Happy_BuYu.Lobby
             mm.targetItem = itemId;
             mm.targetNum = itemNum;
 
-            HttpSendMsg(56, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_MERGE_SKILL_BOOK, mm);
         }
 
         /// <summary>
@@ -750,7 +749,7 @@ namespace Happy_BuYu.Lobby
             CheckIsPveTimeReqDef mm = new CheckIsPveTimeReqDef();
             mm.roomType = roomType;
 
-            HttpSendMsg(57, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_IS_PVE_IN_TIME, mm);
         }
 
         /// <summary>
@@ -762,7 +761,7 @@ namespace Happy_BuYu.Lobby
 
             RecoverHpReqDef mm = new RecoverHpReqDef();
 
-            HttpSendMsg(8, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_BLOOD_RECOVER, mm);
         }
         /// <summary>
         /// 获取行动力信息
@@ -773,7 +772,7 @@ namespace Happy_BuYu.Lobby
 
             GetHpInfoReqDef mm = new GetHpInfoReqDef();
 
-            HttpSendMsg(58, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GET_HP_INFO, mm);
         }
         /// <summary>
         /// 获取活动信息
@@ -900,7 +899,7 @@ namespace Happy_BuYu.Lobby
             VipLotteryReqDef mm = new VipLotteryReqDef();
             mm.reqType = reqType;
             mm.operateParam = operateParam;
-            HttpSendMsg(69, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_VIP_LOTTERY, mm);
         }
         /// <summary>
         /// 请求vip抽奖界面信息
@@ -910,7 +909,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendGetVipLotteryInfoReq");
 
             GetVipLotteryInfoReqDef mm = new GetVipLotteryInfoReqDef();
-            HttpSendMsg(70, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GET_VIP_LOTTERY_INFO, mm);
         }
         /// <summary>
         /// 请求抽奖记录播报信息
@@ -944,7 +943,7 @@ namespace Happy_BuYu.Lobby
 
             BuyGunReqDef mm = new BuyGunReqDef();
             mm.iBuyGunID = iBuyGunID;
-            HttpSendMsg(71, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_BUY_GUN, mm);
         }
         /// <summary>
         /// 购买皮肤
@@ -957,7 +956,7 @@ namespace Happy_BuYu.Lobby
             // with SendEquipDressReq.
             mm.reqType = 3;
             mm.operateParam = iBuyDressID;
-            HttpSendMsg(538, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_EQUIP_DRESS, mm);
         }
         /// <summary>
         /// 请求小猪钱罐信息
@@ -967,7 +966,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendGetPiggyBankInfoReq");
 
             GetPiggyBankInfoReqDef mm = new GetPiggyBankInfoReqDef();
-            HttpSendMsg(73, mm);
+            HttpSendMsg(BY_LbMsgType.GET_PIGGY_BANK_INFO_REQ, mm);
         }
         /// <summary>
         /// 小猪钱罐开领取
@@ -977,7 +976,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendOpenPiggyBankReq");
 
             OpenPiggyBankReqDef mm = new OpenPiggyBankReqDef();
-            HttpSendMsg(74, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_PIGGY_BANK_OPEN_REQ, mm);
         }
         /// <summary>
         /// 获取新手活动信息
@@ -987,7 +986,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendGetNewPlayerActivityInfoReq");
 
             NewPlayerActivityInfoReqDef mm = new NewPlayerActivityInfoReqDef();
-            HttpSendMsg(75, mm);
+            HttpSendMsg(BY_LbMsgType.GET_NEW_PLAYER_ACTIVTY_INFO_REQ, mm);
         }
         /// <summary>
         /// 领取新手活动奖励
@@ -999,7 +998,7 @@ namespace Happy_BuYu.Lobby
 
             GetNewPlayerActivityAwardReqDef mm = new GetNewPlayerActivityAwardReqDef();
             mm.awardType = awardType;
-            HttpSendMsg(80, mm);
+            HttpSendMsg(BY_LbMsgType.GET_NEW_PLAYER_ACTIVTY_AWARD_REQ, mm);
         }
         /// <summary>
         /// 请求每日任务信息
@@ -1009,7 +1008,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendGetNewDailyTaskInfoReq");
             GetNewDailyTaskInfoReqDef mm = new GetNewDailyTaskInfoReqDef();
 
-            HttpSendMsg(81, mm);
+            HttpSendMsg(BY_LbMsgType.GET_NEW_DAILY_TASK_INFO_REQ, mm);
         }
         /// <summary>
         /// 领取每日任务奖励
@@ -1021,7 +1020,7 @@ namespace Happy_BuYu.Lobby
             GetNewDailyTaskAwardReqMsg mm = new GetNewDailyTaskAwardReqMsg();
             mm.taskIndex = taskIndex;
 
-            HttpSendMsg(82, mm);
+            HttpSendMsg(BY_LbMsgType.GET_NEW_DAILY_TASK_AWARD_REQ, mm);
         }
         /// <summary>
         /// 领取每日完成度奖励
@@ -1031,7 +1030,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendGetNewDailyTaskBoxAwardReq");
             GetNewDailyTaskBoxAwardReqMsg mm = new GetNewDailyTaskBoxAwardReqMsg();
 
-            HttpSendMsg(83, mm);
+            HttpSendMsg(BY_LbMsgType.GET_NEW_DAILY_TASK_BOX_AWARD_REQ, mm);
         }
         /// <summary>
         /// 请求周任务信息
@@ -1041,7 +1040,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendGetNewWeekTaskInfoReq");
             GetNewWeekTaskInfoReqMsg mm = new GetNewWeekTaskInfoReqMsg();
 
-            HttpSendMsg(84, mm);
+            HttpSendMsg(BY_LbMsgType.GET_NEW_WEEK_TASK_INFO_REQ, mm);
         }
         /// <summary>
         /// 领取周任务奖励
@@ -1053,7 +1052,7 @@ namespace Happy_BuYu.Lobby
             GetNewWeekTaskAwardReqMsg mm = new GetNewWeekTaskAwardReqMsg();
             mm.taskIndex = taskIndex;
 
-            HttpSendMsg(85, mm);
+            HttpSendMsg(BY_LbMsgType.GET_NEW_WEEK_TASK_AWARD_REQ, mm);
         }
         /// <summary>
         /// 领取周任务完成度奖励
@@ -1063,7 +1062,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendGetNewWeekTaskBoxAwardReq");
             GetNewWeekTaskBoxAwardReqMsg mm = new GetNewWeekTaskBoxAwardReqMsg();
 
-            HttpSendMsg(86, mm);
+            HttpSendMsg(BY_LbMsgType.GET_NEW_WEEK_TASK_BOX_AWARD_REQ, mm);
         }
         /// <summary>
         /// 经验兑换棱晶
@@ -1073,7 +1072,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendExchangeQBReq");
             ExchangeQBReqMsg mm = new ExchangeQBReqMsg();
 
-            HttpSendMsg(87, mm);
+            HttpSendMsg(BY_LbMsgType.EXCHANGE_QB_REQ, mm);
         }
         /// <summary>
         /// 方法主动推送消息请求
@@ -1090,7 +1089,7 @@ namespace Happy_BuYu.Lobby
         {
             GetLotteryNoticeReqDef mm = new GetLotteryNoticeReqDef();
             mm.iNoticeType = iNoticeType;
-            HttpSendMsg(101, mm);
+            HttpSendMsg(BY_LbMsgType.GET_LOTTERY_NOTICE_REQ, mm);
         }
 
         /// <summary>
@@ -1101,7 +1100,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendGetBigInfullOpenReq");
 
             GetBigInfullOpenReqDef mm = new GetBigInfullOpenReqDef();
-            HttpSendMsg(102, mm);
+            HttpSendMsg(BY_LbMsgType.GET_IF_BIG_INFULL_OPEN_REQ, mm);
         }
         public static void sendSmsReq(int smsType)
         {
@@ -1109,7 +1108,7 @@ namespace Happy_BuYu.Lobby
 
             SendSmsReqDef mm = new SendSmsReqDef();
             mm.smsType = smsType;
-            HttpSendMsg(103, mm);
+            HttpSendMsg(BY_LbMsgType.SEND_SMS_REQ, mm);
         }
 
         public static void checkSmsReq(int smsType,string smsCode)
@@ -1120,14 +1119,14 @@ namespace Happy_BuYu.Lobby
             mm.smsType = smsType;
             mm.smsCode = smsCode;
 
-            HttpSendMsg(104, mm);
+            HttpSendMsg(BY_LbMsgType.CHECK_SMS_REQ, mm);
         }
         public static void SendGetPropBankInfoMsg()
         {
             Debug.Log("SendGetPropBankInfoMsg");
 
             GetPropBankInfoReqDef mm = new GetPropBankInfoReqDef();
-            HttpSendMsg(9, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_USER_PROP_BANK_INFO, mm);
         }
 
         /// <summary>
@@ -1139,7 +1138,7 @@ namespace Happy_BuYu.Lobby
             FanfanleOperateReqDef mm = new FanfanleOperateReqDef();
             mm.operateType = type;
             mm.extraParam = extraParam;
-            HttpSendMsg(264, mm);
+            HttpSendMsg(BY_LbMsgType.FANFANLE_OPERATE_REQ, mm);
         }
         /// <summary>
         /// 财神到活动
@@ -1153,7 +1152,7 @@ namespace Happy_BuYu.Lobby
             mm.opreateType = type;
             mm.operateParam = extraParam;
             // Type 15 is used only by this activity.
-            HttpSendMsg(15, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_WEALTHGOD_COME, mm);
         }
         /// <summary>
         /// 朱雀现世活动
@@ -1164,7 +1163,7 @@ namespace Happy_BuYu.Lobby
             SuzakuReqDef mm = new SuzakuReqDef();
             mm.operateType = type;
             mm.operateParam = extraParam;
-            HttpSendMsg(268, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_SUZAKU_OPERATE_REQ, mm);
         }
 
         /// <summary>
@@ -1182,7 +1181,7 @@ namespace Happy_BuYu.Lobby
             mm.waterNum = waterNum;
             mm.fireNum = fireNum;
             mm.soilNum = soilNum;
-            HttpSendMsg(266, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GREEN_DRAGON_ACT_REQ, mm);
         }
         /// <summary>
         /// 领取免费体力次数
@@ -1192,7 +1191,7 @@ namespace Happy_BuYu.Lobby
             Debug.Log("SendTestInfullReq: "+itemID);
             TestInfullReqDef mm = new TestInfullReqDef();
             mm.itemId = itemID;
-            HttpSendMsg(512, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_TEST_INFULL_REQ, mm);
         }
         /// <summary>
         /// 领取免费体力次数
@@ -1205,7 +1204,7 @@ namespace Happy_BuYu.Lobby
             WhiteTigerReqDef mm = new WhiteTigerReqDef();
             mm.operateType = type;
             mm.operateParam = extraParam;
-            HttpSendMsg(267, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_WHITE_TIGER_OPERATE_REQ, mm);
         }
         /// <summary>
         /// 登录请求
@@ -1231,7 +1230,7 @@ namespace Happy_BuYu.Lobby
         {
             PcServerNoticeMsgDef mm = new PcServerNoticeMsgDef();
             mm.noticeType = type;
-            HttpSendMsg(120, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GET_SERVER_NOTICE_INFO, mm);
         }
         /// <summary>
         /// 请求图片验证码
@@ -1239,7 +1238,7 @@ namespace Happy_BuYu.Lobby
         public static void SendGetPictureVerificationCodeReq()
         {
             GetPictureVerificationCodeReqDef mm = new GetPictureVerificationCodeReqDef();
-            HttpSendMsg(119, mm);
+            HttpSendMsg(BY_LbMsgType.GET_PICTURE_VERIFICATION_CODE, mm);
         }
 
         /// <summary>
@@ -1256,7 +1255,7 @@ namespace Happy_BuYu.Lobby
             mm.realName = realName;
             mm.idCard = idCard;
 
-            HttpSendMsg(514, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_FILL_ACCOUNT_LONG, mm);
         }
         /// <summary>
         /// 补齐账户信息
@@ -1282,7 +1281,7 @@ namespace Happy_BuYu.Lobby
             mm.phone = phoneNumber;         //手机号
             mm.account = accountName;       //账户
 
-            HttpSendMsg(514, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_FILL_ACCOUNT_LONG, mm);
         }
 
         /// <summary>
@@ -1300,7 +1299,7 @@ namespace Happy_BuYu.Lobby
             mm.backUp = backUp;//渠道id
             mm.sessionId = sessionId;//会话id
             mm.code = code;//验证码
-            HttpSendMsg(121, mm);
+            HttpSendMsg(BY_LbMsgType.REG_WITH_DETAIL_NEW, mm);
         }
 
         /// <summary>
@@ -1324,7 +1323,7 @@ namespace Happy_BuYu.Lobby
 
             IQiYiAdvertReqDef mm = new IQiYiAdvertReqDef();
             mm.impressid = impressid;
-            HttpSendMsg(830, mm);
+            HttpSendMsg(BY_LbMsgType.IQIYI_ADVERT, mm);
         }
 
         /// <summary>
@@ -1335,7 +1334,7 @@ namespace Happy_BuYu.Lobby
             AlipayActivityReqDef mm = new AlipayActivityReqDef();
             mm.reqType = reqType;
 
-            HttpSendMsg(145, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_ALIPAY_ACTIVITY, mm);
         }
         /// <summary>
         /// 将军策系统
@@ -1349,7 +1348,7 @@ namespace Happy_BuYu.Lobby
             BeastSystemReq mm = new BeastSystemReq();
             mm.operateType = operateType;
             mm.operateParam = operateParam;
-            HttpSendMsg(44, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_BEAST, mm);
         }
         /// <summary>
         /// 赛季补给
@@ -1363,7 +1362,7 @@ namespace Happy_BuYu.Lobby
             SeasonSupplyReq mm = new SeasonSupplyReq();
             mm.operateType = operateType;
             mm.operateParam = operateParam;
-            HttpSendMsg(46, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_SEASON_SUPPLY, mm);
         }
         /// <summary>
         /// 充值好礼
@@ -1373,7 +1372,7 @@ namespace Happy_BuYu.Lobby
         {
             ChargeWelfareReqDef mm = new ChargeWelfareReqDef();
             mm.reqType = reqType;
-            HttpSendMsg(278, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_CHARGE_WELFARE_CONFIG, mm);
         }
         /// <summary>
         /// 神兽礼包
@@ -1383,7 +1382,7 @@ namespace Happy_BuYu.Lobby
         {
             BeastPackageReqDef mm = new BeastPackageReqDef();
             mm.reqType = reqType;
-            HttpSendMsg(279, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_BEAST_PACKAGE_CONFIG, mm);
         }
         /// <summary>
         /// 令牌活动
@@ -1403,7 +1402,7 @@ namespace Happy_BuYu.Lobby
             mm.id= id;
             mm.starId = starId;
             mm.rankDate= rankDate;
-            HttpSendMsg(281, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GET_LETTER_REQ, mm);
         }
 
         /// <summary>
@@ -1416,7 +1415,7 @@ namespace Happy_BuYu.Lobby
             MoreMoney2MialReq mm = new MoreMoney2MialReq();
             mm.reqType = type;
             mm.roomId = roomType;
-            HttpSendMsg(147, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_MORE_MONEY_2_MAIL, mm);
         }
 
         /// <summary>
@@ -1430,7 +1429,7 @@ namespace Happy_BuYu.Lobby
             GrowthFundReq mm = new GrowthFundReq();
             mm.reqType = type;
             mm.id = id;
-            HttpSendMsg(515, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GROWTH_FUND, mm);
         }
         /// <summary>
         /// 进取基金
@@ -1445,7 +1444,7 @@ namespace Happy_BuYu.Lobby
             GrowthFundReq mm = new GrowthFundReq();
             mm.reqType = type;
             mm.id = id;
-            HttpSendMsg(520, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_NEW_GROWTH_FUND, mm);
         }
         /// <summary>
         /// 贵族礼包
@@ -1458,7 +1457,7 @@ namespace Happy_BuYu.Lobby
             AristocraticGiftReq mm = new AristocraticGiftReq();
             mm.reqType = type;
             mm.operateParam = operateParam;
-            HttpSendMsg(517, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_ARISTOCRATIC_GIFT, mm);
         }
 
 
@@ -1471,7 +1470,7 @@ namespace Happy_BuYu.Lobby
             NewerSevenDayActivityReq mm = new NewerSevenDayActivityReq();
             mm.reqType = type;
             mm.operateParam = operateParam;
-            HttpSendMsg(518, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_NEWER_SEVENDAY_ACTIVITY, mm);
         }
 
         /// <summary>
@@ -1486,7 +1485,7 @@ namespace Happy_BuYu.Lobby
             NewerSevenDayActivityReq mm = new NewerSevenDayActivityReq();
             mm.reqType = type;
             mm.operateParam = operateParam;
-            HttpSendMsg(284, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_NOVICE_SEVENDAY, mm);
         }
 
         /// <summary>
@@ -1526,7 +1525,7 @@ namespace Happy_BuYu.Lobby
             mm.reqType = type;
             mm.reqParam = param;
             mm.reqParam2 = param2;
-            HttpSendMsg(529, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_DRAGON_VENERABLE_DATA, mm);
         }
         //活动红点
         public static void SendGetRedDotDataReq(int type,int actType)
@@ -1534,7 +1533,7 @@ namespace Happy_BuYu.Lobby
             RedDotReq mm = new RedDotReq();
             mm.reqType = type;
             mm.actType= actType;
-            HttpSendMsg(533, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GET_ACTIVITY_RED_DOT, mm);
         }
         /// <summary>
         /// 养成礼包
@@ -1544,7 +1543,7 @@ namespace Happy_BuYu.Lobby
             StarUpGunReq mm = new StarUpGunReq();
             mm.reqType = type;
             mm.operateParam = operateParam;
-            HttpSendMsg(148, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_STAR_UP_GUN, mm);
         }
         
         /// <summary>
@@ -1558,7 +1557,7 @@ namespace Happy_BuYu.Lobby
             PaoLingReq mm = new PaoLingReq();
             mm.reqType = type;
             mm.operateParam = operateParam;
-            HttpSendMsg(129, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_PAOLING_INFO, mm);
         }
 
         public static void SendLunHuanReq(int type, int param,int param1)
@@ -1567,7 +1566,7 @@ namespace Happy_BuYu.Lobby
             mm.reqType = type;
             mm.operateParam = param;
             mm.operateParam1 = param1;
-            HttpSendMsg(343, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_LOOP_ACT, mm);
         }
         
         public static void SendNewYear25Req(int type ,int param, int param1)
@@ -1576,7 +1575,7 @@ namespace Happy_BuYu.Lobby
             mm.reqType = type;
             mm.operateParam = param;
             mm.operateParam1 = param1;
-            HttpSendMsg(344, mm);
+            HttpSendMsg(BY_LbMsgType.NEW_YEAR_25, mm);
         }
         public static void SendQpTransferReq(int type)
         {
@@ -1584,7 +1583,7 @@ namespace Happy_BuYu.Lobby
             // be pending at a time.
             CommonInfoReq mm = new CommonInfoReq();
             mm.reqType = type;
-            HttpSendMsg(345, mm);
+            HttpSendMsg(BY_LbMsgType.QP_TRANSFER_ACT, mm);
         }
         /// <summary>
         /// 集结悬赏榜
@@ -1601,7 +1600,7 @@ namespace Happy_BuYu.Lobby
             XiYouDZReqDef mm = new XiYouDZReqDef();
             mm.reqType = type;
             mm.operateParam = operateParam;
-            HttpSendMsg(537, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_XIYOU_DZ_DATA, mm);
         }
         /// <summary>
         /// 网吧破冰
@@ -1614,7 +1613,7 @@ namespace Happy_BuYu.Lobby
             NetBarGiftReq mm = new NetBarGiftReq();
             mm.reqType = type;
             mm.operateParam = operateParam;
-            HttpSendMsg(286, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_NETBAR_GIFT, mm);
         }
         /// <summary>
         /// 总奖池
@@ -1624,7 +1623,7 @@ namespace Happy_BuYu.Lobby
             GeneralInfoReq mm = new GeneralInfoReq();
             // operateType 0 is the only value this request sends.
             mm.operateType = 0;
-            HttpSendMsg(291, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_GET_JP_INFO, mm);
         }
         /// <summary>
         /// 请求每日任务信息
@@ -1635,7 +1634,7 @@ namespace Happy_BuYu.Lobby
             DayTaskInfoReq mm = new DayTaskInfoReq();
             mm.reqType = reqType;
             mm.operateParam = operateParam;
-            HttpSendMsg(76, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_DAY_TASK, mm);
         }
 
         /// <summary>
@@ -1647,7 +1646,7 @@ namespace Happy_BuYu.Lobby
             WeekTaskInfoReq mm = new WeekTaskInfoReq();
             mm.reqType = reqType;
             mm.operateParam = operateParam;
-            HttpSendMsg(77, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_WEEK_TASK, mm);
         }
 
         /// <summary>
@@ -1660,7 +1659,7 @@ namespace Happy_BuYu.Lobby
             mm.reqType = reqType;
    
             mm.operateParam = operateParam;
-            HttpSendMsg(78, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_WELFARE_CENTER_INFO, mm);
         }
         /// <summary>
         /// 回归
@@ -1671,14 +1670,14 @@ namespace Happy_BuYu.Lobby
             mm.reqType = reqType;
 
             mm.operateParam = operateParam;
-            HttpSendMsg(305, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_RETURN_ACTIVITY, mm);
         }
 
         public static void SendPrayerBigGiftReq(int reqType = 0)
         {
             CommonInfoReq mm = new CommonInfoReq();
             mm.reqType = reqType;
-            HttpSendMsg(306, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_PRAYER_LAVISH_GIFT, mm);
         }
 
         /// <summary>
@@ -1691,7 +1690,7 @@ namespace Happy_BuYu.Lobby
             mm.operateParam = operateParam;
             mm.operateParam1 = operateParam2;
             // The third parameter, operateParam2, travels in the operateParam1 field.
-            HttpSendMsg(325, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_JIJIA_BOUNTY_RANK_ACT, mm);
         }
         /// <summary>
         /// 龙图礼盒
@@ -1716,7 +1715,7 @@ namespace Happy_BuYu.Lobby
             // operateParam2 goes to operateParam3.
             mm.operateParam2 = operateParam1;
             mm.operateParam3 = operateParam2;
-            HttpSendMsg(326, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_ZIXUAN_BOX_DATA, mm);
         }
         /// <summary>
         /// 换魂召唤卡
@@ -1728,7 +1727,7 @@ namespace Happy_BuYu.Lobby
             mm.operateParam = operateParam;
             mm.propIdStr = propIdStr;
             mm.propNumStr = propNumStr;
-            HttpSendMsg(327, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_CHANGE_SOUL_DATA, mm);
         }
         /// <summary>
         /// 打鱼行为打点 发送切换锁定鱼过程数据log
@@ -1755,7 +1754,7 @@ namespace Happy_BuYu.Lobby
             mm.data2 = data2;
             // Behaviour reports share one pending slot, type 320. A second report sent within the
             // reply window, or within 20 seconds if no reply comes, is dropped silently.
-            HttpSendMsg(320, mm);
+            HttpSendMsg(BY_LbMsgType.SEND_FISH_BEHAVIOR_REPORT_REQ, mm);
         }
         /// <summary>
         /// 请求礼券转
@@ -1768,7 +1767,7 @@ namespace Happy_BuYu.Lobby
 
             mm.operateParam = operateParam;
             mm.operateParam1 = operateParam1;
-            HttpSendMsg(324, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_TEST, mm);
         }
 
         public static void SendActivity84Req(int reqType,int operateParam = 0,int operateParam1 = 0)
@@ -1777,7 +1776,7 @@ namespace Happy_BuYu.Lobby
             mm.reqType = reqType;
             mm.operateParam = operateParam;
             mm.operateParam1 = operateParam1;
-            HttpSendMsg(328, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_ACTIVITY84, mm);
         }
         
         public static void SendZuoJiaShouCeReq(int reqType,int dataNum, int operateParam)
@@ -1788,7 +1787,7 @@ namespace Happy_BuYu.Lobby
             // operateParam1.
             mm.operateParam = dataNum;
             mm.operateParam1 = operateParam;
-            HttpSendMsg(329, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_ZUO_JIA_SHOU_CE_REQ, mm);
         }
 
         public static void SendGuoQingActReq(int reqType, int operateParam)
@@ -1797,7 +1796,7 @@ namespace Happy_BuYu.Lobby
             mm.reqType = reqType;
             // operateParam1 is left at its default because this method never sets it.
             mm.operateParam = operateParam;
-            HttpSendMsg(336, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_NATIONAL_2024, mm);
         }
 
 
@@ -1817,7 +1816,7 @@ namespace Happy_BuYu.Lobby
             mm.reqType = reqType;
             mm.operateParam = operateParam;
             mm.operateParam1 = operateParam1;
-            HttpSendMsg(342, mm);
+            HttpSendMsg(BY_LbMsgType.HANDLE_ACTIVITY99, mm);
         }
 
 
@@ -1836,7 +1835,7 @@ namespace Happy_BuYu.Lobby
             CommonInfoReq mm = new CommonInfoReq();
             mm.reqType = reqType;
             mm.operateParam = operateParam;
-            HttpSendMsg(339, mm);
+            HttpSendMsg(BY_LbMsgType.CHEN_XIANG_GONG_MING_REQ, mm);
         }
         public static void SendGetQpTransferReq(int reqType = 0)
         {
@@ -1844,7 +1843,7 @@ namespace Happy_BuYu.Lobby
             mm.reqType = reqType;
             // Type 345 is shared with SendQpTransferReq. The only difference here is that reqType
             // defaults to 0.
-            HttpSendMsg(345, mm);
+            HttpSendMsg(BY_LbMsgType.QP_TRANSFER_ACT, mm);
         }
     }
 }

@@ -146,9 +146,9 @@ namespace Happy_BuYu.Lobby
             string content = www.text;
             if (!content.StartsWith("ok"))
             {
-                var panel1 = BY_SingletonPanel<BY_AlertPanel>.GetInstance();
+                var panel = BY_SingletonPanel<BY_AlertPanel>.GetInstance();
 
-                panel1.Display(content);
+                panel.Display(content);
             }
         }
 
@@ -337,8 +337,6 @@ namespace Happy_BuYu.Lobby
                 var panel = BY_SingletonPanel<BY_AlertPanel>.GetInstance();
 
                 panel.Display(content);
-
-                yield break;
             }
         }
         #endregion

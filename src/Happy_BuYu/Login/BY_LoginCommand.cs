@@ -42,13 +42,13 @@ namespace Happy_BuYu.Login
                 case 117:
                     OnPcLoginRes(dataPack.UnPack<PcLoginResDef>(body));
                     break;
-                case 119:
+                case BY_LbMsgType.GET_PICTURE_VERIFICATION_CODE:
                     OnPictureVerificationCodeRes(dataPack.UnPack<GetPictureVerificationCodeResDef>(body));
                     break;
-                case 121:
+                case BY_LbMsgType.REG_WITH_DETAIL_NEW:
                     OnResWithDetailRes(dataPack.UnPack<ResWithDetalResDef>(body));
                     break;
-                case 514:
+                case BY_LbMsgType.HANDLE_FILL_ACCOUNT_LONG:
                     OnAccountLonginRes(dataPack.UnPack<AccountLonginResDef>(body));
                     break;
             }

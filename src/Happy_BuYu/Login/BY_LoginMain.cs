@@ -41,9 +41,9 @@ namespace Happy_BuYu.Login
         /// </summary>
         protected void SetMainUIGO(GameObject mainUIGo)
         {
-            UniversalAdditionalCameraData c = MainCamera.GetComponent<UniversalAdditionalCameraData>();
-            Camera cm = mainUIGo.transform.Find("UICamera").GetComponent<Camera>();
-            c.cameraStack.Add(cm);
+            UniversalAdditionalCameraData cameraData = MainCamera.GetComponent<UniversalAdditionalCameraData>();
+            Camera uiCamera = mainUIGo.transform.Find("UICamera").GetComponent<Camera>();
+            cameraData.cameraStack.Add(uiCamera);
         }
 
         /// <summary>
@@ -95,7 +95,6 @@ namespace Happy_BuYu.Login
                     {
                         UserFobidden.PlatformAPI_WIN32.HideMe(null);
                     }
-                    return;
                 });
             }
             else
@@ -138,7 +137,7 @@ namespace Happy_BuYu.Login
             // destroy this dispatcher.
             dispatchInfo.m_dispatcherKey = Happy_BuYu.GlobalVO.BY_CenterServerManage.GetWebUrl(false);
             dispatchInfo.m_aesDec = new global::Lobby.Net.BY_HttpAesDecMd5();
-            dispatchInfo.m_logicDataBale = new New.PokerCommon.Net.HttpImpl.HttpLogicDataPackDefault(0, "");
+            dispatchInfo.m_logicDataPack = new New.PokerCommon.Net.HttpImpl.HttpLogicDataPackDefault(0, "");
             dispatchInfo.m_httpDataPack = new New.PokerCommon.Net.HttpImpl.HttpDataPackDefault();
             dispatchInfo.m_strURL = Happy_BuYu.GlobalVO.BY_CenterServerManage.GetWebUrl(false);
             dispatchInfo.m_strBakURL = Happy_BuYu.GlobalVO.BY_CenterServerManage.GetWebBackUrl();

@@ -158,7 +158,7 @@ namespace New.PokerUtil
 
             // False with a last error of 0 means the callback stopped on a match after clearing
             // the error, not that the enumeration failed.
-            if (EnumWindows(new WNDENUMPROC(EnumWindowsProc), currentProcessID) == false && Marshal.GetLastWin32Error() == 0)
+            if (!EnumWindows(new WNDENUMPROC(EnumWindowsProc), currentProcessID) && Marshal.GetLastWin32Error() == 0)
             {
                 objWnd = processWnd[currentProcessID];
                 if (objWnd != null)
@@ -282,7 +282,7 @@ namespace New.PokerUtil
                             POINT p = (POINT)(Marshal.PtrToStructure(lpPoint, typeof(POINT)));
                             int pos_x = p.x;
                             int pos_y = p.y;
-                            SetWindowPos(hWnd, 0, pos_x - x + ori_x, pos_y - y + ori_y, 10, 10, SWP_NOSIZE | SWP_NOZORDER);
+                            SetWindowPos(hWnd, HWND_TOP, pos_x - x + ori_x, pos_y - y + ori_y, 10, 10, SWP_NOSIZE | SWP_NOZORDER);
                             Marshal.FreeHGlobal(lpPoint);
                         }
                         else
@@ -300,7 +300,7 @@ namespace New.PokerUtil
                             POINT p = (POINT)(Marshal.PtrToStructure(lpPoint, typeof(POINT)));
                             int pos_x = p.x;
                             int pos_y = p.y;
-                            SetWindowPos(hWnd, 0, pos_x - x + ori_x, pos_y - y + ori_y, 10, 10, SWP_NOSIZE | SWP_NOZORDER);
+                            SetWindowPos(hWnd, HWND_TOP, pos_x - x + ori_x, pos_y - y + ori_y, 10, 10, SWP_NOSIZE | SWP_NOZORDER);
                             Marshal.FreeHGlobal(lpPoint);
                         }
                         else

@@ -33,17 +33,17 @@ namespace New.PokerCommon.Util
             }
         }
 
-        public static void SendMsg(int msgType, object obj)
+        public static void SendMsg(int msgType, object msg)
         {
             if (s_default == null)
             {
                 Debug.LogError("没有消息分发器，丢弃消息 " + msgType);
                 return;
             }
-            s_default.SendMsg(msgType, obj);
+            s_default.SendMsg(msgType, msg);
         }
 
-        public static void SendMsg(int msgType, object obj, string key)
+        public static void SendMsg(int msgType, object msg, string key)
         {
             BY_SimpleMsgDispatchCenter dispatcher;
             if (!s_dispatchers.TryGetValue(key, out dispatcher) || dispatcher == null)
@@ -51,7 +51,7 @@ namespace New.PokerCommon.Util
                 Debug.LogError("没有消息分发器 " + key + "，丢弃消息 " + msgType);
                 return;
             }
-            dispatcher.SendMsg(msgType, obj);
+            dispatcher.SendMsg(msgType, msg);
         }
 
         public static void DestorySocketDispatcher(string key)
